@@ -1,0 +1,10 @@
+namespace Core.Contract.Interfaces
+{
+    /// <summary>
+    /// Files behind a data source.
+    /// </summary>
+    public interface IFileSource
+    {
+        string[] Files { get; }
+    }
+}

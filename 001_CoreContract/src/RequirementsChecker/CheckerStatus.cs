@@ -1,0 +1,13 @@
+namespace Core.Contract.RequirementsChecker
+{
+    /// <summary>
+    /// Failed means the check itself went wrong.
+    /// </summary>
+    public enum CheckerStatus
+    {
+        None = 0,
+        Running = 1,
+        Completed = 2,
+        Failed = 3
+    }
+}

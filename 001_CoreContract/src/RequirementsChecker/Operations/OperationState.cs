@@ -1,0 +1,12 @@
+namespace Core.Contract.RequirementsChecker.Operations
+{
+    /// <summary>
+    /// Values are explicit, so stored or compared numbers stay stable; every failure state is
+    /// numbered above Completed.
+    /// </summary>
+    public enum OperationState
+    {
+        None = 0, Started = 1, Completed = 2, FailedByCancellationRequested = 3, FailedByExceptionOccurred = 4,
+        FailedByServiceDisposed = 5, FailedByInvalidInput = 6, FailedByInternalFailure = 7
+    }
+}

@@ -1,0 +1,28 @@
+namespace GARLELIO.Services.Data.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.4.4")]
+    public sealed partial class MassEditingTimeTableView : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(MassEditingTimeTableView));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "202208180152394_MassEditingTimeTableView"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}
