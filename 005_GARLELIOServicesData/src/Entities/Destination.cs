@@ -2,7 +2,7 @@ using System;
 using System.Data.Entity.Spatial;
 using GARLELIO.Services.Data.Contract;
 using Microsoft.SqlServer.Types;
-using Extensions = Core.Common.Extensions;
+using Extensions = Core.Common.Extensions.Extensions;
 
 namespace GARLELIO.Services.Data.Entities
 {

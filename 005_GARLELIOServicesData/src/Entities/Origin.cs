@@ -1,4 +1,4 @@
-using Core.Common;
+using Core.Common.Extensions;
 using Microsoft.SqlServer.Types;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Data.Entity.Spatial;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using System.Data.Entity;
 using System.Data.Entity.Spatial;
-using Core.Common;
+using Core.Common.Extensions;
 using Microsoft.SqlServer.Types;
 using GARLELIO.Services.Data.Contract;
 

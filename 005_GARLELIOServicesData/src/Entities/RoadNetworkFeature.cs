@@ -1,4 +1,4 @@
-using Core.Common;
+using Core.Common.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity.Spatial;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Core.Common;
+using Core.Common.Extensions;
 using GARLELIO.Services.Data.Contract;
 
 namespace GARLELIO.Services.Data.Entities

@@ -40,7 +40,7 @@ namespace GARLELIO.Services.Data.Entities
         /// Built on each read from LocationString, which the database computes, so it reflects only
         /// what was last loaded, not unsaved changes to Location.
         /// </summary>
-        public SqlGeometry LocationGeometry => Core.Common.Extensions.ToSqlGeometry(LocationString);
+        public SqlGeometry LocationGeometry => Core.Common.Extensions.Extensions.ToSqlGeometry(LocationString);
 
         public double? XCoord { get; set; }
 

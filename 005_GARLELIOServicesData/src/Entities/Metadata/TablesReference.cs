@@ -5,7 +5,7 @@ using System.Data.Entity.Spatial;
 using System.Data.SqlTypes;
 using System.Reflection;
 using System.Threading;
-using Core.Common;
+using Core.Common.Extensions;
 using Microsoft.SqlServer.Types;
 using GARLELIO.Services.Data.Contract;
 using JourneyType = Spitfire.Contract.JourneyType;
