@@ -37,7 +37,7 @@ namespace Core.Contract.Params
     }
     public class LoadPTNetworkRoutesParams
     {
-        public LoadPTNetworkRoutesParams(int ptNetworkId, System.DayOfWeek day, int departureTime, int arrivalTime, System.Collections.Generic.IEnumerable<Privora.IO.Contract.CIF.Lite.VehicleType> vehicleTypes, int clusterAccrucayValue, bool applyExtend, Microsoft.SqlServer.Types.SqlGeometry extent, bool hasStopFrequency, uint stopFrequencyPerHour, System.Collections.Generic.IEnumerable<int> drtServiceIds)
+        public LoadPTNetworkRoutesParams(int ptNetworkId, System.DayOfWeek day, int departureTime, int arrivalTime, System.Collections.Generic.IEnumerable<Basemap.IO.Contract.CIF.Lite.VehicleType> vehicleTypes, int clusterAccrucayValue, bool applyExtend, Microsoft.SqlServer.Types.SqlGeometry extent, bool hasStopFrequency, uint stopFrequencyPerHour, System.Collections.Generic.IEnumerable<int> drtServiceIds)
         {
             this.PTNetworkId = ptNetworkId;
             this.Day = day;
@@ -63,7 +63,7 @@ namespace Core.Contract.Params
         public int DepartureTime { get; private set; }
         public int ArrivalTime { get; private set; }
         public System.DayOfWeek Day { get; private set; }
-        public System.Collections.Generic.IEnumerable<Privora.IO.Contract.CIF.Lite.VehicleType> VehicleTypes { get; private set; }
+        public System.Collections.Generic.IEnumerable<Basemap.IO.Contract.CIF.Lite.VehicleType> VehicleTypes { get; private set; }
         public bool ApplyExtent { get; private set; }
         public Microsoft.SqlServer.Types.SqlGeometry Extent { get; private set; }
         public bool HasStopFrequency { get; private set; }

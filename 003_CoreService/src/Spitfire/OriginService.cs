@@ -8,7 +8,7 @@
  * shared across calls is held by BulkCopyService.
  */
 using AutoMapper;
-using Privora.IO.Core.Extensions;
+using Basemap.IO.Core.Extensions;
 using Core.Common.Enumerations;
 using Core.Common.Extensions;
 using Core.Common.Utilities.Logging;

@@ -1,5 +1,5 @@
 using AutoMapper;
-using Privora.IO.Contract.CIF.Lite;
+using Basemap.IO.Contract.CIF.Lite;
 using Core.Common.Enum;
 using Core.Contract;
 using Core.Contract.Data;
@@ -205,7 +205,7 @@ namespace Core.Service.Spitfire
                 // mapped without lazy-loading proxies.
                 context.Configuration.ProxyCreationEnabled = false;
 
-                var services = new List<Privora.IO.Contract.CIF.Lite.Service>();
+                var services = new List<Basemap.IO.Contract.CIF.Lite.Service>();
                 var spitfireNetwork = GetSpitfirePTNetwork(context.PTNetworks.First(x => x.PTNetworkId == ptNetworkId));
 
                 var stops = context.Stops.Where(x => x.PTNetworkId == ptNetworkId).AsNoTracking().ToList();
@@ -213,7 +213,7 @@ namespace Core.Service.Spitfire
                 var tripHeaders = context.TripHeaders.Where(x => x.PTNetworkId == ptNetworkId).AsNoTracking().ToList();
                 // Projected in the query; the .Value reads throw if any trip time has a null
                 // header, stop, arrival or departure.
-                var tripTimes = context.TripTimes.Where(x => x.PTNetworkId == ptNetworkId).OrderBy(x => x.TripTimeId).Select(x => new Privora.IO.Contract.CIF.Lite.TripTime()
+                var tripTimes = context.TripTimes.Where(x => x.PTNetworkId == ptNetworkId).OrderBy(x => x.TripTimeId).Select(x => new Basemap.IO.Contract.CIF.Lite.TripTime()
                 {
                     PTNetworkId = x.PTNetworkId,
                     TripHeaderId = x.TripHeaderId.Value,

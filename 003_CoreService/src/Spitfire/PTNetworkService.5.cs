@@ -1,7 +1,7 @@
-using Privora.IO.Contract;
-using Privora.IO.Contract.CIF.Lite;
-using Privora.IO.Core.Extensions;
-using Privora.IO.Core.Helper.PTNetworkToTXC;
+using Basemap.IO.Contract;
+using Basemap.IO.Contract.CIF.Lite;
+using Basemap.IO.Core.Extensions;
+using Basemap.IO.Core.Helper.PTNetworkToTXC;
 using Core.Common;
 using Core.Common.Enumerations;
 using Core.Contract;
@@ -203,7 +203,7 @@ namespace Core.Service.Spitfire
                     fileName = totalFiles > 1 ? Path.Combine(path, fileName) : filename;
                     busyMessage?.ChangeNotificationMessage($@"Start saving {Path.GetFileName(fileName)}, {fileCount++} of {totalFiles}");
 
-                    var network = new Privora.IO.Contract.CIF.Lite.PTNetwork();
+                    var network = new Basemap.IO.Contract.CIF.Lite.PTNetwork();
                     // This is a First, not a FirstOrDefault. A match always exists because the key
                     // was built from these same service objects. When several services share an
                     // operator and a trimmed headsign, only the first one is exported.
@@ -301,7 +301,7 @@ namespace Core.Service.Spitfire
                     if (txcVersion == Core.Common.Enumerations.TXCVersion.TXC21)
                     {
                         cancellationToken.ThrowIfCancellationRequested();
-                        var txcDowngrader = new Privora.IO.Core.Helper.TXC.TxcDowngradeHelper(result, Privora.IO.Contract.TXCVersion.TXC21);
+                        var txcDowngrader = new Basemap.IO.Core.Helper.TXC.TxcDowngradeHelper(result, Basemap.IO.Contract.TXCVersion.TXC21);
                         txcDowngrader.ConsistencyUpdate();
                         result = txcDowngrader.Txc;
                     }
@@ -323,7 +323,7 @@ namespace Core.Service.Spitfire
             }
         }
 
-        private Privora.IO.Contract.CIF.Lite.PTNetwork SpitfireNetworkToPTNetworkContract(int ptNetworkId, IEnumerable<int> serviceIds)
+        private Basemap.IO.Contract.CIF.Lite.PTNetwork SpitfireNetworkToPTNetworkContract(int ptNetworkId, IEnumerable<int> serviceIds)
         {
             using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
@@ -336,11 +336,11 @@ namespace Core.Service.Spitfire
                 // requested services.
                 var tmpRouteHeadersId = new HashSet<int>(routeHeaders.Select(r => r.RouteHeaderId));
 
-                return new Privora.IO.Contract.CIF.Lite.PTNetwork()
+                return new Basemap.IO.Contract.CIF.Lite.PTNetwork()
                 {
                     Services = GetServices(context, ptNetworkId, serviceIds).ToList(),
-                    RouteHeaders = Mapper.Map<List<GARLELIO.Services.Data.Entities.RouteHeader>, List<Privora.IO.Contract.CIF.Lite.RouteHeader>>(routeHeaders),
-                    RouteDirections = Mapper.Map<List<GARLELIO.Services.Data.Entities.RouteDirection>, List<Privora.IO.Contract.CIF.Lite.RouteDirection>>(routeHeaders.Select(r => r.RouteDirection)
+                    RouteHeaders = Mapper.Map<List<GARLELIO.Services.Data.Entities.RouteHeader>, List<Basemap.IO.Contract.CIF.Lite.RouteHeader>>(routeHeaders),
+                    RouteDirections = Mapper.Map<List<GARLELIO.Services.Data.Entities.RouteDirection>, List<Basemap.IO.Contract.CIF.Lite.RouteDirection>>(routeHeaders.Select(r => r.RouteDirection)
                         .ToList()),
                     RouteStops = GetRouteStops(context, ptNetworkId, tmpRouteHeadersId),
                     TripHeaders = GetTripHeaders(context, ptNetworkId, tmpRouteHeadersId).ToList(),

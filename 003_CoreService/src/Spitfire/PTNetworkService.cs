@@ -1,6 +1,6 @@
 using AutoMapper;
-using Privora.IO.Contract.CIF.Lite;
-using Privora.IO.Core.Extensions;
+using Basemap.IO.Contract.CIF.Lite;
+using Basemap.IO.Core.Extensions;
 using Core.Common.Enum;
 using Core.Contract.Data;
 using Core.Contract.Data.IO;
@@ -21,11 +21,11 @@ using System.Threading;
 using Core.Contract.Interfaces.Spitfire.Fares;
 using Core.Contract.Interfaces.StopFrequency;
 
-using NetworkModels = Privora.IO.Contract.CIF.Lite;
+using NetworkModels = Basemap.IO.Contract.CIF.Lite;
 using PTNetwork = GARLELIO.Services.Data.Entities.PTNetwork;
 using TripHeader = GARLELIO.Services.Data.Entities.TripHeader;
-using RouteDirection = Privora.IO.Contract.CIF.Lite.RouteDirection;
-using Direction = Privora.IO.Contract.CIF.Lite.Direction;
+using RouteDirection = Basemap.IO.Contract.CIF.Lite.RouteDirection;
+using Direction = Basemap.IO.Contract.CIF.Lite.Direction;
 using SpitfirePTNetwork = Core.Contract.Spitfire.SpitfirePTNetwork;
 
 namespace Core.Service.Spitfire
@@ -172,7 +172,7 @@ namespace Core.Service.Spitfire
         private SpitfirePTNetwork MapToContractObjectWithVehicleTypes(PTNetwork network)
         {
             // Returns null for a null network; vehicle types are read separately by network id.
-            return network != null ? new SpitfirePTNetwork(Mapper.Map<PTNetwork, Privora.IO.Contract.CIF.Lite.PTNetwork>(network))
+            return network != null ? new SpitfirePTNetwork(Mapper.Map<PTNetwork, Basemap.IO.Contract.CIF.Lite.PTNetwork>(network))
             {
                 Extent = network.Extent,
                 VehicleTypes = GetVehicleTypes(network.PTNetworkId)
@@ -183,7 +183,7 @@ namespace Core.Service.Spitfire
 
         private static SpitfirePTNetwork MapToContractObjectWithoutSubsidiaryObjects(PTNetwork network)
         {
-            return new SpitfirePTNetwork(Mapper.Map<PTNetwork, Privora.IO.Contract.CIF.Lite.PTNetwork>(network));
+            return new SpitfirePTNetwork(Mapper.Map<PTNetwork, Basemap.IO.Contract.CIF.Lite.PTNetwork>(network));
         }
 
         /// <summary>

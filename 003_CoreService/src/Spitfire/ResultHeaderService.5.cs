@@ -19,7 +19,7 @@ using AutoMapper;
 using GARLELIO.Services.Data;
 using GARLELIO.Services.Data.Contract.Entities;
 using GARLELIO.Services.Data.Entities;
-using Privora.IO.Core.Extensions;
+using Basemap.IO.Core.Extensions;
 using PTALResultHeaders = GARLELIO.Services.Data.Entities.PTALResultHeaders;
 using Result = GARLELIO.Services.Data.Entities.Result;
 using Spitfire.Engine;

@@ -8,7 +8,7 @@ using Core.Contract.Data;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Spitfire;
 using GARLELIO.Services.Data.Entities;
-using Privora.IO.Contract.CIF.Lite;
+using Basemap.IO.Contract.CIF.Lite;
 
 namespace Core.Service.Spitfire
 {

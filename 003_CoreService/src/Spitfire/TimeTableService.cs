@@ -78,7 +78,7 @@ namespace Core.Service.Spitfire
 						ColumnIndex = i,
 						Code = tripHeaderEntity.Code,
 						UniqueCode = tripHeaderEntity.UniqueCode,
-						VehicleType = (Privora.IO.Contract.CIF.Lite.VehicleType)routeHeaderContract.ServiceVehicleType,
+						VehicleType = (Basemap.IO.Contract.CIF.Lite.VehicleType)routeHeaderContract.ServiceVehicleType,
 						Saturday = tripHeaderEntity.Saturday == "1",
 						Sunday = tripHeaderEntity.Sunday == "1",
 						Monday = tripHeaderEntity.Monday == "1",
@@ -281,7 +281,7 @@ namespace Core.Service.Spitfire
 			}
 			
 			sheet.CreateRow(3).CreateCell(0).SetCellValue(
-				$"Travel Model: {(Privora.IO.Contract.CIF.Lite.VehicleType)routeHeaderContract.ServiceVehicleType}");
+				$"Travel Model: {(Basemap.IO.Contract.CIF.Lite.VehicleType)routeHeaderContract.ServiceVehicleType}");
 
 			sheet.CreateRow(4).CreateCell(0).SetCellValue(
 				$"Total Vehicle Distance: {totalVehicleDistance} (Km)");

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Data.Entity;
-using Privora.IO.Contract.CIF.Lite;
-using Privora.IO.Contract.Extensions;
+using Basemap.IO.Contract.CIF.Lite;
+using Basemap.IO.Contract.Extensions;
 using Core.Common.Enum;
 using Core.Contract.Data;
 using Core.Contract.Interfaces.Spitfire;
@@ -18,8 +18,8 @@ namespace Core.Service.Spitfire
     using AutoMapper;
     using Core.Contract.Interfaces.StopFrequency;
     using TripHeader = GARLELIO.Services.Data.Entities.TripHeader;
-    using TripTime = Privora.IO.Contract.CIF.Lite.TripTime;
-    using VehicleType = Privora.IO.Contract.CIF.Lite.VehicleType;
+    using TripTime = Basemap.IO.Contract.CIF.Lite.TripTime;
+    using VehicleType = Basemap.IO.Contract.CIF.Lite.VehicleType;
 
     /// <summary>
     /// Reads and writes trip headers for one PT network at a time. Every method opens its own

@@ -9,7 +9,7 @@
 using System;
 using System.Reflection;
 using ThinkGeo.Core;
-using Privora.IO.Contract.Extensions;
+using Basemap.IO.Contract.Extensions;
 using Core.Common.Enumerations;
 using Core.Contract;
 using Core.Contract.Extensions;

@@ -1,7 +1,7 @@
 namespace Core.Service.TRACCBackupRestore
 {
     using System.IO;
-    using Privora.IO.Contract.Interfaces.Zip;
+    using Basemap.IO.Contract.Interfaces.Zip;
     using Contract;
     using Contract.Data;
     using Contract.Interfaces.Spitfire;

@@ -6,7 +6,7 @@
  * own folder, then compressed into the archive, then deleted.
  */
 using AutoMapper;
-using Privora.IO.Contract.Interfaces.Zip;
+using Basemap.IO.Contract.Interfaces.Zip;
 using Core.Contract;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Data;

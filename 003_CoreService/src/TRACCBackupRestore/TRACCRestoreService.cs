@@ -8,7 +8,7 @@
  * database location and owner from the current settings, so it is added as a new local project
  * rather than replacing the one that was backed up.
  */
-using Privora.IO.Contract.Interfaces.Zip;
+using Basemap.IO.Contract.Interfaces.Zip;
 using Core.Common.Enumerations;
 using Core.Contract;
 using Core.Contract.Controls.Notification;

@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using Privora.IO.Contract.CIF.Lite;
+using Basemap.IO.Contract.CIF.Lite;
 using Core.Common.Enumerations;
 using Core.Contract.Exceptions;
 using Core.Contract.Interfaces.AccessionReader;
@@ -38,17 +38,17 @@ namespace GARLELIO.Services.Data.AccessionReader
         /// <summary>
         /// Maps TravelModeID to the lite vehicle type. Ids not listed become VehicleType.Unknown.
         /// </summary>
-        private readonly Dictionary<int, Privora.IO.Contract.CIF.Lite.VehicleType> _travelModeToVehicleType = new Dictionary<int, Privora.IO.Contract.CIF.Lite.VehicleType>()
+        private readonly Dictionary<int, Basemap.IO.Contract.CIF.Lite.VehicleType> _travelModeToVehicleType = new Dictionary<int, Basemap.IO.Contract.CIF.Lite.VehicleType>()
         {
-            { 2, Privora.IO.Contract.CIF.Lite.VehicleType.Ferry },
-            { 7, Privora.IO.Contract.CIF.Lite.VehicleType.Ferry },
-            { 8, Privora.IO.Contract.CIF.Lite.VehicleType.Light_Rail },
-            { 9, Privora.IO.Contract.CIF.Lite.VehicleType.Suburban_Rail },
-            { 10, Privora.IO.Contract.CIF.Lite.VehicleType.Taxi },
-            { 11, Privora.IO.Contract.CIF.Lite.VehicleType.Local_Bus },
-            { 12, Privora.IO.Contract.CIF.Lite.VehicleType.Express_Bus },
-            { 13, Privora.IO.Contract.CIF.Lite.VehicleType.Rail },
-            { 14, Privora.IO.Contract.CIF.Lite.VehicleType.Long_Distance }
+            { 2, Basemap.IO.Contract.CIF.Lite.VehicleType.Ferry },
+            { 7, Basemap.IO.Contract.CIF.Lite.VehicleType.Ferry },
+            { 8, Basemap.IO.Contract.CIF.Lite.VehicleType.Light_Rail },
+            { 9, Basemap.IO.Contract.CIF.Lite.VehicleType.Suburban_Rail },
+            { 10, Basemap.IO.Contract.CIF.Lite.VehicleType.Taxi },
+            { 11, Basemap.IO.Contract.CIF.Lite.VehicleType.Local_Bus },
+            { 12, Basemap.IO.Contract.CIF.Lite.VehicleType.Express_Bus },
+            { 13, Basemap.IO.Contract.CIF.Lite.VehicleType.Rail },
+            { 14, Basemap.IO.Contract.CIF.Lite.VehicleType.Long_Distance }
         };
 
         /// <summary>

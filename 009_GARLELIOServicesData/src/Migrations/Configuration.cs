@@ -43,7 +43,7 @@ namespace GARLELIO.Services.Data.Migrations
             {
                 // Adds one vehicle row for each value the enum defines; ToString gives the member
                 // name, which becomes the Name key.
-                foreach (var value in Enum.GetValues(typeof(Privora.IO.Contract.CIF.Lite.VehicleType)))
+                foreach (var value in Enum.GetValues(typeof(Basemap.IO.Contract.CIF.Lite.VehicleType)))
                 {
                     // AddOrUpdate looks for a row whose Name matches. If one exists, its values
                     // are replaced from the new entity; otherwise the entity is added, so a second

@@ -14,7 +14,7 @@ namespace Core.Contract.Interfaces.Spitfire
         /// <summary>
         /// Light CIF route stops for the whole network.
         /// </summary>
-        IList<Privora.IO.Contract.CIF.Lite.RouteStop> GetRouteStops(int ptNetworkId);
+        IList<Basemap.IO.Contract.CIF.Lite.RouteStop> GetRouteStops(int ptNetworkId);
 
         List<RouteStopContract> GetStopsByPTNetworkIdAndRouteHeaderId(int ptNetworkId, int routeHeaderId);
 

@@ -1,4 +1,4 @@
-using Privora.IO.Contract.CIF.Lite;
+using Basemap.IO.Contract.CIF.Lite;
 using Core.Common.Enumerations;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Params;

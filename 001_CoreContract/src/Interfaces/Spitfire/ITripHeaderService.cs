@@ -23,7 +23,7 @@ namespace Core.Contract.Interfaces.Spitfire
         /// the given day for those vehicle types are returned.
         /// </summary>
         IList<TripHeaderWithService> GetTripHeadersForSpecificDay(int ptNetworkId,
-            IEnumerable<Privora.IO.Contract.CIF.Lite.VehicleType> vehicleTypes, DaysEnum day,
+            IEnumerable<Basemap.IO.Contract.CIF.Lite.VehicleType> vehicleTypes, DaysEnum day,
             int startTime, int endTime, CancellationToken cancellationToken = default);
     }
 }

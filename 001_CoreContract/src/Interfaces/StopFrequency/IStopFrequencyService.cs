@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Data.Entity.Spatial;
 using System.Threading;
 
-using VehicleType = Privora.IO.Contract.CIF.Lite.VehicleType;
+using VehicleType = Basemap.IO.Contract.CIF.Lite.VehicleType;
 
 namespace Core.Contract.Interfaces.StopFrequency
 {

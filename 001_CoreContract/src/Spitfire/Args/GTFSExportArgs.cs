@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using FluentValidation;
 
-using Privora.IO.Contract.CIF.Lite;
-using Privora.IO.Core.Extensions;
+using Basemap.IO.Contract.CIF.Lite;
+using Basemap.IO.Core.Extensions;
 
 using Core.Contract.Setting;
 

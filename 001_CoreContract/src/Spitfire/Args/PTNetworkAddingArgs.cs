@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-using Privora.IO.Contract.CIF.Lite;
+using Basemap.IO.Contract.CIF.Lite;
 
 using Core.Common.Enumerations;
 using Core.Contract.Validators.PtNetwork;

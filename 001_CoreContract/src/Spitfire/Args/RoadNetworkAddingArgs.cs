@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 using Core.Common.Enum;
 
-using Privora.IO.Contract.GMLRoad;
+using Basemap.IO.Contract.GMLRoad;
 
 namespace Core.Contract.Spitfire.Args
 {

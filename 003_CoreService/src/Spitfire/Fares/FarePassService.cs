@@ -1,6 +1,6 @@
 using AutoMapper;
-using Privora.IO.Contract.Model.Fare;
-using Privora.IO.Core.Extensions;
+using Basemap.IO.Contract.Model.Fare;
+using Basemap.IO.Core.Extensions;
 using Core.Common.Utilities.LinqExtensions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Spitfire.Fares;
@@ -130,7 +130,7 @@ namespace Core.Service.Spitfire.Fares
             }
         }
 
-        public void InsertPasses(int ptNetworkId, IList<Privora.IO.Contract.Model.Fare.FarePass> farePasses, IBusyMessage busyMessage = null,
+        public void InsertPasses(int ptNetworkId, IList<Basemap.IO.Contract.Model.Fare.FarePass> farePasses, IBusyMessage busyMessage = null,
             CancellationToken cancellationToken = default(CancellationToken))
         {
             if (farePasses == null || !farePasses.Any())

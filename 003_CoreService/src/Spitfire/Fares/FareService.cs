@@ -1,7 +1,7 @@
 using AutoMapper.QueryableExtensions;
-using Privora.IO.Contract.Model.Fare;
-using Privora.IO.Contract.Model.Route;
-using Privora.IO.Core.Extensions;
+using Basemap.IO.Contract.Model.Fare;
+using Basemap.IO.Contract.Model.Route;
+using Basemap.IO.Core.Extensions;
 using Core.Common.Utilities.LinqExtensions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Spitfire;

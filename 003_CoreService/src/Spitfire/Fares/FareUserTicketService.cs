@@ -1,6 +1,6 @@
 using AutoMapper;
-using Privora.IO.Contract.Model.Fare;
-using Privora.IO.Core.Extensions;
+using Basemap.IO.Contract.Model.Fare;
+using Basemap.IO.Core.Extensions;
 using Core.Common.Utilities.LinqExtensions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Spitfire.Fares;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Data;
-using Privora.IO.Core.Extensions;
+using Basemap.IO.Core.Extensions;
 using GARLELIO.Services.Data.Entities;
 using TracPTNetwork = GARLELIO.Services.Data.Entities.PTNetwork;
 using TracTripTime = GARLELIO.Services.Data.Entities.TripTime;

@@ -1,4 +1,4 @@
-using Privora.IO.Contract.Model.Fare;
+using Basemap.IO.Contract.Model.Fare;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Spitfire.Fares;
 
