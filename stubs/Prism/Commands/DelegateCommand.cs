@@ -1,0 +1,71 @@
+// Replacement for Prism's DelegateCommand and DelegateCommand<T>, written for this project from its callers.
+using System;
+using System.Linq.Expressions;
+
+namespace Prism.Commands
+{
+    /// <summary>
+    /// Command without parameter that runs an action, guarded by an optional canExecute.
+    /// </summary>
+    public class DelegateCommand : DelegateCommandBase
+    {
+        private readonly Action _executeMethod;
+        private readonly Func<bool> _canExecuteMethod;
+
+        public DelegateCommand(Action executeMethod)
+            : this(executeMethod, () => true)
+        {
+        }
+
+        public DelegateCommand(Action executeMethod, Func<bool> canExecuteMethod)
+        {
+            _executeMethod = executeMethod ?? throw new ArgumentNullException(nameof(executeMethod));
+            _canExecuteMethod = canExecuteMethod ?? throw new ArgumentNullException(nameof(canExecuteMethod));
+        }
+
+        public void Execute() => _executeMethod();
+
+        public bool CanExecute() => _canExecuteMethod();
+
+        protected override void Execute(object parameter) => Execute();
+
+        protected override bool CanExecute(object parameter) => CanExecute();
+
+        /// <summary>
+        /// Re-evaluates CanExecute whenever the given property changes.
+        /// </summary>
+        public DelegateCommand ObservesProperty<T>(Expression<Func<T>> propertyExpression)
+        {
+            ObservesPropertyInternal(propertyExpression);
+            return this;
+        }
+    }
+
+    /// <summary>
+    /// Command with a typed parameter that runs an action, guarded by an optional canExecute.
+    /// </summary>
+    public class DelegateCommand<T> : DelegateCommandBase
+    {
+        private readonly Action<T> _executeMethod;
+        private readonly Func<T, bool> _canExecuteMethod;
+
+        public DelegateCommand(Action<T> executeMethod)
+            : this(executeMethod, _ => true)
+        {
+        }
+
+        public DelegateCommand(Action<T> executeMethod, Func<T, bool> canExecuteMethod)
+        {
+            _executeMethod = executeMethod ?? throw new ArgumentNullException(nameof(executeMethod));
+            _canExecuteMethod = canExecuteMethod ?? throw new ArgumentNullException(nameof(canExecuteMethod));
+        }
+
+        public void Execute(T parameter) => _executeMethod(parameter);
+
+        public bool CanExecute(T parameter) => _canExecuteMethod(parameter);
+
+        protected override void Execute(object parameter) => Execute((T)parameter);
+
+        protected override bool CanExecute(object parameter) => CanExecute((T)parameter);
+    }
+}
