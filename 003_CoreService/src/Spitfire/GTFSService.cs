@@ -23,7 +23,7 @@ using System.Text;
 using System.Threading;
 using Basemap.IO.Contract.Model.Fare;
 using Core.Contract.Model;
-using Point = PointMap.Geometry.PrivoraPoint;
+using Point = PointMap.Geometry.BasemapPoint;
 
 namespace Core.Service.Spitfire
 {

@@ -144,7 +144,7 @@ namespace Core.Service.Spitfire
                 }
             }
         }
-        public int Insert(IDictionary<int, int> numberOfUsagesOfServices, ResultHeaderContract headerContract, IEnumerable<PrivoraPoint> origins, bool insertResults, IBusyMessage busyMessage = null, CancellationToken cancellationToken = default)
+        public int Insert(IDictionary<int, int> numberOfUsagesOfServices, ResultHeaderContract headerContract, IEnumerable<BasemapPoint> origins, bool insertResults, IBusyMessage busyMessage = null, CancellationToken cancellationToken = default)
         {
             using (var db = DbContextFactory.CreateContextBasedonActiveProject())
             {

@@ -40,7 +40,7 @@ namespace Core.Contract.Interfaces.Spitfire
         /// the new header id, and insertResults controls whether result rows are written too.
         /// </summary>
         int Insert(IDictionary<int, int> numberOfUsagesOfServices, ResultHeaderContract headerContract,
-            IEnumerable<PrivoraPoint> origins, bool insertResults, IBusyMessage busyMessage = null, CancellationToken cancellationToken = default);
+            IEnumerable<BasemapPoint> origins, bool insertResults, IBusyMessage busyMessage = null, CancellationToken cancellationToken = default);
 
         void Update(SpitfirerHeaderInformation spitfirerHeaderInformation);
 

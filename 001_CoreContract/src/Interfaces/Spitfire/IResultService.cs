@@ -19,7 +19,7 @@ namespace Core.Contract.Interfaces.Spitfire
         /// <summary>
         /// Results missing for any of the given origins are added so that every origin gets a row.
         /// </summary>
-        void InsertResultsAddMissing(IReadOnlyList<Result> results, IEnumerable<PrivoraPoint> origins,
+        void InsertResultsAddMissing(IReadOnlyList<Result> results, IEnumerable<BasemapPoint> origins,
             ResultHeaderContract resultHeader, IBusyMessage busyMessage = null, CancellationToken cancellationToken = default);
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace Core.Contract.Interfaces.Spitfire
         /// Keyed by feature id string. The default extent "all" loads the whole network, and the
         /// calculation and accessibility types decide which speeds and turn restrictions apply.
         /// </summary>
-        Dictionary<string, PrivoraFeature> GetFeaturesByExtent(int roadNetworkId, bool withTurnRestrictions,
+        Dictionary<string, BasemapFeature> GetFeaturesByExtent(int roadNetworkId, bool withTurnRestrictions,
             CalculationType calculationType, AccessibilityType accessibilityType, string extent = "all",
             bool displayProgressOnUI = true, IBusyMessage busyMessage = null, CancellationToken cancellationToken = default);
 
