@@ -1,0 +1,1 @@
+namespace ThinkGeo.UI.Wpf { internal class Placeholder { } }
