@@ -166,7 +166,7 @@ namespace Core.Contract.Sources
 
 		public virtual object Clone()
 		{
-			return PointMap.Extensions.Clone(this);
+			return PointMap.ObjectExtensions.Clone(this);
 		}
 	}
 }
