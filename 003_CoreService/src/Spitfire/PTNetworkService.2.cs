@@ -18,7 +18,6 @@ using Humanizer;
 using MoreLinq;
 using NetexFares.BusinessLogic.State;
 using PointMap.Geometry;
-using SpitfireCore.calculation;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -5,15 +5,9 @@ using Core.Contract.Data;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.ObservableObjects;
-using Spitfire.Assignment.Network;
-using Spitfire.Assignment.Network.Loader;
 using Spitfire.Contract;
 using Spitfire.Engine;
 using Spitfire.Engine.Algorithims;
-using Spitfire.Service.Contract;
-using Spitfire.Service.Contracts;
-using Spitfire.Service.ResultProcessing;
-using Spitfire.Service.Runtime;
 using System;
 using System.Collections.Generic;
 using Core.Contract.Spitfire.Helpers;
@@ -25,8 +19,6 @@ using GARLELIO.Services.Data.Entities;
 using AutoMapper.QueryableExtensions;
 using Autofac.Features.Indexed;
 using Prism.Logging;
-using Spitfire.Service;
-using Spitfire.Service.Managers;
 
 namespace Core.Service.Spitfire
 {
