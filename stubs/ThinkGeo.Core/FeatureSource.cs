@@ -113,9 +113,11 @@ namespace ThinkGeo.Core
         public Collection<Feature> GetAllFeatures(IEnumerable<string> returningColumnNames)
             => Output(GetAllFeaturesCore(returningColumnNames).Where(f => !FeatureIdsToExclude.Contains(f.Id)), returningColumnNames);
 
-        public Feature GetFeatureById(string id, ReturningColumnsType returningColumnType) => GetFeaturesByIds(new[] { id }, returningColumnType).FirstOrDefault();
+        /// <summary>The feature with this id, or an empty feature whose Id is null.</summary>
+        public Feature GetFeatureById(string id, ReturningColumnsType returningColumnType) => GetFeatureById(id, ColumnNames(returningColumnType));
 
-        public Feature GetFeatureById(string id, IEnumerable<string> returningColumnNames) => GetFeaturesByIds(new[] { id }, returningColumnNames).FirstOrDefault();
+        public Feature GetFeatureById(string id, IEnumerable<string> returningColumnNames)
+            => GetFeaturesByIds(new[] { id }, returningColumnNames).FirstOrDefault() ?? new Feature((byte[])null, null, null);
 
         public Collection<Feature> GetFeaturesByIds(IEnumerable<string> ids, ReturningColumnsType returningColumnType) => GetFeaturesByIds(ids, ColumnNames(returningColumnType));
 

@@ -1,1 +1,0 @@
-namespace ThinkGeo.UI.Wpf { internal class Placeholder { } }
