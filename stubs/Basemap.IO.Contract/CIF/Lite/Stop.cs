@@ -1,0 +1,50 @@
+// Replacement for the Basemap.IO library, written for this project from its callers.
+using System;
+
+namespace Basemap.IO.Contract.CIF.Lite
+{
+    [Serializable]
+    public class Stop
+    {
+        public int PTNetworkId { get; set; }
+        public int StopId { get; set; }
+        public string Code { get; set; }
+        public string Name { get; set; }
+        public string Town { get; set; }
+        public double XCoord { get; set; }
+        public double YCoord { get; set; }
+        public bool Suspend { get; set; }
+    }
+
+    [Serializable]
+    public class RouteDirection
+    {
+        public int PTNetworkId { get; set; }
+        public int RouteDirectionId { get; set; }
+        public string Name { get; set; }
+    }
+
+    [Serializable]
+    public class RouteStop
+    {
+        public int PTNetworkId { get; set; }
+        public int RouteStopId { get; set; }
+        public int RouteHeaderId { get; set; }
+        public int StopId { get; set; }
+        public int StopSequence { get; set; }
+    }
+
+    [Serializable]
+    public class TripTime
+    {
+        public int PTNetworkId { get; set; }
+        public int TripTimeId { get; set; }
+        public int TripHeaderId { get; set; }
+        public int StopId { get; set; }
+        /// <summary>Time as hhmm (may pass 2400 after midnight).</summary>
+        public int ArrivalTime { get; set; }
+        public int DepartureTime { get; set; }
+        public VehicleType VehicleType { get; set; }
+        public StopAccessibility StopAccessibility { get; set; }
+    }
+}
