@@ -161,7 +161,8 @@ namespace ThinkGeo.Core
         Number = 7,
         ShortDate = 8,
         IntegerInBinary = 9,
-        DoubleInBinary = 10
+        DoubleInBinary = 10,
+        Double = 11
     }
 
     /// <summary>A DBF column of a shapefile.</summary>

@@ -203,7 +203,7 @@ namespace ThinkGeo.Core
         {
             switch (geometry)
             {
-                case Point _: return WellKnownType.Point;
+                case NetTopologySuite.Geometries.Point _: return WellKnownType.Point;
                 case LineString _: return WellKnownType.Line;
                 case Polygon _: return WellKnownType.Polygon;
                 case MultiPoint _: return WellKnownType.Multipoint;
@@ -220,7 +220,7 @@ namespace ThinkGeo.Core
             BaseShape shape;
             switch (geometry)
             {
-                case Point _: shape = new PointShape(); break;
+                case NetTopologySuite.Geometries.Point _: shape = new PointShape(); break;
                 case LineString _: shape = new LineShape(); break;
                 case Polygon _: shape = new PolygonShape(); break;
                 case MultiPoint _: shape = new MultipointShape(); break;
@@ -373,7 +373,7 @@ namespace ThinkGeo.Core
 
         internal override void LoadGeometry(Geometry geometry)
         {
-            var point = (Point)geometry;
+            var point = (NetTopologySuite.Geometries.Point)geometry;
             X = point.X;
             Y = point.Y;
         }
@@ -398,6 +398,13 @@ namespace ThinkGeo.Core
         public MultipointShape(string wellKnownText) => LoadFromWellKnownData(wellKnownText);
 
         public Collection<PointShape> Points { get; } = new Collection<PointShape>();
+
+        /// <summary>The convex hull of the points; throws when they don't enclose an area (too few or in a line).</summary>
+        public RingShape ConvexHull()
+        {
+            var hull = ToGeometry().ConvexHull() as Polygon ?? throw new InvalidOperationException("The points have no area to enclose.");
+            return new RingShape(ToVertices(hull.ExteriorRing.Coordinates));
+        }
 
         internal override Geometry ToGeometry() => Factory.CreateMultiPoint(Points.Select(p => Factory.CreatePoint(new Coordinate(p.X, p.Y))).ToArray());
 

@@ -71,6 +71,9 @@ namespace ThinkGeo.Core
             get => (FeatureSource as SqlServerFeatureSource)?.CustomGeometryColumnName;
             set => ((SqlServerFeatureSource)FeatureSource).CustomGeometryColumnName = value;
         }
+
+        /// <summary>Stand-in: a spatial index is built by SQL Server, which this build does not have.</summary>
+        public void BuildIndex(BuildIndexMode buildIndexMode) => throw new NotSupportedException("Building a SQL Server spatial index needs a SQL Server.");
     }
 
     /// <summary>Stand-in: a MapInfo TAB file. No TAB reader is available, so opening throws.</summary>
@@ -93,6 +96,12 @@ namespace ThinkGeo.Core
         protected override Collection<FeatureSourceColumn> GetColumnsCore() => new Collection<FeatureSourceColumn>();
     }
 
+    public enum TabStylingType
+    {
+        StandardStyling = 0,
+        EmbeddedStyling = 1
+    }
+
     /// <summary>Stand-in: a feature layer over a MapInfo TAB file.</summary>
     public class TabFeatureLayer : FeatureLayer
     {
@@ -100,6 +109,8 @@ namespace ThinkGeo.Core
         {
             FeatureSource = new TabFeatureSource(tabPathFilename, readWriteMode);
         }
+
+        public TabStylingType StylingType { get; set; }
 
         public static void BuildIndexFile(string tabPathFilename, BuildIndexMode buildIndexMode)
         {
@@ -127,6 +138,10 @@ namespace ThinkGeo.Core
         public string ImagePathFilename { get; set; }
 
         public RasterSource ImageSource { get; } = new RasterSource();
+
+        public double LowerThreshold { get; set; }
+
+        public double UpperThreshold { get; set; } = double.MaxValue;
 
         public override bool HasBoundingBox => true;
 
