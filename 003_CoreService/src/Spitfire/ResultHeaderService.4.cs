@@ -11,7 +11,6 @@ using Core.MonoProvider;
 using Core.Services.Helpers;
 using Microsoft.SqlServer.Types;
 using MoreLinq;
-using Prism.Events;
 using Spitfire.Contract;
 using System;
 using System.Collections.Generic;

@@ -18,7 +18,6 @@ using GARLELIO.Services.Data.Contract;
 using GARLELIO.Services.Data.Entities;
 using AutoMapper.QueryableExtensions;
 using Autofac.Features.Indexed;
-using Prism.Logging;
 
 namespace Core.Service.Spitfire
 {

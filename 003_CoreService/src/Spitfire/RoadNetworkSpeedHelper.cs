@@ -13,7 +13,6 @@ using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.Extentions;
 using Core.Contract.Spitfire.ObservableObjects;
 using Humanizer;
-using Prism.Logging;
 using Spitfire.Contract;
 using GARLELIO.Services.Data;
 using GARLELIO.Services.Data.Entities;
