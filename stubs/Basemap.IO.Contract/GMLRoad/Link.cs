@@ -67,6 +67,8 @@ namespace Basemap.IO.Contract.GMLRoad
     public class Link
     {
         public string RoadLinkId { get; set; }
+        /// <summary>Unique street reference number.</summary>
+        public string USRN { get; set; }
         public int Code { get; set; }
         public RoadTypes Type { get; set; }
         public List<BasemapPoint> Vertices { get; set; } = new List<BasemapPoint>();

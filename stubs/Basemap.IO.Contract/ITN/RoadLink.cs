@@ -21,6 +21,7 @@ namespace Basemap.IO.Contract.ITN
     [Serializable]
     public class RoadLink : Link
     {
+        public string Name { get; set; }
         public LinkDescription LinkDescription { get; set; }
         public List<List<BasemapPoint>> SubLinks { get; set; } = new List<List<BasemapPoint>>();
         /// <summary>Pieces of the link (WKT) after virtual links were snapped on it.</summary>

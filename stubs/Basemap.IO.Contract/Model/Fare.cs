@@ -13,6 +13,7 @@ namespace Basemap.IO.Contract.Model.Fare
         public string Name { get; set; }
         public string SalesOfferPackage { get; set; }
         public string UserProfile { get; set; }
+        public string CurrencyType { get; set; }
         public RouteHeader RouteHeader { get; set; }
         public List<DestinationCombination> DestinationCombinations { get; set; } = new List<DestinationCombination>();
     }
@@ -23,8 +24,8 @@ namespace Basemap.IO.Contract.Model.Fare
     {
         public int CombinationId { get; set; }
         public FareTicket FareTicket { get; set; }
-        public Stop OriginStop { get; set; }
-        public Stop DestinationStop { get; set; }
+        public RouteStop OriginStop { get; set; }
+        public RouteStop DestinationStop { get; set; }
         public float? Price { get; set; }
     }
 
@@ -32,12 +33,13 @@ namespace Basemap.IO.Contract.Model.Fare
     [Serializable]
     public class FarePass
     {
-        public int FaresPassId { get; set; }
+        public int PassId { get; set; }
         public string Name { get; set; }
         public string SalesOfferPackage { get; set; }
         public string UserProfile { get; set; }
         public string Duration { get; set; }
         public float Price { get; set; }
+        public string CurrencyType { get; set; }
         public RouteHeader RouteHeader { get; set; }
     }
 }

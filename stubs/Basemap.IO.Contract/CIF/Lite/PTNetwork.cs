@@ -12,7 +12,7 @@ namespace Basemap.IO.Contract.CIF.Lite
         public int PTNetworkId { get; set; }
         public string Name { get; set; }
         public string Description { get; set; }
-        public List<BaseService> Services { get; set; } = new List<BaseService>();
+        public List<Service> Services { get; set; } = new List<Service>();
         public List<Stop> Stops { get; set; } = new List<Stop>();
         public List<RouteDirection> RouteDirections { get; set; } = new List<RouteDirection>();
         public List<RouteHeader> RouteHeaders { get; set; } = new List<RouteHeader>();

@@ -1,22 +1,17 @@
 // Replacement for the Basemap.IO library, written for this project from its callers.
 using System;
 using System.Collections.Generic;
+using Basemap.IO.Contract.Model.Fare;
 
 namespace Basemap.IO.Contract.CIF.Lite
 {
-    /// <summary>Common part of the services of a network.</summary>
     [Serializable]
-    public abstract class BaseService
+    public class Service
     {
         public int PTNetworkId { get; set; }
         public int ServiceId { get; set; }
         public string Description { get; set; }
         public VehicleType VehicleType { get; set; }
-    }
-
-    [Serializable]
-    public class Service : BaseService
-    {
         public string HeadSign { get; set; }
         public string NameOnVehicle { get; set; }
         public string NumberOnVehicle { get; set; }
@@ -48,6 +43,8 @@ namespace Basemap.IO.Contract.CIF.Lite
         public string Description { get; set; }
         public bool Suspend { get; set; }
         public Service Service { get; set; }
+        public List<FareTicket> UserTickets { get; set; } = new List<FareTicket>();
+        public List<FarePass> Passes { get; set; } = new List<FarePass>();
     }
 
     [Serializable]
@@ -69,6 +66,8 @@ namespace Basemap.IO.Contract.CIF.Lite
         public DateTime? EndDate { get; set; }
         public bool Suspend { get; set; }
         public string UniqueCode { get; set; }
+        public VehicleType VehicleType { get; set; }
+        public List<TripTime> TripTimes { get; set; } = new List<TripTime>();
         public AssistanceService AssistanceService { get; set; }
         public ServiceFacilitySet ServiceFacilitySet { get; set; }
     }

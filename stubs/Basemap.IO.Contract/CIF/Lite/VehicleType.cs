@@ -5,14 +5,26 @@ namespace Basemap.IO.Contract.CIF.Lite
     public enum VehicleType
     {
         Unknown = 0,
-        Local_Bus = 1,
-        Express_Bus = 2,
-        Long_Distance = 3,
+        Bus = 1,
+        Coach = 2,
+        Tram = 3,
         Rail = 4,
-        Suburban_Rail = 5,
-        Light_Rail = 6,
-        Ferry = 7,
-        Taxi = 8
+        Ferry = 5,
+        Air = 6,
+        Taxi = 7,
+        Underground = 8,
+        Metro = 9,
+        Car = 10,
+        Train = 11,
+        Walk = 12,
+        Freight = 13,
+        MetroOrTram = 14,
+        Local_Bus = 15,
+        Express_Bus = 16,
+        Long_Distance = 17,
+        Suburban_Rail = 18,
+        Light_Rail = 19,
+        Unspecified = 20
     }
 
     /// <summary>Direction of a route.</summary>
@@ -20,6 +32,7 @@ namespace Basemap.IO.Contract.CIF.Lite
     {
         Outbound,
         Inbound,
+        Circular,
         Other
     }
 }
