@@ -3,6 +3,7 @@ using Core.Common;
 using Core.Contract.Data;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Spitfire;
+using Core.Contract.Spitfire.DataTransferObjects;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -396,6 +397,30 @@ namespace Core.Service.Spitfire
                     entity.Suspend = suspended;
                 }
                 context.SaveChanges();
+            }
+        }
+
+        /// <summary>
+        /// One row per service number, operator and direction used by the result's journeys, with
+        /// the summed trip usage counts, most used first. Trips that no longer exist in the
+        /// result's network are left out.
+        /// </summary>
+        public IEnumerable<ServiceUsageReportItem> GetServiceUsageReport(ResultHeaderContract sHeader, CancellationToken cancellationToken = default)
+        {
+            using (var context = DbContextFactory.CreateContextBasedonActiveProject())
+            {
+                var usages = (from usage in context.ServiceUsages
+                              where usage.ResultHeaderId == sHeader.HeaderId
+                              join trip in context.TripHeaders.Where(t => t.PTNetworkId == sHeader.PTNetworkId) on usage.TripHeaderId equals trip.TripHeaderId
+                              join route in context.RouteHeaders.Where(r => r.PTNetworkId == sHeader.PTNetworkId) on trip.RouteHeaderId equals route.RouteHeaderId
+                              join service in context.Services.Where(s => s.PTNetworkId == sHeader.PTNetworkId) on route.ServiceId equals service.ServiceId
+                              select new { service.Number, service.OperatorId, Direction = route.RouteDirection.Name, usage.Frequency })
+                              .ToList();
+                cancellationToken.ThrowIfCancellationRequested();
+                return usages.GroupBy(u => new { u.Number, u.OperatorId, u.Direction })
+                    .Select(g => new ServiceUsageReportItem { ServiceNumber = g.Key.Number, Operator = g.Key.OperatorId, Direction = g.Key.Direction, Frequency = g.Sum(u => u.Frequency) })
+                    .OrderByDescending(i => i.Frequency).ThenBy(i => i.ServiceNumber)
+                    .ToList();
             }
         }
     }
