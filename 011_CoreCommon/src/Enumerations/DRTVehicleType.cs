@@ -1,0 +1,6 @@
+namespace Core.Common.Enumerations
+{
+    public enum DRTVehicleType
+    {
+    }
+}

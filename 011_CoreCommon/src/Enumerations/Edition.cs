@@ -1,0 +1,17 @@
+namespace Core.Common.Enumerations
+{
+    public enum Edition
+    {
+        None,
+        Core,
+        Free,
+        Standard,
+        Mapping,
+        Freeway,
+        Advance,
+        PMS,
+        Enterprise,
+        Developer,
+        Info
+    }
+}

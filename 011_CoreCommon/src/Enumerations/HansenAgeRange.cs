@@ -1,0 +1,10 @@
+namespace Core.Common.Enumerations
+{
+    public enum HansenAgeRange
+    {
+        FiveToTen,
+        TenToFifteen,
+        FiveToFifteen,
+        SixteenToNineteen
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Common.Enumerations
+{
+    public enum HansenTravelMode
+    {
+        Bus,
+        Rail,
+        LightRail,
+        Taxi
+    }
+}

@@ -1,0 +1,11 @@
+namespace Core.Common.Enumerations
+{
+    public enum HansenTravelReason
+    {
+        ToWork,
+        ToEducation,
+        ToLearning,
+        ToHealthcare,
+        ToLocalCentres
+    }
+}

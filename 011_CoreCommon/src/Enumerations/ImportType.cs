@@ -1,0 +1,12 @@
+namespace Core.Common.Enumerations
+{
+    public enum ImportType
+    {
+        None,
+        Origins,
+        Destination,
+        TrafficMaster,
+        InternationalStops,
+        PtNetworkCSV
+    }
+}

@@ -1,0 +1,11 @@
+namespace Core.Common.Enumerations
+{
+    public enum InstructionType
+    {
+        None,
+        NoTurn,
+        MandatoryTurn,
+        OneWay,
+        NoEntry
+    }
+}

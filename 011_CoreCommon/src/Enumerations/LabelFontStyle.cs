@@ -1,0 +1,11 @@
+namespace Core.Common.Enumerations
+{
+    public enum LabelFontStyle
+    {
+        Regular,
+        Bold,
+        Italic,
+        Underline,
+        Strikeout
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Common.Enumerations
+{
+    public enum MoveStopType
+    {
+        Single,
+        Up,
+        Down,
+        Bottom
+    }
+}

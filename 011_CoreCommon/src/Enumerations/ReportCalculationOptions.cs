@@ -1,0 +1,7 @@
+namespace Core.Common.Enumerations
+{
+    public enum ReportCalculationOptions
+    {
+        All
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core.Common.Enumerations
+{
+    public enum ServiceType
+    {
+        ScheduleBus,
+        DRT,
+        Website
+    }
+}

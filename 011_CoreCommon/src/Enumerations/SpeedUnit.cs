@@ -1,0 +1,8 @@
+namespace Core.Common.Enumerations
+{
+    public enum SpeedUnit
+    {
+        Kph,
+        Mph
+    }
+}

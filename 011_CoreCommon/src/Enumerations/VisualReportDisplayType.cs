@@ -1,0 +1,8 @@
+namespace Core.Common.Enumerations
+{
+    public enum VisualReportDisplayType
+    {
+        Contours,
+        Thematic
+    }
+}

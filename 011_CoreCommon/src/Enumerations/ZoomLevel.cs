@@ -1,0 +1,10 @@
+namespace Core.Common.Enumerations
+{
+    public enum ZoomLevel
+    {
+        Level2,
+        Level3,
+        Level4,
+        Level5
+    }
+}
