@@ -8,7 +8,7 @@ using Core.Contract.RequirementsChecker;
 using Core.Contract.RequirementsChecker.Operations;
 using Prism.Commands;
 
-namespace GARLELIO.RequirementsInstaller
+namespace GARLELIO.RequirementsInstaller.Installers
 {
     public class AccessConnectivityEngineInstaller : Installer
     {

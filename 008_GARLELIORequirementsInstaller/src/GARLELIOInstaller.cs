@@ -160,7 +160,7 @@ namespace GARLELIO.RequirementsInstaller
         {
             await base.SaveInstallerLogsAsync();
 
-            await SaveInstallerLogsAsync(nameof(GARLELIOInstaller), files: new List<string>(), history: History);
+            await SaveInstallerLogsAsync(nameof(GARLELIOInstaller), checkerLogs: new List<string>(), installerLogs: History);
         }
     }
 }

@@ -1,10 +1,8 @@
 using Core.Contract.Data.Engines;
 using Core.Contract.DependencyInjection;
-using Core.Contract.ViewModels;
 using Prism.Commands;
 using System.Windows.Input;
 using GARLELIO.RequirementsInstaller.Views;
-using Core.Contract.Common;
 
 namespace GARLELIO.RequirementsInstaller
 {

@@ -6,10 +6,10 @@ using System.Security.Principal;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using GARLELIO.Core.Common;
-using GARLELIO.Core.Contract.Data;
-using GARLELIO.Core.Contract.RequirementsChecker.Operations;
-using GARLELIO.Core.Service.RequirementsChecker;
+using Core.Common;
+using Core.Contract.Data;
+using Core.Contract.RequirementsChecker.Operations;
+using Core.Service.RequirementsChecker;
 
 namespace GARLELIO.RequirementsInstaller
 {
@@ -83,7 +83,7 @@ namespace GARLELIO.RequirementsInstaller
             {
                 var message = "'GARLELIO Requirements Checker' needs to run as administrator, please Run GARLELIO as Administrator and try again.";
                 CheckerProgress = ReportInternalFailureOccurred(message);
-                _ = DisplayMessageService.ShowMessage(message, "Administrator privileges required", MessageBoxButton.OK, MessageBoxImage.Error);
+                DisplayMessageService.ShowMessage(message, "Administrator privileges required", MessageBoxButton.OK, MessageBoxImage.Error);
             }
 
             return check;

@@ -3,7 +3,6 @@ namespace GARLELIO.RequirementsInstaller
     using Core.Common;
     using Core.Common.Enumerations;
     using Core.Common.Extensions;
-    using Core.Common.RequirementsChecker.Operations;
     using Core.Contract;
     using Core.Contract.Exceptions;
     using Core.Contract.Interfaces.Mvvm;
@@ -11,7 +10,6 @@ namespace GARLELIO.RequirementsInstaller
     using Core.Service.RequirementsChecker.Operations;
     using Microsoft.Win32;
     using Prism.Commands;
-    using RequirementsChecker.Operations;
     using System;
     using System.Diagnostics;
     using System.Globalization;
@@ -46,7 +44,7 @@ namespace GARLELIO.RequirementsInstaller
 
         private Installers.SharedProjectsAvailabilityInstaller _sharedProjectsAvailabilityInstaller;
 
-        private TRACCInstaller _traccInstaller;
+        private GARLELIOInstaller _traccInstaller;
 
         private string _traccInstallerTitle;
 
@@ -94,7 +92,7 @@ namespace GARLELIO.RequirementsInstaller
             SqlServerLocalDbInstaller = new SqlServerLocalDbInstaller();
             SqlServerExpressInstaller = new SqlServerExpressInstaller();
             SharedProjectsAvailabilityInstaller = new Installers.SharedProjectsAvailabilityInstaller();
-            TRACCInstaller = new Installers.TRACCInstaller();
+            TRACCInstaller = new GARLELIOInstaller();
 
             // Initialize commands
             CheckAccessConnectivityCommand = new DelegateCommand(async () => await OnCheckAccessConnectivityCommandExecuted(), () => !IsBusy).ObservesProperty(() => IsBusy);
@@ -196,7 +194,7 @@ namespace GARLELIO.RequirementsInstaller
             set => SetProperty(ref _sharedProjectsAvailabilityInstaller, value);
         }
 
-        public TRACCInstaller TRACCInstaller
+        public GARLELIOInstaller TRACCInstaller
         {
             get => _traccInstaller;
             set => SetProperty(ref _traccInstaller, value);
@@ -738,7 +736,7 @@ namespace GARLELIO.RequirementsInstaller
                         throw new CoreGenericException("TRACC not supported by x86 platform.");
                     }
 
-                    var downloadLink = RequirementsInstallersConfiguration.TRACCInstallerX64;
+                    var downloadLink = RequirementsInstallersConfiguration.GARLELIOInstallerX64;
 
                     // Download
                     if (await TRACCInstaller.DownloadAsync(downloadLink, CancellationToken.None))

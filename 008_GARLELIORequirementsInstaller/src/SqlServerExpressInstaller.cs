@@ -1,7 +1,7 @@
 using System.Linq;
-using GARLELIO.Core.Contract.Data.Engines;
-using GARLELIO.Core.Contract.RequirementsChecker;
-using GARLELIO.Core.Contract.RequirementsChecker.Operations;
+using Core.Contract.Data.Engines;
+using Core.Contract.RequirementsChecker;
+using Core.Contract.RequirementsChecker.Operations;
 using System;
 using System.IO;
 using System.Threading;

@@ -1,14 +1,14 @@
 using System.Linq;
 using System.Threading;
-using GARLELIO.Core.Contract.RequirementsChecker;
-using GARLELIO.Core.Contract.RequirementsChecker.Operations;
+using Core.Contract.RequirementsChecker;
+using Core.Contract.RequirementsChecker.Operations;
 using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
 using Microsoft.Win32;
 using Prism.Commands;
-using GARLELIO.Core.Common;
+using Core.Common;
 
 namespace GARLELIO.RequirementsInstaller
 {

@@ -6,7 +6,6 @@ using Core.Common;
 using Core.Contract.Data.IO;
 using Core.Contract.DependencyInjection;
 using Core.Contract.Interfaces.Mvvm;
-using Core.Contract.Interfaces.Operation;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Reflection;

@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace GARLELIO.RequirementsInstaller
+{
+    public partial class FeedbackView : Window
+    {
+        public FeedbackView()
+        {
+            InitializeComponent();
+        }
+    }
+}
