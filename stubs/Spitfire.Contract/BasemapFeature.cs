@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Basemap.IO.Contract.GMLRoad;
 using PointMap.Geometry;
 
 namespace Spitfire.Contract
@@ -18,6 +19,9 @@ namespace Spitfire.Contract
         public string Name { get; set; }
         public string Number { get; set; }
         public int Code { get; set; }
+        public RoadTypes Type { get; set; }
+        public RoadDirection Direction { get; set; }
+        public List<LinkRestriction> Restrictions { get; set; }
         public double Length { get; set; }
         public double CarSpeed { get; set; }
         public double ReverseCarSpeed { get; set; }
