@@ -12,7 +12,6 @@ namespace Core.Service.GeoCoder
     using ThinkGeo.Core;
     using Core.Contract.Interfaces;
     using Core.Contract.IGeoCoder;
-    using Core.Service.Data;
     using Core.Common.Extensions;
     using Core.Common;
     using Core.Contract.Data;

@@ -12,7 +12,6 @@ namespace Core.Service.ImportingSource
     using Core.Contract.Spitfire.Args;
     using Core.Contract.Styles;
     using Core.Contract.Tagging;
-    using Core.Service.Data;
     using global::Spitfire.Contract;
     using ImportingSource;
     using Microsoft.Win32;

@@ -6,7 +6,6 @@ using Core.Contract.Extensions;
 using Core.Contract.Params;
 using Core.Contract.Services;
 using Core.Contract.Spitfire.DataTransferObjects;
-using Core.Service.Entities;
 using Core.Service.Extensions;
 using PointMap.Geometry;
 using System;

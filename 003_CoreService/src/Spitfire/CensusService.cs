@@ -14,7 +14,6 @@ using Core.Contract.Spitfire.Args;
 using Core.Contract.Spitfire.Demographic;
 using Core.Contract.Spitfire.ObservableObjects;
 using Core.Contract.Styles;
-using Core.Service.Helper;
 using PointMap.Helpers;
 using System;
 using System.Collections.Generic;

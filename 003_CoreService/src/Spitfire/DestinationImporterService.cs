@@ -12,8 +12,6 @@ using Core.Contract.Spitfire;
 using Core.Contract.Base;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Spitfire.DataTransferObjects;
-using Core.DAO;
-using Core.DAO.Spitfire;
 using Core.Contract.Spitfire.Args;
 using GalaSoft.MvvmLight.Messaging;
 using Core.Contract.Extensions;

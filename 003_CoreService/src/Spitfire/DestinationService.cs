@@ -13,7 +13,6 @@ using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Params;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.Args;
-using Core.Service.Structures;
 using ICSharpCode.SharpZipLib.Core;
 using System;
 using System.Collections.Generic;

@@ -9,10 +9,6 @@ using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Params;
 using Core.Contract.QueryModel;
 using Core.Contract.Spitfire;
-using Core.Service.ModelQuery;
-using Core.Service.Queries.Hafas;
-using Core.Service.Queries.Projects;
-using Core.Service.SpitfireCore.Extensions;
 using Hardware.Info;
 using Humanizer;
 using MoreLinq;
@@ -31,9 +27,7 @@ using GARLELIO.Services.Data.Contract.Entities;
 using ThinkGeo.Core;
 using GARLELIO.Services.Data.Contract;
 using GARLELIO.Services.Data.Entities;
-using Core.Service.Misc.Extensions;
 using Core.Contract.Misc;
-using Core.Service.Misc;
 using Core.Contract.Commands;
 
 namespace Core.Service.Spitfire

@@ -13,11 +13,9 @@ using Spitfire.Contract;
 using TRACCEntities = GARLELIO.Services.Data.Entities;
 using Stop = Basemap.IO.Contract.CIF.Lite.Stop;
 using ThinkGeo.Core;
-using SanitizeHelpers;
 using Service = Basemap.IO.Contract.CIF.Lite.Service;
 using SpitfireContract = Basemap.IO.Contract;
 using System.Collections.Concurrent;
-using TRACCWebUICommon.Helpers;
 
 namespace Core.Service.Spitfire
 {

@@ -7,8 +7,6 @@ using Core.Contract.Data.IO;
 using Core.Contract.Extensions;
 using Core.Contract.Params;
 using Core.Contract.Spitfire;
-using Core.Service.Common;
-using Core.Service.Data;
 using GARLELIO.Services.Data.Entities;
 using GARLELIO.Services.Data.Entities.Views;
 using Core.Contract.Interfaces;

@@ -2,7 +2,6 @@ using System.Data;
 using System.Linq;
 using Core.Common;
 using Core.Contract.Interfaces.Spitfire;
-using Core.DAO.Spitfire;
 
 namespace Core.Service.Spitfire
 {

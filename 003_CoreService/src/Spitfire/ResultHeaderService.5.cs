@@ -6,7 +6,6 @@ using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Service;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.ObservableObjects;
-using Core.Network.GTFS;
 using Core.Themes.Controls.Notification;
 using PointMap.Geometry;
 using Spitfire.Contract;

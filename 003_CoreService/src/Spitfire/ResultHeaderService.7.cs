@@ -6,7 +6,6 @@ using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Spitfire;
 using System.Collections.Generic;
 using System.Linq;
-using TRIMMER.Core.Service.Base;
 
 namespace Core.Service.Spitfire
 {

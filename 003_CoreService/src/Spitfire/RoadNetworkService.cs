@@ -15,7 +15,6 @@ using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.Args;
 using Core.Contract.Spitfire.Enums;
 using Core.Contract.Spitfire.ObservableObjects;
-using Core.Service.Data;
 using Dapper;
 using Microsoft.SqlServer.Types;
 using PointMap;

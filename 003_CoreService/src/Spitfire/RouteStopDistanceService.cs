@@ -3,7 +3,6 @@ using System.Data.Entity.Spatial;
 using System.Linq;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Spitfire;
-using Core.Data.Spitfire;
 using ThinkGeo.Core;
 using GARLELIO.Services.Data.Entities;
 

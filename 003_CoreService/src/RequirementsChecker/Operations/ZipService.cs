@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Core.Contract.RequirementsChecker.Operations;
-using Core.Service.Files;
 using FluentValidation.Results;
 using ICSharpCode.SharpZipLib.Zip;
 

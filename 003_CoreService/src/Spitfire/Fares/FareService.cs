@@ -6,7 +6,6 @@ using Core.Common.Utilities.LinqExtensions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.Fares;
-using Core.Service.Common.Services;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;

@@ -4,7 +4,6 @@ using Basemap.IO.Core.Extensions;
 using Core.Common.Utilities.LinqExtensions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Spitfire.Fares;
-using Core.Service.Common.Services;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Entity.Migrations;
