@@ -22,6 +22,7 @@ using Core.Contract.Sources;
 using Core.Contract.Spitfire;
 using Core.Contract.Styles;
 using ThinkGeo.Core;
+using PointShape = ThinkGeo.Core.PointShape;
 
 namespace Core.Service.Contours
 {

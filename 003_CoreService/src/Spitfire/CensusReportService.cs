@@ -18,6 +18,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using ThinkGeo.Core;
+using PointShape = ThinkGeo.Core.PointShape;
 
 namespace Core.Service.Spitfire
 {

@@ -13,6 +13,7 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using GARLELIO.Services.Data.Entities;
+using DRTRoute = GARLELIO.Services.Data.Entities.DRTRoute;
 using GARLELIO.Services.Data.Entities.Metadata;
 
 namespace Core.Service.Spitfire

@@ -63,6 +63,30 @@ namespace Core.Service.Spitfire
         }
 
         /// <summary>
+        /// Every stop time of the network's trips that run on at least one of the selected
+        /// weekdays (a day flag counts only when it equals "1"), ordered by trip and stop
+        /// sequence.
+        /// </summary>
+        public IList<MassEditingTimetableStopInformation> GetAllServices(MassEditingTimeTableOptionSource source)
+        {
+            using (var context = _dbContextFactory.CreateContextBasedonActiveProject())
+            {
+                var rows = context.MassEditingTimeTableView
+                    .Where(stopInfo => stopInfo.PTNetworkId == source.PTNetworkId
+                        && ((stopInfo.Saturday == "1" && source.Saturday)
+                            || (stopInfo.Sunday == "1" && source.Sunday)
+                            || (stopInfo.Monday == "1" && source.Monday)
+                            || (stopInfo.Tuesday == "1" && source.Tuesday)
+                            || (stopInfo.Wednesday == "1" && source.Wednesday)
+                            || (stopInfo.Thursday == "1" && source.Thursday)
+                            || (stopInfo.Friday == "1" && source.Friday)))
+                    .OrderBy(x => x.TripHeaderId).ThenBy(x => x.StopSequence)
+                    .ToList();
+                return AutoMapper.Mapper.Map<List<MassEditingTimetableStopInformation>>(rows);
+            }
+        }
+
+        /// <summary>
         /// Clean the circular routes
         /// </summary>
         /// <param name="result"></param>

@@ -29,6 +29,7 @@ using GARLELIO.Services.Data.Entities;
 using GARLELIO.Services.Data.Entities.Metadata;
 using ts = GARLELIO.Services.Data.Entities;
 using ThinkGeo.Core;
+using PointShape = ThinkGeo.Core.PointShape;
 using Core.Contract.ImportingSources;
 
 namespace Core.Service.Spitfire

@@ -16,6 +16,8 @@ using System.Linq;
 using GARLELIO.Services.Data;
 using GARLELIO.Services.Data.Contract;
 using GARLELIO.Services.Data.Entities;
+using GARLELIO.Services.Data.Contract.Entities;
+using Result = GARLELIO.Services.Data.Entities.Result;
 using AutoMapper.QueryableExtensions;
 using Autofac.Features.Indexed;
 

@@ -37,6 +37,7 @@ using GARLELIO.Services.Data.Contract.Entities;
 using GARLELIO.Services.Data.Entities;
 using GARLELIO.Services.Data.Entities.Metadata;
 using ThinkGeo.Core;
+using PointShape = ThinkGeo.Core.PointShape;
 using Basemap.IO.Core.Extensions;
 
 namespace Core.Service.Spitfire

@@ -8,6 +8,7 @@ using Core.Contract.Data;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Spitfire;
 using GARLELIO.Services.Data.Entities;
+using RouteHeader = GARLELIO.Services.Data.Entities.RouteHeader;
 using Basemap.IO.Contract.CIF.Lite;
 
 namespace Core.Service.Spitfire
