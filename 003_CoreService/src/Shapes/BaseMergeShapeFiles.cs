@@ -13,6 +13,7 @@ namespace Core.Service.Shapes
     using Core.Contract.Interfaces.Mvvm;
     using Core.Contract.Properties;
     using ThinkGeo.Core;
+    using IExporter = Core.Contract.IExporter;
 
     /// <summary>
     /// Base for background shape file merges. Subclasses override Initiate to create the
