@@ -11,6 +11,7 @@ using Core.Contract.Interfaces.Mvvm;
 using Core.Contract.Params;
 using Core.Contract.Properties;
 using IExporter = Core.Contract.IExporter;
+using ThinkGeo.Core;
 
 namespace Core.Service.Exporters
 {

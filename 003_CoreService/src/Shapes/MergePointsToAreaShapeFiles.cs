@@ -12,6 +12,7 @@ namespace Core.Service.Shapes
     using Core.Contract.Helpers;
     using Core.Contract.Properties;
     using ThinkGeo.Core;
+    using IExporter = Core.Contract.IExporter;
 
     /// <summary>
     /// Writes each area with its own attributes plus, for every numeric point column, the sum of

@@ -9,6 +9,7 @@ namespace Core.Service.Shapes
     using Core.Contract;
     using Core.Contract.Helpers;
     using ThinkGeo.Core;
+    using IExporter = Core.Contract.IExporter;
 
     public class MergeSimilarShapeFiles : BaseMergeShapeFiles
     {

@@ -10,6 +10,7 @@ using Core.Common.Events;
 using Core.Common.Extensions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Helpers;
+using Core.Contract.Interfaces;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.Sources;
