@@ -1,0 +1,9 @@
+using System.ComponentModel;
+
+namespace Core.Common.Mvvm
+{
+    public interface IDataErrorInfoBase : IDataErrorInfo, INotifyPropertyChanged
+    {
+        bool HasError { get; }
+    }
+}
