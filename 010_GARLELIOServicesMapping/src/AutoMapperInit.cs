@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using AutoMapper;
 using Basemap.IO.Contract.GMLRoad;
 using Core.Contract;
-using Core.Contract.Converters.AutoMapperConverters;
+using static Core.Contract.Converters.AutoMapperConverters;
 using Core.Contract.Exceptions;
 using Core.Contract.Extensions;
 using Core.Contract.MassEditingTimetable;

@@ -85,7 +85,7 @@ namespace GARLELIO.Services.Data.ContextBase
         /// <exception cref="System.ArgumentNullException">backupFilePath</exception>
         /// <exception cref="System.IO.FileNotFoundException">backupFilePath does not exist.</exception>
         /// <exception cref="System.InvalidOperationException"></exception>
-        public (string fileLogicalName, string logLogicalName) GetDatabaseNameFromBackupFile(string backupFilePath, string connectionString)
+        public (string tempDatabaseName, string archiveFileName) GetDatabaseNameFromBackupFile(string backupFilePath, string connectionString)
         {
             if (string.IsNullOrEmpty(backupFilePath))
             {

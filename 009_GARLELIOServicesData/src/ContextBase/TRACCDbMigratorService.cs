@@ -103,7 +103,7 @@ namespace GARLELIO.Services.Data.ContextBase
             // Remove AttachDBFilename when Migrate Database to latest version.
             var connectionString =
               DbConnectionService.CreateConnectionStringBuilderWithExcludedProperties(ConnectionString,
-                  exceptConnectionStringProperties: "AttachDBFilename").ConnectionString;
+                  excludedProperties: "AttachDBFilename").ConnectionString;
             using (var context = DbContextFactory.CreateContext(connectionString))
             {
                 AppLogger.LogDbInfo($"Executing 'MigrateDatabaseToLatestVersion' '{HidePassword(connectionString)}'");

@@ -15,7 +15,7 @@ using GARLELIO.Services.Data.ContextBase;
 
 namespace GARLELIO.Services.Data.Migrations.Initializers
 {
-    internal partial class DatabaseInitializerBase : IDatabaseInitializer<GARLELIODbContext>
+    internal partial class DatabaseInitializerBase : IDatabaseInitializer<TRACCDbContext>
     {
         /// <summary>
         /// Each call re-issues every function body, and the existence check chooses ALTER or

@@ -4,8 +4,6 @@ namespace GARLELIO.Services.Data.Migrations.Initializers
     using System.Data.Entity;
     using Data;
     using System.IO;
-    using GARLELIO.Services.Data.Contract.Services;
-    using GARLELIO.Services.Data.Extensions;
     using GARLELIO.Services.Data.ContextBase;
 
     internal partial class DatabaseInitializerBase  : IDatabaseInitializer<TRACCDbContext>
