@@ -1,4 +1,4 @@
-using Core.Icons;
+using Core.Themes.Icons;
 using System;
 using System.Windows.Markup;
 
