@@ -48,7 +48,7 @@ namespace Core.Themes.Helper
             "IsOpened",
             typeof(bool),
             typeof(GalleryItemAssist),
-            new PropertyMetadata(null));
+            new PropertyMetadata(false));
 
         public static bool GetIsOpened(DependencyObject element)
         {

@@ -175,9 +175,16 @@ namespace Core.Themes.Helper
 
         private static void OnPositionChanged(object sender, EventArgs e)
         {
-            var currentWindows = (Window)sender;
-            var mainWindow = currentWindows.Owner ?? Application.Current.MainWindow;
-            PositionChange(mainWindow, currentWindows);
+            // The sender is the followed window; every window that follows it is moved onto it.
+            var mainWindow = (Window)sender;
+            foreach (Window currentWindows in Application.Current.Windows)
+            {
+                if (!ReferenceEquals(currentWindows, mainWindow) && (bool)currentWindows.GetValue(FullScreenToOwnerProperty)
+                    && ReferenceEquals(currentWindows.Owner ?? Application.Current.MainWindow, mainWindow))
+                {
+                    PositionChange(mainWindow, currentWindows);
+                }
+            }
         }
 
         private static void PositionChange(Window mainWindow, Window currentWindow)
