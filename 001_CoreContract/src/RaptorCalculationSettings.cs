@@ -11,7 +11,6 @@ using System.Xml.Serialization;
 using Basemap.IO.Core;
 using Core.Common;
 using PointMap;
-using Basemap.IO.Contract.GTFS;
 using Basemap.IO.Contract.CIF.Lite;
 
 namespace Core.Contract

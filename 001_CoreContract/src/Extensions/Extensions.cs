@@ -1,5 +1,3 @@
-using Basemap.IO.Core.Exceptions;
-using Basemap.IO.Core.Models;
 using Core.Common;
 using Core.Common.Enumerations;
 using Core.Contract.Annotations;

@@ -1,5 +1,4 @@
 using Core.Common.Enumerations;
-using Core.Contract.Migration;
 using Core.Contract.Spitfire;
 using System;
 

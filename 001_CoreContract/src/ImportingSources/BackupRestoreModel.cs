@@ -10,7 +10,7 @@ using System.Collections.ObjectModel;
 using Core.Common.Asbtract;
 using Core.Common.Enumerations;
 using GalaSoft.MvvmLight;
-using Project = Core.Contract.Data.DataModels.Projects.Project;
+using Project = Core.Contract.Project;
 
 namespace Core.Contract.ImportingSources
 {

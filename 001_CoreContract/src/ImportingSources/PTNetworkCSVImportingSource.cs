@@ -10,7 +10,6 @@ using System.ComponentModel;
 using System.Linq;
 using Core.Common.Enumerations;
 using Core.Common.Extensions;
-using Core.Contract.Data.DataModels.Notify;
 using Core.Contract.Spitfire;
 
 namespace Core.Contract.ImportingSources

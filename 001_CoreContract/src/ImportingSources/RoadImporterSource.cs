@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows;
 using Basemap.IO.Contract;
 using Basemap.IO.Contract.GMLRoad;
-using Basemap.IO.Contract.Shapefile;
 using Core.Common;
 using Core.Common.Enumerations;
 using Core.Contract.Exceptions;

@@ -1,6 +1,4 @@
 using Core.Contract.Helpers;
-using Core.Contract.ViewModels;
-using Core.Contract.ViewModels.PropertyArgs;
 using Core.Common.Enumerations;
 using System;
 using System.Linq;

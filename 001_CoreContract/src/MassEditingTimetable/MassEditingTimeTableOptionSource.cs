@@ -1,4 +1,3 @@
-using Core.Contract.Configuration;
 using PointMap.Helpers;
 using Prism.Mvvm;
 using System;

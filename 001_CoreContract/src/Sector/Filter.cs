@@ -55,6 +55,10 @@ namespace Core.Contract.Sector
             }
         }
         /// <summary>
+        /// No whole-object error; the errors are given per property.
+        /// </summary>
+        public string Error => string.Empty;
+        /// <summary>
         /// Provides support of IDataErrorInfo for columnName validation
         /// </summary>
         public string this[string columnName]

@@ -8,6 +8,7 @@ using ThinkGeo.Core;
 using Core.Contract.Params;
 using Core.Contract.Sector;
 using Core.Contract.Styles;
+using LineStyle = Core.Contract.Styles.LineStyle;
 
 namespace Core.Contract.Sources
 {

@@ -11,6 +11,7 @@ using Core.Contract.Params;
 using Core.Contract.Sector;
 using Core.Contract.Styles;
 using ThinkGeo.Core;
+using Style = Core.Contract.Styles.Style;
 
 namespace Core.Contract.Sources
 {
@@ -214,6 +215,11 @@ namespace Core.Contract.Sources
                 OnPropertyChanged(nameof(Type));
             }
         }
+        /// <summary>
+        /// The geometry type of the layer; a source that cannot tell gives None.
+        /// </summary>
+        public virtual VectorType GetVectorType() => VectorType.None;
+
         /// <summary>
         /// Opens the layer only for the length of setup, and the finally block closes it again even
         /// if a step throws.

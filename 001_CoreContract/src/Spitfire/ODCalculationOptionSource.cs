@@ -8,7 +8,6 @@ using System.Linq;
 using GARLELIO.Services.Data.Entities;
 using Core.Common.Enumerations;
 using Spitfire.Contract;
-using Core.Contract.Basic;
 using DataAnnotationsExtensions;
 
 namespace Core.Contract.Spitfire

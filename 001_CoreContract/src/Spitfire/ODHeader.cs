@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core.Common.Enumerations;
-using Core.Contract.Basic;
 
 namespace Core.Contract.Spitfire
 {

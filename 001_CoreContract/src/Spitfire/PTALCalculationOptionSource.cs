@@ -8,7 +8,6 @@ using Core.Contract.Interfaces.Mvvm;
 using Core.Common.Utilities;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
-using Core.Contract.Interfaces.Mvvm.Reports;
 using GalaSoft.MvvmLight.CommandWpf;
 using System.Xml.Serialization;
 

@@ -4,6 +4,7 @@ using Basemap.IO.Contract.CIF.Lite;
 using Core.Common.Enumerations;
 using Core.Contract.Interfaces.Spitfire;
 using GARLELIO.Services.Data.Entities;
+using VehicleType = Basemap.IO.Contract.CIF.Lite.VehicleType;
 
 namespace Core.Contract.Spitfire
 {

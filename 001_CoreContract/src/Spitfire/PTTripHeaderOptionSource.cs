@@ -4,7 +4,6 @@ using Core.Common;
 using Core.Common.Data;
 using Core.Common.Enumerations;
 
-using Core.Contract.Interfaces.Mvvm.Reports;
 using GalaSoft.MvvmLight.CommandWpf;
 using System.ComponentModel.DataAnnotations;
 using System.Windows;

@@ -417,6 +417,11 @@ namespace Core.Contract.Styles
 
         #region Implementing IDataErrorInfo
 
+        /// <summary>
+        /// No whole-object error; the errors are given per property.
+        /// </summary>
+        public string Error => string.Empty;
+
         public string this[string columnName]
         {
             get

@@ -3,7 +3,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Core.Contract.Controls.Notification;
-using Core.Contract.ODData;
 using Core.Contract.Params;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.Args;

@@ -8,6 +8,7 @@ using Core.Contract.Params;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.ObservableObjects;
 using ThinkGeo.Core;
+using PointShape = ThinkGeo.Core.PointShape;
 
 namespace Core.Contract.Interfaces.Spitfire
 {

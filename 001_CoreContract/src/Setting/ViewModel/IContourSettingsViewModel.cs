@@ -1,6 +1,5 @@
 using Core.Common.Mvvm;
 using Core.Contract.Interfaces.Contour;
-using Core.Contract.Interfaces.Gis;
 using System.Windows.Input;
 
 namespace Core.Contract.Setting.ViewModel
