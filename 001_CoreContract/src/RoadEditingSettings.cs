@@ -7,7 +7,6 @@
 using System;
 using DataAnnotationsExtensions;
 using Core.Contract;
-using Core.Common.UserInterface;
 
 namespace Core.Contract
 {

@@ -7,7 +7,6 @@
  * CanSettingBeSelected does not reset SettingsSelected.
  */
 using System.Collections.ObjectModel;
-using Core.Common.Asbtract;
 using Core.Common.Enumerations;
 using GalaSoft.MvvmLight;
 using Project = Core.Contract.Project;

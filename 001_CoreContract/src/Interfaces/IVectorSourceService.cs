@@ -1,5 +1,4 @@
 using System;
-using Core.Common.Interface;
 
 namespace Core.Contract.Interfaces
 {

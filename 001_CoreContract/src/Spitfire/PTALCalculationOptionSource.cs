@@ -5,7 +5,6 @@ using System.Linq;
 using Basemap.IO.Contract.CIF.Lite;
 using PointMap.Helpers;
 using Core.Contract.Interfaces.Mvvm;
-using Core.Common.Utilities;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using GalaSoft.MvvmLight.CommandWpf;

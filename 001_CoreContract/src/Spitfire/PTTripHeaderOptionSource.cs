@@ -1,7 +1,6 @@
 using System;
 
 using Core.Common;
-using Core.Common.Data;
 using Core.Common.Enumerations;
 
 using GalaSoft.MvvmLight.CommandWpf;

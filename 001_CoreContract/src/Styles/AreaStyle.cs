@@ -5,8 +5,6 @@
  * the value and notifies twice, once through OnPropertyChanged with the ci member of the same name
  * and once through RaisePropertyChanged.
  */
-using Core.Common.DataStructures;
-using Core.Common.NotifyChangedBase;
 using Core.Contract.Properties;
 using Core.Themes;
 using System;

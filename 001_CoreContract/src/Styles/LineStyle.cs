@@ -4,9 +4,7 @@
  * constructor sets defaults that depend on the theme. Every setter skips an unchanged value, then
  * notifies through OnPropertyChanged with the matching ci member and through RaisePropertyChanged.
  */
-using Core.Common.DataStructures;
 using Core.Common.Enumerations;
-using Core.Common.NotifyChangedBase;
 using Core.Contract.Properties;
 using Core.Themes;
 using System;

@@ -4,9 +4,7 @@
  * settings and the theme. Setters skip unchanged values, then notify. PointRenderMode also
  * notifies for IsUsingImage, which is computed from it and not stored.
  */
-using Core.Common.DataStructures;
 using Core.Common.Enumerations;
-using Core.Common.NotifyChangedBase;
 using Core.Contract.Properties;
 using Core.Themes;
 using System;

@@ -2,9 +2,6 @@
  * Holds a column name and a list of ValueItem pairs that map a value to a Style. Unlike the other
  * styles, its setters notify only through OnPropertyChanged.
  */
-using Core.Common.ComponentModel;
-using Core.Common.DataStructures;
-using Core.Common.NotifyChangedBase;
 using Core.Contract.Properties;
 using Core.Themes;
 using System;
