@@ -16,10 +16,9 @@ namespace TestOLEDB
         private static string _logFile;
         private static bool _isDebugging = false;
         /// <summary>
-        /// This constructor takes ticks, so 2000 ticks is 0.2 ms. The same value is used for every
-        /// send and receive.
+        /// 2000 ms, used for every send and receive.
         /// </summary>
-        private static TimeSpan _socket_timeout = new TimeSpan(2000);
+        private static TimeSpan _socket_timeout = TimeSpan.FromMilliseconds(2000);
 
         public class Options
         {
@@ -82,6 +81,8 @@ namespace TestOLEDB
             // requesting application must already be listening there.
             using (var socket = new ResponseSocket(">" + opts.Endpoint))
             {
+                // The last reply is still queued when the socket closes, so it lingers to be sent.
+                socket.Options.Linger = _socket_timeout;
                 while (true)
                 {
                     Log("Waiting for request");
@@ -141,6 +142,9 @@ namespace TestOLEDB
 
                 Log("Nothing to do.");
             }
+
+            // Waits for the lingering replies before the process ends.
+            NetMQConfig.Cleanup();
         }
 
         private static void SendException(NetMQSocket socket, Exception ex)
