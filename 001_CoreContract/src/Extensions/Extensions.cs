@@ -28,6 +28,7 @@ using Spitfire.Contract;
 using AutoMapper;
 using Core.Contract.Spitfire;
 using PointMap;
+using PointShape = ThinkGeo.Core.PointShape;
 
 namespace Core.Contract.Extensions
 {
@@ -563,7 +564,7 @@ namespace Core.Contract.Extensions
         {
             // The DBF file is refreshed before every select, while ExecuteScalar uses the file as
             // it currently is.
-            return new DBFImporter(TempDbfService.GetDbfFile(shapeFileFeatureLayer.ShapePathFilename, refreshFile: true), RuntimeSettings.AccessReaderEngine)
+            return new DBFImporter(TempDbfService.GetDbfFile(shapeFileFeatureLayer.ShapePathFilename, refresh: true), RuntimeSettings.AccessReaderEngine)
                   .ExcuteSelectQuery(query);
         }
 

@@ -7,14 +7,14 @@ namespace Core.Contract.Helpers
     /// <summary>
     /// Provides simple helpers for data types.
     /// </summary>
-    public class DataTypeHelper
+    public static class DataTypeHelper
     {
         /// <summary>
         /// Convert the specified string with system type name to DbfColumnType.
         /// </summary>
         /// <param name="typeName">The dot net specified string with system type name.</param>
         /// <returns>Returns equivalent value of DbfColumnType.</returns>
-        public static DbfColumnType ToDbfColumnType(string typeName)
+        public static DbfColumnType ToDbfColumnType(this string typeName)
         {
             // Removing the namespace prefix lets both "System.Int32" and "Int32" match the same
             // case below. A null type name throws here.
@@ -55,7 +55,7 @@ namespace Core.Contract.Helpers
         /// </summary>
         /// <param name="dbfColumnType">The dot net specified string with system type name.</param>
         /// <returns>Returns equivalent value of system type.</returns>
-        public static Type ToSystemType(DbfColumnType dbfColumnType)
+        public static Type ToSystemType(this DbfColumnType dbfColumnType)
         {
             // Date has no case here, so it reaches the default and maps to object, not DateTime.
             // Only ShortDate maps to DateTime.
@@ -83,7 +83,7 @@ namespace Core.Contract.Helpers
         /// </summary>
         /// <param name="columnType">String which holds column type</param>
         /// <returns>True if type is numeric</returns>
-        public static bool IsNumericType(string columnType)
+        public static bool IsNumericType(this string columnType)
         {
             // This list must stay in step with the names in ToDbfColumnType that map to Number or
             // Numeric. Otherwise IsStringType will class such a column as text.
@@ -140,7 +140,7 @@ namespace Core.Contract.Helpers
         /// </summary>
         /// <param name="wellKnownType">Well known type.</param>
         /// <returns>Vector type.</returns>
-        public static VectorType ToVectorType(WellKnownType wellKnownType)
+        public static VectorType ToVectorType(this WellKnownType wellKnownType)
         {
             // A single kind and its multi kind map to the same vector type. Any other kind, such
             // as a geometry collection, gives Unknown.

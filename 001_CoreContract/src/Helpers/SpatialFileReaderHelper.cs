@@ -411,7 +411,7 @@ namespace Core.Contract.Helpers
                     break;
 
                 case RoadLink road:
-                    roadNetworkFeature.Nature = (int?)road.LinkDescription;
+                    roadNetworkFeature.Nature = (int)road.LinkDescription;
                     roadNetworkFeature.Name = road.Name;
 
                     #region 分路情况处理正逆向分路情况

@@ -5,6 +5,7 @@ namespace Core.Contract.Helpers
     using Common.Enumerations;
     using Exceptions;
     using ThinkGeo.Core;
+    using PointShape = ThinkGeo.Core.PointShape;
 
     /// <summary>
     /// Provides simple helpers for tab-file.

@@ -19,6 +19,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Core.Contract.Sources;
 using Core.Common.Enumerations;
+using PointShape = ThinkGeo.Core.PointShape;
 
 namespace Core.Contract.Importers
 {

@@ -249,7 +249,7 @@ namespace Core.Contract.Sector
 				// SQL Server raises this message when the query has too many terms. It is turned
 				// into a user-facing error and is not logged.
 				if (exception.Message.Contains("An expression services limit has been reached."))
-					throw new CoreGenericException($"Too many features in [{DisplayName}] layer, we can't load it.", Edition.Advance, exception, logError: false);
+					throw new CoreGenericException($"Too many features in [{DisplayName}] layer, we can't load it.", Edition.Advance, exception, false);
 
 				throw;
 			}

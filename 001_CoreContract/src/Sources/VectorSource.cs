@@ -12,6 +12,9 @@ using Core.Contract.Sector;
 using Core.Contract.Styles;
 using ThinkGeo.Core;
 using Style = Core.Contract.Styles.Style;
+using PointStyle = Core.Contract.Styles.PointStyle;
+using LineStyle = Core.Contract.Styles.LineStyle;
+using AreaStyle = Core.Contract.Styles.AreaStyle;
 
 namespace Core.Contract.Sources
 {

@@ -353,7 +353,17 @@ namespace Core.Contract.Spitfire
                                                 && t.Item == VehicleType.Bus.ToString()));
         }
 
-        protected void RaisePropertyChanged(string propertyName)
+        protected void RaisePropertyChanged<T>(System.Linq.Expressions.Expression<Func<T>> property) => RaisePropertyChanged(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+
+        protected void NotifyPropertyChanged<T>(System.Linq.Expressions.Expression<Func<T>> property) => RaisePropertyChanged(property);
+
+        protected void OnPropertyChanged<T>(System.Linq.Expressions.Expression<Func<T>> property) => RaisePropertyChanged(property);
+
+        protected void OnPropertyChanged(string propertyName) => RaisePropertyChanged(propertyName);
+
+        protected void OnPropertyChanged(PropertyChangedEventArgs eventArgs) => this.PropertyChanged?.Invoke(this, eventArgs);
+
+        protected void RaisePropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             // Copying the delegate first means a handler removed after the null check cannot cause
             // a null reference during the call.

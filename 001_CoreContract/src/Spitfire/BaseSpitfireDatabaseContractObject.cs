@@ -202,6 +202,8 @@ namespace Core.Contract.Spitfire
         /// Called when [property changed].
         /// </summary>
         /// <param name="propertyName">Name of the property.</param>
+        protected void OnPropertyChanged<T>(System.Linq.Expressions.Expression<Func<T>> property) => OnPropertyChanged(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+
         protected virtual void OnPropertyChanged([CallerMemberName]string propertyName = null)
         {
             // The null-conditional call reads the handler once, so an object with no subscribers,

@@ -80,6 +80,8 @@ namespace Core.Contract.Spitfire
             return this.MatchId;
         } 
 
+        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) => RaisePropertyChanged(propertyName);
+
         protected void RaisePropertyChanged(string propertyName)
         {
             // Copying the delegate first means a handler removed after the null check cannot cause

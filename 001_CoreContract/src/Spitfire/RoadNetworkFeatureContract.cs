@@ -542,6 +542,12 @@ namespace Core.Contract.Spitfire
             MakeBothSpeedEqual(speedColumn);
         }
 
+        private void SetReverseSpeed(SpeedColumn speedColumn, double value)
+        {
+            _reverseSpeed[speedColumn] = value;
+            RaisePropertyChanged(ReverseSpeedName(speedColumn));
+        }
+
         private void SetBothDirection(SpeedColumn speedColumn, bool value)
         {
             // The flag is stored before MakeBothSpeedEqual runs, because that method reads it to

@@ -1,5 +1,5 @@
 using System;
-using PointMap.Wpf;
+using GalaSoft.MvvmLight;
 
 namespace Core.Contract.Spitfire.Args
 {
