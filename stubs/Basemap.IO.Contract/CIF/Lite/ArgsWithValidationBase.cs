@@ -11,6 +11,11 @@ namespace Basemap.IO.Contract.CIF.Lite
     {
         private readonly IValidator<T> _validator;
 
+        /// <summary>Without a validator the arguments report no errors.</summary>
+        protected ArgsWithValidationBase()
+        {
+        }
+
         protected ArgsWithValidationBase(IValidator<T> validator)
         {
             _validator = validator;
