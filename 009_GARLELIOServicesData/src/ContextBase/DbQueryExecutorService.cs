@@ -55,7 +55,7 @@ namespace GARLELIO.Services.Data.ContextBase
                 connection.Open();
                 // buffered is true, so all rows are read into memory before the connection is
                 // disposed; ToList then copies them into a list.
-                return connection.Query<T>(command, null, null, true,
+                return connection.Query<T>(command, (object)null, null, true,
                     commandTimeout: connection.ConnectionTimeout).ToList();
             }
         }
