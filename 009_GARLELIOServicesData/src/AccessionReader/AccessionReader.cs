@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using Basemap.IO.Contract.Interfaces.Progress;
 using Basemap.IO.Core.Importers.Tabular;
 
 using Core.Common.Enumerations;
