@@ -20,6 +20,7 @@ namespace Basemap.IO.Contract.CIF.Lite
         public string OperatorId { get; set; }
         public string OperatorLegalName { get; set; }
         public string Notes { get; set; }
+        public DateTime ImportedDate { get; set; }
         public string VehicleTypeCode { get; set; }
         public string WheelchairAccessible { get; set; }
         public bool Suspend { get; set; }
@@ -62,8 +63,8 @@ namespace Basemap.IO.Contract.CIF.Lite
         public string Saturday { get; set; }
         public string Sunday { get; set; }
         public string BankHoliday { get; set; }
-        public DateTime? StartDate { get; set; }
-        public DateTime? EndDate { get; set; }
+        public DateTime StartDate { get; set; }
+        public DateTime EndDate { get; set; }
         public bool Suspend { get; set; }
         public string UniqueCode { get; set; }
         public VehicleType VehicleType { get; set; }
