@@ -430,9 +430,8 @@ namespace GARLELIO.Services.Mapping
                   .ForMember(x => x.PTALResultHeaderId, z => z.MapFrom(x => x.HeaderId))
                   .IgnoreAllNonExisting();
 
-            // The contract side gets bounded values. VehicleDistanceCatchment is at least 100, and
-            // its cast to int drops any fraction: 80 becomes 100 and 250.7 becomes 250.
-            // VehicleTimeReliability is at most 10: 12 becomes 10 and 7 stays 7. The stored begin
+            // The entity stores VehicleDistanceCatchment and VehicleTimeReliability as text, which
+            // does not map onto the contract's per-vehicle dictionaries, so both are left unset. The stored begin
             // and end TimeSpans are added to DateTime.Today, so the date part is whatever day the
             // mapping runs. For example, a BeginTime of 07:30 becomes today at 07:30, and a
             // TimeSpan of 24 hours or more rolls into the following day. WorkingPeriodWeekDay
@@ -444,8 +443,8 @@ namespace GARLELIO.Services.Mapping
                   .ForMember(x => x.WorkingPeriodArrivalTime, z => z.MapFrom(x => DateTime.Today + x.BeginTime))
                   .ForMember(x => x.WorkingPeriodDepartureTime, z => z.MapFrom(x => DateTime.Today + x.EndTime))
                   .ForMember(x => x.WorkingPeriodWeekDay, z => z.MapFrom(x => x.WorkingDayEnum.ToString()))
-                  .ForMember(x => x.VehicleDistanceCatchment, opt => opt.MapFrom(x => x.CatchmentValue > 100 ? (int)x.CatchmentValue : 100))
-                  .ForMember(x => x.VehicleTimeReliability, opt => opt.MapFrom(x => x.ReliabilityValue < 10 ? x.ReliabilityValue : 10))
+                  .ForMember(x => x.VehicleDistanceCatchment, opt => opt.Ignore())
+                  .ForMember(x => x.VehicleTimeReliability, opt => opt.Ignore())
                   .ForMember(x => x.Results, z => z.Ignore())
                   .ForMember(x => x.OriginHeaderName, z => z.Ignore())
                   .IgnoreAllNonExisting();
