@@ -16,6 +16,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ThinkGeo.Core;
+using Core.Common.Extensions;
 
 namespace Core.Service.Contours
 {

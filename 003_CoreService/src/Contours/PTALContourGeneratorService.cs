@@ -9,11 +9,9 @@ using Basemap.IO.Core.Extensions;
 using Core.Common;
 using Core.Common.Enumerations;
 using Core.Contract;
-using Core.Contract.Enumerations;
 using Core.Contract.Interfaces;
 using Core.Contract.Interfaces.Contour;
 using Core.Contract.Interfaces.Contour.Services;
-using Core.Contract.Interfaces.Settings;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Interfaces.StopFrequency;
 using Core.Contract.Params;
@@ -23,6 +21,7 @@ using Core.Contract.Spitfire;
 using Core.Contract.Styles;
 using ThinkGeo.Core;
 using PointShape = ThinkGeo.Core.PointShape;
+using AreaStyle = Core.Contract.Styles.AreaStyle;
 
 namespace Core.Service.Contours
 {

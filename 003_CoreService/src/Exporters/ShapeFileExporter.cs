@@ -215,7 +215,7 @@ namespace Core.Service.Exporters
             var shapeFileType = GetShapeFileTypeFromShape(featuresWithUpdateNames[0].GetShape());
             ShapeFileFeatureLayer.CreateShapeFile(shapeFileType, filePath, columns, Encoding.UTF8, OverwriteMode.Overwrite);
 
-            var shapeLayer = filePath.Load(FileAccess.ReadWrite);
+            var shapeLayer = ShapeFileHelper.Load(filePath, FileAccess.ReadWrite);
             shapeLayer.Open();
             shapeLayer.EditTools.BeginTransaction();
 

@@ -10,6 +10,7 @@ namespace Core.Service.GeoCoder
     using System.Threading.Tasks;
 
     using ThinkGeo.Core;
+    using PointShape = ThinkGeo.Core.PointShape;
     using Core.Contract.Interfaces;
     using Core.Contract.IGeoCoder;
     using Core.Common.Extensions;

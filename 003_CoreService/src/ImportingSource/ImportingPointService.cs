@@ -1,7 +1,6 @@
 namespace Core.Service.ImportingSource
 {
     using Core.Contract.Data;
-    using Core.Contract.Enumerations;
     using Core.Contract.Helpers;
     using Core.Contract.IGeoCoder;
     using Core.Contract.ImportingSources.Interfaces;
@@ -11,7 +10,6 @@ namespace Core.Service.ImportingSource
     using Core.Contract.Sources;
     using Core.Contract.Spitfire.Args;
     using Core.Contract.Styles;
-    using Core.Contract.Tagging;
     using global::Spitfire.Contract;
     using ImportingSource;
     using Microsoft.Win32;

@@ -74,7 +74,7 @@ namespace Core.Service.RequirementsChecker
             }
             catch (Exception exception)
             {
-                CheckerProgress = ReportException(exception, "Access connectivity checking failed.");
+                CheckerProgress = ReportException(exception, message: "Access connectivity checking failed.");
                 isOk = false;
             }
 

@@ -54,7 +54,7 @@ namespace Core.Service.RequirementsChecker
             }
             catch (Exception exception)
             {
-                CheckerProgress = ReportException(exception, ".Net checking failed.");
+                CheckerProgress = ReportException(exception, message: ".Net checking failed.");
                 isOk = false;
             }
 

@@ -30,7 +30,7 @@ namespace Core.Service.RequirementsChecker
             }
             catch (Exception exception)
             {
-                CheckerProgress = ReportException(exception, "GeoCoder database not found.");
+                CheckerProgress = ReportException(exception, message: "GeoCoder database not found.");
                 return false;
             }
         }

@@ -51,7 +51,7 @@ namespace Core.Service.RequirementsChecker
             }
             catch (Exception exception)
             {
-                CheckerProgress = ReportException(exception, $"Could not check access rules for '{_sharedProjectSpitfireDirectory}'.");
+                CheckerProgress = ReportException(exception, message: $"Could not check access rules for '{_sharedProjectSpitfireDirectory}'.");
                 return false;
             }
         }

@@ -64,7 +64,7 @@ namespace Core.Service.RequirementsChecker
             }
             catch (Exception exception)
             {
-                CheckerProgress = ReportException(exception, "Engine installation checking failed.");
+                CheckerProgress = ReportException(exception, message: "Engine installation checking failed.");
                 return false;
             }
         }

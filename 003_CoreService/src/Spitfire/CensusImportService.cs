@@ -4,7 +4,6 @@ using Core.Contract.Controls.Notification;
 using Core.Contract.Data;
 using Core.Contract.Extensions;
 using Core.Contract.Params;
-using Core.Contract.Services;
 using Core.Contract.Spitfire.DataTransferObjects;
 using Core.Service.Extensions;
 using PointMap.Geometry;

@@ -19,6 +19,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using ThinkGeo.Core;
 using PointShape = ThinkGeo.Core.PointShape;
+using Microsoft.SqlServer.Types;
 
 namespace Core.Service.Spitfire
 {

@@ -1,13 +1,11 @@
 using AutoMapper;
 using Core.Contract;
-using Core.Contract.Common;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Data;
 using Core.Contract.Extensions;
 using Core.Contract.Interfaces;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Params;
-using Core.Contract.Services;
 using Core.Contract.Sources;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.Args;
@@ -25,6 +23,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using ThinkGeo.Core;
 using GARLELIO.Services.Data.Entities;
+using AreaStyle = Core.Contract.Styles.AreaStyle;
+using GenericStatus = GARLELIO.Services.Data.Contract.Entities.RowStatus;
 
 namespace Core.Service.Spitfire
 {

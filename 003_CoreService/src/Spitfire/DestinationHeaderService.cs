@@ -16,12 +16,10 @@ using Core.Contract.Params;
 
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.Args;
-using Core.Contract.Spitfire.Common;
 
 using GARLELIO.Services.Data.Entities;
 
 using Core.Contract.Interfaces.Spitfire;
-using Core.Contract.Common;
 using Core.Contract.IGeoCoder;
 using Core.Contract.Spitfire.ObservableObjects;
 using GARLELIO.Services.Data.Contract;

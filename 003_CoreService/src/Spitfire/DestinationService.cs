@@ -1,14 +1,10 @@
 using AutoMapper;
 using Core.Common.Enumerations;
 using Core.Contract.Controls.Notification;
-using Core.Contract.Controls.UserControls;
 using Core.Contract.Data;
-using Core.Contract.Domain.BaseDomain;
 using Core.Contract.Exceptions;
 using Core.Contract.Extensions;
-using Core.Contract.Factories;
 using Core.Contract.ImportingSources;
-using Core.Contract.Interfaces.Factories;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Params;
 using Core.Contract.Spitfire;
@@ -23,6 +19,7 @@ using System.Windows;
 using ThinkGeo.Core;
 using GARLELIO.Services.Data.Entities;
 using GARLELIO.Services.Data.Entities.Metadata;
+using PointShape = ThinkGeo.Core.PointShape;
 
 namespace Core.Service.Spitfire
 {

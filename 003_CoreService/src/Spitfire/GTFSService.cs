@@ -12,7 +12,6 @@ using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Params;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.Args;
-using Core.Contract.UnitsOfMeasurement;
 using Core.Service.Exceptions;
 using Core.Service.Helpers;
 using GTFS;
@@ -22,7 +21,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Basemap.IO.Contract.Model.Fare;
-using Core.Contract.Model;
 using Point = PointMap.Geometry.BasemapPoint;
 
 namespace Core.Service.Spitfire

@@ -19,6 +19,7 @@ using Humanizer;
 using PointMap.Geometry;
 using ThinkGeo.Core;
 using RectangleShape = ThinkGeo.Core.RectangleShape;
+using PointShape = ThinkGeo.Core.PointShape;
 
 namespace Core.Service.Spitfire
 {

@@ -9,7 +9,6 @@ using System.Data.Entity;
 using System.Linq;
 using GARLELIO.Services.Data.Entities;
 using GARLELIO.Services.Data.Entities.Views;
-using Exceptions = Core.Common.Exceptions;
 
 namespace Core.Service.Spitfire
 {

@@ -22,6 +22,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using ThinkGeo.Core;
+using PointShape = ThinkGeo.Core.PointShape;
 
 namespace Core.Service.Spitfire
 {

@@ -6,7 +6,6 @@ using System.Threading;
 using DotSpatial.Topology;
 using Basemap.IO.Contract.CIF.Lite;
 using Core.Common.Enumerations;
-using Core.Contract.Service.Spitfire;
 using PointMap.Geometry;
 using System.Collections.Generic;
 using Basemap.IO.Core.Extensions;

@@ -1,13 +1,10 @@
 using Basemap.IO.Contract.CIF.Lite;
 using Basemap.IO.Core.Extensions;
-using Core.Contract.Controls.GisMap.Types;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Data;
 using Core.Contract.Extensions;
-using Core.Contract.Helper.Logger;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Params;
-using Core.Contract.QueryModel;
 using Core.Contract.Spitfire;
 using Hardware.Info;
 using Humanizer;
@@ -27,8 +24,6 @@ using GARLELIO.Services.Data.Contract.Entities;
 using ThinkGeo.Core;
 using GARLELIO.Services.Data.Contract;
 using GARLELIO.Services.Data.Entities;
-using Core.Contract.Misc;
-using Core.Contract.Commands;
 
 namespace Core.Service.Spitfire
 {

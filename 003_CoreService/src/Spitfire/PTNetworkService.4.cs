@@ -18,6 +18,7 @@ using GARLELIO.Services.Data.Entities.Views;
 
 namespace Core.Service.Spitfire
 {
+    using BaseService = Basemap.IO.Contract.CIF.Lite.Service;
     public partial class PTNetworkService : HeaderedBaseService, IPTNetworkService
     {
         public List<VehicleType> GetVehicleTypes(int ptNetworkId)
@@ -104,7 +105,7 @@ namespace Core.Service.Spitfire
             using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
                 // Only networks with Status 1 are listed, newest PTNetworkId first.
-                var ptNetworks = context.PTNetworks.Where(x => x.Status == 1).OrderByDescending(x => x.PTNetworkId).ToList();
+                var ptNetworks = context.PTNetworks.Where(x => (int)x.Status == 1).OrderByDescending(x => x.PTNetworkId).ToList();
                 foreach (var ptNetwork in ptNetworks)
                 {
                     lstPtNetwork.Add(GetSpitfirePTNetwork(ptNetwork));

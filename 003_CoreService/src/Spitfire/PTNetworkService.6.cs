@@ -19,6 +19,7 @@ using System.Collections.Concurrent;
 
 namespace Core.Service.Spitfire
 {
+    using BaseService = Basemap.IO.Contract.CIF.Lite.Service;
     public partial class PTNetworkService : HeaderedBaseService, IPTNetworkService
     {
         #region GetServices

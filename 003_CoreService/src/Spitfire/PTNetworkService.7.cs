@@ -5,23 +5,11 @@ using Basemap.IO.Contract.Model.Fare;
 using Basemap.IO.Core.Extensions;
 using Core.Common.Enumerations;
 using Core.Common.Extensions;
-using Core.Common.IO;
-using Core.Common.IO.CSV;
-using Core.Common.LINQ;
 using Core.Contract;
-using Core.Contract.Analyses;
-using Core.Contract.Analyses.GenericAnalysis.Params;
-using Core.Contract.Constants.Analysis;
-using Core.Contract.Enum;
 using Core.Contract.Exceptions;
-using Core.Contract.Factories;
-using Core.Contract.Interfaces.Analyses;
-using Core.Contract.Interfaces.Data;
 using Core.Contract.Interfaces.Spitfire;
-using Core.Contract.Model.PTNetwork;
 using Core.Contract.Params;
 using Core.Contract.Spitfire;
-using Core.Contract.Spitfire.Data;
 using Enterwell.Clients.Wpf.Notifications;
 using Humanizer;
 using Microsoft.SqlServer.Types;
@@ -33,9 +21,6 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 using System.Threading;
-using GARLELIO.Services.Data.Contract.Enums;
-using GARLELIO.Services.Data.Contract.Params;
-using ImportData = Core.Contract.Spitfire.Params.ImportData;
 
 namespace Core.Service.Spitfire
 {

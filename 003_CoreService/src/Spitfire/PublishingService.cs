@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Contract.Interfaces.Editor;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Publishing;
 using Core.Service;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using PointMap.Geometry;
-using Core.Common.Avalon;
 using Core.Common.Enumerations;
 using Core.Common.Events;
 using Core.Common.Extensions;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using Core.Common.Data;
 using Core.Common.Extensions;
 using Core.Common.Utilities;
 using Core.Contract.Interfaces.Spitfire;
@@ -9,7 +8,6 @@ using Core.Contract.Spitfire;
 using Core.Service.Extensions;
 using Spitfire.Engine.Runner.SpitfireCapture;
 using GARLELIO.Services.Data.Entities;
-using GARLELIO.Services.Data.Enumerations;
 
 namespace Core.Service.Spitfire
 {

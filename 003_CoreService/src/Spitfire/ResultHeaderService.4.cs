@@ -2,7 +2,6 @@ using Core.Common.Enumerations;
 using Core.Contract.Controls;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Data;
-using Core.Contract.Enumerations;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.ObservableObjects;

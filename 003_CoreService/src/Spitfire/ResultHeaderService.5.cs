@@ -3,7 +3,6 @@ using Core.Contract.Controls.Notification;
 using Core.Contract.Data;
 using Core.Contract.Interfaces;
 using Core.Contract.Interfaces.Spitfire;
-using Core.Contract.Service;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.ObservableObjects;
 using Core.Themes.Controls.Notification;

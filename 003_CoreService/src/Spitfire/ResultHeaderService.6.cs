@@ -10,7 +10,6 @@ using Spitfire.Engine;
 using Spitfire.Engine.Algorithims;
 using System;
 using System.Collections.Generic;
-using Core.Contract.Spitfire.Helpers;
 using System.Data.Entity;
 using System.Linq;
 using GARLELIO.Services.Data;

@@ -1,11 +1,11 @@
 using AutoMapper;
 using Core.Common.Enumerations;
 using Core.Contract.Data;
-using Core.Contract.Enumerations;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Spitfire;
 using System.Collections.Generic;
 using System.Linq;
+using GARLELIO.Services.Data.Contract.Entities;
 
 namespace Core.Service.Spitfire
 {
@@ -22,7 +22,7 @@ namespace Core.Service.Spitfire
             {
                 // ToList runs one query, fetching origin name and result count alongside each
                 // header, before any mapping.
-                foreach (var s in ctx.PTALResultHeaders.Where(x => x.Status == (int)ResultHeaderStatus.Active).Select(x => new { PTALResultHeader = x, OriginHeaderName = x.OriginHeader.Name, NumberOfItems = x.PTALResults.Count }).OrderByDescending(x => x.PTALResultHeader.PTALResultHeaderId).ToList())
+                foreach (var s in ctx.PTALResultHeaders.Where(x => x.Status == RowStatus.Active).Select(x => new { PTALResultHeader = x, OriginHeaderName = x.OriginHeader.Name, NumberOfItems = x.PTALResults.Count }).OrderByDescending(x => x.PTALResultHeader.PTALResultHeaderId).ToList())
                 {
                     var result = new PTALResultHeaderContract();
                     Mapper.Map(s.PTALResultHeader, result);

@@ -5,7 +5,6 @@ using Core.Contract.Data;
 using Core.Contract.Helpers;
 using Core.Contract.Interfaces;
 using Core.Contract.Interfaces.Spitfire;
-using Core.Contract.SessionState;
 using Core.Contract.Spitfire;
 using Dapper;
 using System;
@@ -13,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using GARLELIO.Services.Data.Entities;
+using GARLELIO.Services.Data.Contract.Entities;
 
 namespace Core.Service.Spitfire
 {
@@ -83,7 +83,7 @@ namespace Core.Service.Spitfire
         /// <summary>
         /// This is an iterator, so the counts query runs only when enumeration starts. The context
         /// stays open until the caller finishes or disposes the enumeration. Only headers whose
-        /// Status is Running are returned, newest id first.
+        /// Status is Active are returned, newest id first.
         /// </summary>
         public IEnumerable<Contract.Spitfire.ResultHeaderContract> GetAll()
         {
@@ -94,7 +94,7 @@ namespace Core.Service.Spitfire
 
             using (var spitfireContext = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                var query = from item in spitfireContext.ResultHeaders.Where(x => x.Status == (int)SpitfireResultHeaderStatus.Running)
+                var query = from item in spitfireContext.ResultHeaders.Where(x => x.Status == RowStatus.Active)
                             orderby item.ResultHeaderId descending
                             select item;
 

@@ -13,7 +13,6 @@ using Core.Contract.Params;
 using Core.Contract.Properties;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.Args;
-using Core.Contract.Spitfire.Enums;
 using Core.Contract.Spitfire.ObservableObjects;
 using Dapper;
 using Microsoft.SqlServer.Types;

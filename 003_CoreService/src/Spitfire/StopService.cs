@@ -23,6 +23,7 @@ using Core.Common.Enumerations;
 using Core.Common;
 using Core.Contract;
 using CifStop = Basemap.IO.Contract.CIF.Lite.Stop;
+using PointShape = ThinkGeo.Core.PointShape;
 
 namespace Core.Service.Spitfire
 {

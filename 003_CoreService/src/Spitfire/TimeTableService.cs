@@ -9,7 +9,6 @@ using Core.Contract;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Data;
 using Core.Contract.DependencyInjection;
-using Core.Contract.ExecutiveActivitys;
 using Core.Contract.Helpers;
 using Core.Contract.Interfaces.Mvvm;
 using Core.Contract.Interfaces.Spitfire;

@@ -16,7 +16,6 @@ using Core.Contract.Data;
 using Core.Contract.Data.IO;
 using Core.Contract.Exceptions;
 using Core.Contract.Interfaces.Spitfire;
-using Core.Contract.MapLayers;
 using Core.Contract.Spitfire.DataTransferObjects;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Core.Common.Exceptions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Exceptions;
 using System;

@@ -1,4 +1,3 @@
-using Core.Common.Exceptions;
 using Core.Contract.Exceptions;
 using Core.Contract.Interfaces.Mvvm;
 using System;

@@ -19,7 +19,7 @@ namespace Core.Service.Exceptions.ManagedExceptions
             var response = ShowQuestion(exception.Message, $"", MessageBoxButton.YesNo);
             if (response == MessageBoxResult.Yes)
             {
-                _requirementInstallerService.RunRequirementsInstaller();
+                _requirementInstallerService.RunRequirementsInstaller(true);
                 Application.Current.Shutdown();
             }
             return true;

@@ -131,10 +131,10 @@ namespace Core.Service.RequirementsChecker.Operations
                 }
                 catch (Exception e)
                 {
-                    result.Progress = ReportException(e, caller: "UnZipAsync");
+                    result.Progress = ReportException(e, callerName: "UnZipAsync");
                 }
             else
-                result.Progress = ReportInvalidInput(inputValidation, caller: "UnZipAsync");
+                result.Progress = ReportInvalidInput(inputValidation, callerName: "UnZipAsync");
 
             return result;
         }
@@ -234,10 +234,10 @@ namespace Core.Service.RequirementsChecker.Operations
                 }
                 catch (Exception e)
                 {
-                    result.Progress = ReportException(e, caller: "ZipAsync");
+                    result.Progress = ReportException(e, callerName: "ZipAsync");
                 }
             else
-                result.Progress = ReportInvalidInput(inputValidation, caller: "ZipAsync");
+                result.Progress = ReportInvalidInput(inputValidation, callerName: "ZipAsync");
 
             return result;
         }

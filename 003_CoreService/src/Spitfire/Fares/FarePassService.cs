@@ -1,7 +1,6 @@
 using AutoMapper;
 using Basemap.IO.Contract.Model.Fare;
 using Basemap.IO.Core.Extensions;
-using Core.Common.Utilities.LinqExtensions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Spitfire.Fares;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using AutoMapper.QueryableExtensions;
 using Basemap.IO.Contract.Model.Fare;
 using Basemap.IO.Contract.Model.Route;
 using Basemap.IO.Core.Extensions;
-using Core.Common.Utilities.LinqExtensions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Spitfire;
 using Core.Contract.Spitfire.Fares;

@@ -1,7 +1,6 @@
 using AutoMapper;
 using Basemap.IO.Contract.Model.Fare;
 using Basemap.IO.Core.Extensions;
-using Core.Common.Utilities.LinqExtensions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Spitfire.Fares;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ using System.Threading;
 using Core.Contract.Interfaces.Spitfire.Fares;
 using GARLELIO.Services.Data.Entities;
 using GARLELIO.Services.Data.Entities.Metadata;
-using GARLELIO.Services.Data.View;
 
 namespace Core.Service.Spitfire.Fares
 {

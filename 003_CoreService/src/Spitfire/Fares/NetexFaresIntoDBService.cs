@@ -7,8 +7,6 @@ using System.Threading;
 using Autofac;
 using Basemap.IO.Contract.CIF.Lite;
 using Basemap.IO.Core.Extensions;
-using Core.Contract.CIF;
-using Core.Contract.CIF.Processors;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Data;
 using Core.Contract.Interfaces.Spitfire;

@@ -18,7 +18,6 @@ using GARLELIO.Services.Data.Contract.Entities;
 using ThinkGeo.Core;
 using Basemap.IO.Contract.CIF.Lite;
 
-using Core.Contract.PTAL;
 #pragma warning disable CA1416 // This call site is reachable on all platforms. 'ThinkGeo.Core.RectangleShape.GetWellKnownText()' is unsupported on: 'ios', 'maccatalyst', 'tvos'
 
 namespace Core.Service.Spitfire.PTAL

@@ -1,6 +1,7 @@
 using Basemap.IO.Contract.CIF.Lite;
 using Basemap.IO.Core.Extensions;
 using Core.Common;
+using Core.Common.Enum;
 using Core.Contract.Data;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Interfaces.StopFrequency;
