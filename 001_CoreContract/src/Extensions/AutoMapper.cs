@@ -17,7 +17,9 @@ namespace Core.Contract.Extensions
             // Looks up the already registered static type map for this source and destination
             // pair, so that map must exist before this is called; First throws if none matches.
             var existingMaps = global::AutoMapper.Mapper.GetAllTypeMaps().First(x => x.SourceType.Equals(sourceType) && x.DestinationType.Equals(destinationType));
-            foreach (var property in existingMaps.GetUnmappedPropertyNames())
+            // A reverse map lists its unmapped source members too; only destination members can
+            // be ignored here.
+            foreach (var property in existingMaps.GetUnmappedPropertyNames().Where(name => destinationType.GetProperty(name) != null))
             {
                 expression.ForMember(property, opt => opt.Ignore());
             }

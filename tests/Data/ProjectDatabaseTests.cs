@@ -1,0 +1,48 @@
+using System;
+using System.Linq;
+using AutoMapper;
+using Core.Contract.Spitfire;
+using GARLELIO.Services.Data.ContextBase;
+using GARLELIO.Services.Data.Entities;
+using GARLELIO.Services.Mapping;
+using SqlServerStandIn;
+using Xunit;
+
+namespace Tests.Data
+{
+    /// <summary>
+    /// The project database on the SQL Server stand-in, opened through the program's own context factory.
+    /// </summary>
+    public class ProjectDatabaseTests
+    {
+        [Fact]
+        public void A_network_and_its_stop_are_saved_read_back_and_mapped_to_their_contract()
+        {
+            InMemorySqlServer.Register();
+            var connectionString = $"data source=(localdb)\\MSSQLLocalDb;initial catalog=Test{Guid.NewGuid():N};integrated security=True;";
+            var factory = new TRACCDbContextFactory(null);
+
+            using (var context = factory.CreateContext(connectionString))
+            {
+                var network = new PTNetwork { Name = "Bus network", CreatedOn = DateTime.Now };
+                context.PTNetworks.Add(network);
+                context.Stops.Add(new Stop { PTNetwork = network, Code = "S1", Name = "High Street", XCoord = 530000, YCoord = 180000 });
+                context.SaveChanges();
+            }
+
+            using (var context = factory.CreateContext(connectionString))
+            {
+                var network = context.PTNetworks.Single();
+                var stop = context.Stops.Single(s => s.PTNetworkId == network.PTNetworkId);
+
+                AutoMapperInit.Init();
+                var contract = Mapper.Map<StopContract>(stop);
+
+                Assert.Equal("Bus network", network.Name);
+                Assert.Equal("High Street", contract.Name);
+                Assert.Equal("S1", contract.Code);
+                Assert.Equal(network.PTNetworkId, contract.PTNetworkId);
+            }
+        }
+    }
+}
