@@ -1,6 +1,5 @@
 namespace Core.Service.GeoCoder
 {
-    using Basemap.IO.Core.Events;
     using Basemap.IO.Core.Extensions;
     using Core.Common.Enumerations;
     using System;

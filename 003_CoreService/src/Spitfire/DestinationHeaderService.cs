@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using AutoMapper;
 
-using Basemap.IO.Core.DbContext;
 using PointMap;
 using PointMap.Geometry;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Basemap.IO.Contract.CIF.v4;
 using Basemap.IO.Core.Extensions;
 using Core.Common.Enumerations;
 using Core.Contract.Controls.Notification;

@@ -1,4 +1,3 @@
-using Basemap.IO.Contract.CIF.v4;
 using Basemap.IO.Core.Extensions;
 using Core.Contract.Data;
 using Core.Contract.MassEditingTimetable;

@@ -1,6 +1,5 @@
 using AutoMapper.QueryableExtensions;
 using Basemap.IO.Contract.Model.Fare;
-using Basemap.IO.Contract.Model.Route;
 using Basemap.IO.Core.Extensions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Spitfire;
