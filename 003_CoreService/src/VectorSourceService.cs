@@ -68,7 +68,7 @@ namespace Core.Service
 
             var ext = extension.ToLower();
             IExporter exporter;
-            var exportParameters = new IExporter.ExporterArgs(features, path, projection,
+            var exportParameters = new Contract.IExporter.ExporterArgs(features, path, projection,
                 _dialogService.Projection);
             // Only ".csv" selects the text exporter; every other extension goes to the shapefile
             // exporter.

@@ -20,6 +20,8 @@ using ThinkGeo.Core;
 using GARLELIO.Services.Data.Entities;
 using GARLELIO.Services.Data.Entities.Metadata;
 using PointShape = ThinkGeo.Core.PointShape;
+using PointMap.Geometry;
+using Basemap.IO.Core.Extensions;
 
 namespace Core.Service.Spitfire
 {

@@ -82,14 +82,14 @@ namespace Core.Service.Spitfire
 			GTFSFeed feed = null;
 			switch (gtfsExportArgs.GTFSFareType)
 			{
-				case GTFSFareTypeEnum.V1:
+				case GTFSFareTypeEnum.Version01:
 					var v1Converter = new PtNetworkToGTFSConverter(ptNetwork, _gtfsFareV1Writer, vehicleTypeMapper);
 					// Currency is stamped on every ticket and pass before Convert, so the fare
 					// writer sees the chosen ISO code. Without fares no currency is applied.
 					ApplyCurrency(ptNetwork, gtfsExportArgs.Currency.IsoCode);
 					feed = v1Converter.Convert(cancellationToken);
 					break;
-				case GTFSFareTypeEnum.V2:
+				case GTFSFareTypeEnum.Version02:
 					var v2Converter = new PtNetworkToGTFSConverter(ptNetwork, _gtfsFareV2Writer, vehicleTypeMapper);
 					ApplyCurrency(ptNetwork, gtfsExportArgs.Currency.IsoCode);
 					feed = v2Converter.Convert(cancellationToken);

@@ -67,7 +67,7 @@ namespace Core.Service.Spitfire
                 context.SaveChanges();
                 network.PTNetworkId = entity.PTNetworkId;
 
-                var ptNetworkId = Append(network, asInitializer: false, cancellationToken: cancellationToken, busyMessage: busyMessage).Key;
+                var ptNetworkId = Append(network, recalculateExtent: false, removeExactExisitngJourneies: false, cancellationToken: cancellationToken, busyMessage: busyMessage).Key;
 
                 // If Append throws or is cancelled, this line is never reached and the row stays
                 // in Processing.

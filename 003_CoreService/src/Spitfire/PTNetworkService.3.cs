@@ -29,6 +29,7 @@ using RouteStop = GARLELIO.Services.Data.Entities.RouteStop;
 using TripHeader = GARLELIO.Services.Data.Entities.TripHeader;
 using TripTime = GARLELIO.Services.Data.Entities.TripTime;
 using PTNetwork = GARLELIO.Services.Data.Entities.PTNetwork;
+using PointMap;
 
 namespace Core.Service.Spitfire
 {

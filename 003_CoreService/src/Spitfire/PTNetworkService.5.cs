@@ -195,7 +195,7 @@ namespace Core.Service.Spitfire
                 {
                     cancellationToken.ThrowIfCancellationRequested();
                     var path = Path.GetDirectoryName(filename);
-                    var fileName = _fileService.GetValidPath($@"{operatorRouteNumberId.Key}_{routeNumberId}_{Path.GetFileName(filename)}", replaceTag: "_");
+                    var fileName = _fileService.GetValidPath($@"{operatorRouteNumberId.Key}_{routeNumberId}_{Path.GetFileName(filename)}", replaceChar: "_");
                     // With a single output file, the caller's filename is used unchanged.
                     // Otherwise each file goes into the same directory, named
                     // "operator_headsign_original". For example, with operator "OP1", headsign

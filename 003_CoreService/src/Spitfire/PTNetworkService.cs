@@ -91,7 +91,7 @@ namespace Core.Service.Spitfire
         {
             var tripHeaders = _tripHeaderService.GetTripHeadersForSpecificDay(
                 ptNetworkId: ptParams.PTNetworkId,
-                vehicleTypesString: ptParams.VehicleTypes,
+                vehicleTypes: ptParams.VehicleTypes,
                 day: ptParams.Day.ToDaysEnum(),
                 ptParams.DepartureTime,
                 ptParams.ArrivalTime,

@@ -2,6 +2,7 @@ using System.Data;
 using System.Linq;
 using Core.Common;
 using Core.Contract.Interfaces.Spitfire;
+using Stop = GARLELIO.Services.Data.Entities.Stop;
 
 namespace Core.Service.Spitfire
 {

@@ -10,6 +10,8 @@ using Core.Contract.Spitfire;
 using GARLELIO.Services.Data.Entities;
 using RouteHeader = GARLELIO.Services.Data.Entities.RouteHeader;
 using Basemap.IO.Contract.CIF.Lite;
+using RouteStop = GARLELIO.Services.Data.Entities.RouteStop;
+using RouteDirection = GARLELIO.Services.Data.Entities.RouteDirection;
 
 namespace Core.Service.Spitfire
 {

@@ -8,6 +8,7 @@ using PointMap.Geometry;
 using GARLELIO.Services.Data.Entities;
 using GARLELIO.Services.Data.Entities.Metadata;
 using BasemapRouteStop = Basemap.IO.Contract.CIF.Lite.RouteStop;
+using Core.Service.Extensions;
 
 namespace Core.Service.Spitfire;
 

@@ -277,33 +277,33 @@ namespace Core.Service.Spitfire
 
         /// <summary>
         /// Days of operation are stored as the strings "1" and "0", so only an exact "1" counts as
-        /// running. Everyday applies no day filter.
+        /// running. All seven days together apply no day filter.
         /// </summary>
         private IQueryable<TripHeader> ApplyDayFilter(IQueryable<TripHeader> getTripHeadersQuery, DaysEnum day)
         {
             switch (day)
             {
-                case DaysEnum.Everyday:
+                case DaysEnum.Mon | DaysEnum.Tue | DaysEnum.Wed | DaysEnum.Thu | DaysEnum.Fri | DaysEnum.Sat | DaysEnum.Sun:
                     break;
-                case DaysEnum.Monday:
+                case DaysEnum.Mon:
                     getTripHeadersQuery = getTripHeadersQuery.Where(x => x.Monday == "1");
                     break;
-                case DaysEnum.Tuesday:
+                case DaysEnum.Tue:
                     getTripHeadersQuery = getTripHeadersQuery.Where(x => x.Tuesday == "1");
                     break;
-                case DaysEnum.Wednesday:
+                case DaysEnum.Wed:
                     getTripHeadersQuery = getTripHeadersQuery.Where(x => x.Wednesday == "1");
                     break;
-                case DaysEnum.Thursday:
+                case DaysEnum.Thu:
                     getTripHeadersQuery = getTripHeadersQuery.Where(x => x.Thursday == "1");
                     break;
-                case DaysEnum.Friday:
+                case DaysEnum.Fri:
                     getTripHeadersQuery = getTripHeadersQuery.Where(x => x.Friday == "1");
                     break;
-                case DaysEnum.Saturday:
+                case DaysEnum.Sat:
                     getTripHeadersQuery = getTripHeadersQuery.Where(x => x.Saturday == "1");
                     break;
-                case DaysEnum.Sunday:
+                case DaysEnum.Sun:
                     getTripHeadersQuery = getTripHeadersQuery.Where(x => x.Sunday == "1");
                     break;
                 default:

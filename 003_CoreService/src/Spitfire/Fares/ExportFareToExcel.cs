@@ -101,7 +101,7 @@ namespace Core.Service.Spitfire.Fares
             var fontPrice = workbook.CreateFont();
             fontPrice.IsBold = true;
             // Index converts the colour to a palette index.
-            fontPrice.Color = new XSSFColor(Color.FromArgb(0xFF, 0x3F, 0x3F, 0x3F)).Index;
+            fontPrice.Color = new XSSFColor(new byte[] { 0xFF, 0x3F, 0x3F, 0x3F }).Index;
             centerCellStyle.SetFont(fontPrice);
 
             #endregion Font
@@ -109,7 +109,7 @@ namespace Core.Service.Spitfire.Fares
             #region Background
 
             centerCellStyle.DataFormat = HSSFDataFormat.GetBuiltinFormat("#,##0.00");
-            ((XSSFCellStyle)centerCellStyle).SetFillForegroundColor(new XSSFColor(Color.FromArgb(0xFF, 0xFF, 0xFF, 0xCC)));
+            ((XSSFCellStyle)centerCellStyle).SetFillForegroundColor(new XSSFColor(new byte[] { 0xFF, 0xFF, 0xFF, 0xCC }));
             centerCellStyle.FillPattern = FillPattern.SolidForeground;
 
             #endregion Background
@@ -142,7 +142,7 @@ namespace Core.Service.Spitfire.Fares
 
             var fontStops = workbook.CreateFont();
             fontStops.IsBold = true;
-            fontStops.Color = new XSSFColor(Color.FromArgb(0xFF, 0x3F, 0x3F, 0x76)).Index;
+            fontStops.Color = new XSSFColor(new byte[] { 0xFF, 0x3F, 0x3F, 0x76 }).Index;
             leftCellStyle.SetFont(fontStops);
             leftCellStyle.Indention = 1;
 
@@ -150,7 +150,7 @@ namespace Core.Service.Spitfire.Fares
 
             #region Background
 
-            ((XSSFCellStyle)leftCellStyle).SetFillForegroundColor(new XSSFColor(Color.FromArgb(0xFF, 0xFF, 0xCC, 0x99)));
+            ((XSSFCellStyle)leftCellStyle).SetFillForegroundColor(new XSSFColor(new byte[] { 0xFF, 0xFF, 0xCC, 0x99 }));
             leftCellStyle.FillPattern = FillPattern.SolidForeground;
 
             #endregion Background

@@ -14,6 +14,7 @@ using Core.Contract.Spitfire;
 using MoreLinq;
 using GARLELIO.Services.Data.Entities;
 using GARLELIO.Services.Data.Entities.Metadata;
+using Stop = GARLELIO.Services.Data.Entities.Stop;
 
 namespace Core.Service.Spitfire.Fares
 {

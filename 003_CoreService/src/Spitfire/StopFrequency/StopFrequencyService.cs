@@ -345,14 +345,14 @@ namespace Core.Service.Spitfire.StopFrequency
         {
             switch (frequencyType)
             {
-                // Minimum mode takes the largest single-service count in the band. Average mode
-                // adds the counts of all services. With counts 3 and 2, Minimum gives 3 and
-                // Average gives 5.
-                case StopFrequencyTypeEnum.Minimum:
+                // ByService takes the largest single-service count in the band. ByCombinedStops
+                // adds the counts of all services. With counts 3 and 2, ByService gives 3 and
+                // ByCombinedStops gives 5.
+                case StopFrequencyTypeEnum.ByService:
                     // An empty band list makes Max throw, but every band built above holds at
                     // least one item.
                     return stopFrequencyItems.Max(x => x.NumberOfTripTimes);
-                case StopFrequencyTypeEnum.Average:
+                case StopFrequencyTypeEnum.ByCombinedStops:
                     return stopFrequencyItems.Sum(x => x.NumberOfTripTimes);
                 default:
                     throw new ArgumentOutOfRangeException(nameof(frequencyType), frequencyType, null);
