@@ -1,7 +1,6 @@
 using AutoMapper;
 using Basemap.IO.Contract.CIF.Lite;
 using Basemap.IO.Contract.Interfaces.Zip;
-using Basemap.IO.Contract.Settings.Import;
 using Basemap.IO.Core;
 using Basemap.IO.Core.Extensions;
 using Basemap.IO.Core.Helper.GTFSToPTNetwork;

@@ -7,7 +7,6 @@ using System.Threading;
 using AutoMapper;
 using Basemap.IO.Contract.CIF.Lite;
 using Basemap.IO.Contract.Model.Fare;
-using Basemap.IO.Contract.Model.IO;
 using Basemap.IO.Core.Extensions;
 using Core.Contract.Controls.Notification;
 using Core.Contract.Extensions;

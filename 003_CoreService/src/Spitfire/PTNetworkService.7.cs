@@ -21,6 +21,7 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 using System.Threading;
+using System.Linq.Dynamic.Core;
 
 namespace Core.Service.Spitfire
 {
