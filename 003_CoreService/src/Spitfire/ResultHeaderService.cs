@@ -115,68 +115,12 @@ namespace Core.Service.Spitfire
         }
 
         /// <summary>
-        /// This is an iterator. Only result headers referenced by a PTAL header are returned,
-        /// ordered by descending ResultHeaderId.
+        /// PTAL runs are kept in their own header table, so this lists them as
+        /// GetPTALResultHeaders does: active headers, newest first.
         /// </summary>
         public IEnumerable<Contract.Spitfire.PTALResultHeaderContract> GetAllPTAL()
         {
-            var ptalResultHeaders = _ptalDatabaseService.PTALResultHeaders;
-            List<PTALResultHeaders> ptalResultHeadersList;
-
-            if (ptalResultHeaders != null && ptalResultHeaders.Count > 0)
-            {
-                ptalResultHeadersList = ptalResultHeaders.OrderByDescending(h => h.PTALResultHeaderId).ToList();
-            }
-            else
-            {
-                // A null or empty PTAL header collection yields an empty sequence, and no database
-                // context is opened.
-                yield break;
-            }
-
-            using (var spitfireContext = DbContextFactory.CreateContextBasedonActiveProject())
-            {
-                // The list of referenced ResultHeaderIds is captured before the query and used to
-                // filter ResultHeaders.
-                var predicate = ptalResultHeadersList.Select(ptalList => ptalList.ResultHeaderId).ToList();
-
-                var query = from item in spitfireContext.ResultHeaders.Where(x => predicate.Any(p => p.Contains(x.ResultHeaderId)))
-                            orderby item.ResultHeaderId descending
-                            select item;
-
-                foreach (var resultHeader in query)
-                {
-                    Core.Contract.Spitfire.ResultHeaderContract resultHeaderContract = new Core.Contract.Spitfire.ResultHeaderContract();
-                    // The PTAL header chosen here supplies the grid size, catchment, reliability
-                    // and warning fields. The result header supplies the rest.
-                    PTALResultHeaders ptalResultHeader = this.GetPTALResultHeader(ptalResultHeadersList, resultHeader);
-
-                    Mapper.Map(resultHeader, resultHeaderContract);
-
-                    yield return new Contract.Spitfire.PTALResultHeaderContract
-                    {
-                        ResultHeaderId = resultHeaderContract.ResultHeaderId,
-                        StartTime = resultHeader.WorkingPeriodStartTime,
-                        EndTime = resultHeader.WorkingPeriodEndTime,
-                        VehicleDistanceCatchment = ptalResultHeader.VehicleDistanceCatchment,
-                        WalkSpeedWhenNotOnNetwork = resultHeader.WalkSpeedWhenNotOnNetwork,
-                        WalkVarianceWhenNotOnNetwork = resultHeader.WalkVarianceWhenNotOnNetwork,
-                        DestinationHeaderName = _destinationHeaderService.GetNameById(resultHeader.DestinationHeaderId),
-                        OriginHeaderName = _originHeaderService.GetNameById(resultHeader.OriginHeaderId),
-                        Name = resultHeader.Name,
-                        GridSize = ptalResultHeader.GridSize,
-                        ArchivedOn = resultHeader.ArchivedOn,
-                        ResultType = resultHeader.ResultType,
-                        NumberOfItems = _resultService.GetPTALResult(resultHeaderContract.ResultHeaderId).Count(),
-                        WorkingPeriodWeekDay = resultHeaderContract.WorkingPeriodWeekDay,
-                        VehicleTimeReliability = ptalResultHeader.VehicleTimeReliability,
-                        NormalizeRoads = resultHeader.NormalizeRoads,
-                        ResultSummary = resultHeaderContract.PTALResultSummary,
-                        HasRedAreaWarning = ptalResultHeader.Result > 0,
-                        HasNegativeValuesWarning = ptalResultHeader.HasNegativeCellInPTALComparison
-                    };
-                }
-            }
+            return GetPTALResultHeaders();
         }
 
         /// <summary>
