@@ -21,6 +21,11 @@ namespace Basemap.IO.Contract.CIF.Lite
             _validator = validator;
         }
 
+        /// <summary>The project's internal projection and the external projection of the data brought in or out.</summary>
+        public int InternalProjection { get; set; }
+
+        public int ExternalProjection { get; set; }
+
         /// <summary>All validation messages, one a line; empty when valid.</summary>
         public string Error => string.Join(System.Environment.NewLine, Validate().Errors.Select(e => e.ErrorMessage));
 

@@ -16,6 +16,12 @@ namespace Basemap.IO.Contract.CIF.Lite
         public bool Suspend { get; set; }
     }
 
+    /// <summary>A stop generated at a DRT route's drop-off point; the inherited Id holds the route id.</summary>
+    [Serializable]
+    public class DRTStop : Stop
+    {
+    }
+
     [Serializable]
     public class RouteDirection
     {
