@@ -8,7 +8,7 @@ namespace Core.Contract.Data
     /// </summary>
     public interface ITRACCRestoreService
     {
-        (Project project, bool existsInSettings, bool existsInProjects)
+        (Project project, bool projectionFileIsAvailable, bool settingsFileIsAvailable)
             GetProjectInformation(string backupZipAddress);
 
         /// <summary>

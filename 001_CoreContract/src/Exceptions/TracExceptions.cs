@@ -39,7 +39,7 @@ namespace Core.Contract.Exceptions
 
     public class UnSupportedFileException : CoreGenericException
     {
-        public UnSupportedFileException(string message, Edition edition, Exception e = null)
+        public UnSupportedFileException(string message, Edition edition = Edition.Core, Exception e = null)
             : base(message, edition, e)
         {
         }

@@ -605,6 +605,15 @@ namespace Core.Contract.Extensions
         }
 
         /// <summary>
+        /// The first character, e.g. "Outbound" gives "O" (a direction name's one-character
+        /// column). Empty gives an empty string; null throws.
+        /// </summary>
+        public static string ReadFirstPart(this string str)
+        {
+            return str.Substring(0, Math.Min(1, str.Length));
+        }
+
+        /// <summary>
         /// The index must lie within the string, or the array write throws.
         /// </summary>
         public static string ReplaceAt(this string input, int index, char newChar)
@@ -698,6 +707,14 @@ namespace Core.Contract.Extensions
             }
 
             return ToDbGeometry(ToSqlGeometry(res)); 
+        }
+
+        /// <summary>
+        /// The point at x, y, e.g. 1.5 and 2 give POINT (1.5 2).
+        /// </summary>
+        public static DbGeometry ToDbGeometry(this double x, double y)
+        {
+            return DbGeometry.FromText(FormattableString.Invariant($"POINT ({x} {y})"));
         }
 
         public static DbGeometry ToDbGeometry(this ThinkGeo.Core.Feature feature)

@@ -10,6 +10,14 @@ namespace Core.Contract.Helpers
     public static class DataTypeHelper
     {
         /// <summary>
+        /// The value's text, or an empty string for null.
+        /// </summary>
+        public static string ToNullSafeString(this object value)
+        {
+            return value?.ToString() ?? string.Empty;
+        }
+
+        /// <summary>
         /// Convert the specified string with system type name to DbfColumnType.
         /// </summary>
         /// <param name="typeName">The dot net specified string with system type name.</param>

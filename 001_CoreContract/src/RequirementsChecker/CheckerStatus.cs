@@ -8,6 +8,10 @@ namespace Core.Contract.RequirementsChecker
         None = 0,
         Running = 1,
         Completed = 2,
-        Failed = 3
+        Failed = 3,
+        Unknown = None,
+        InProgress = Running,
+        Success = Completed,
+        Failure = Failed
     }
 }

@@ -60,6 +60,11 @@ namespace Core.Contract.Spitfire
             }
         }
 
+        /// <summary>
+        /// The point as Well-Known Text, e.g. X 1.5, Y 2 gives "POINT (1.5 2)".
+        /// </summary>
+        public string LocationWKT => FormattableString.Invariant($"POINT ({XCoord} {YCoord})");
+
         #endregion
 
         #region Events

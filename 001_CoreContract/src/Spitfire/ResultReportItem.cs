@@ -14,21 +14,22 @@ namespace Core.Contract.Spitfire
     [Serializable]
     public class ResultReportItem
     {
-        public int OriginId { get; set; }
+        public int? OriginId { get; set; }
         public string OriginName { get; set; }
-        public double OriginXCoord { get; set; }
-        public double OriginYCoord { get; set; }
+        public double? OriginXCoord { get; set; }
+        public double? OriginYCoord { get; set; }
         
         public int DestinationId { get; set; }
         public string DestinationName { get; set; }
         public string DestinationDescription { get; set; }
-        public double DestinationXCoord { get; set; }
-        public double DestinationYCoord { get; set; }
+        public double? DestinationXCoord { get; set; }
+        public double? DestinationYCoord { get; set; }
 
         public string MatchedId { get; set; }
-        public string IsDirectWalk { get; set; }
-        public double TotalJourneyDistance { get; set; }
-        public double TotalJourneyTime { get; set; }
+        public bool? IsDirectWalk { get; set; }
+        public double? TotalJourneyDistance { get; set; }
+        public double? TotalJourneyTime { get; set; }
+        public int? BestVisitTime { get; set; }
         public string BestDepartureTime { get; set; }
         public string BestArrivalTime { get; set; }
         
@@ -37,9 +38,9 @@ namespace Core.Contract.Spitfire
         public int ResultHeaderId { get; set; }
         [CSVIgnore]
         public int ResultId { get; set; }
-        public int NumberOfInterchanges { get; set; }
-        public double TotalWaitingTime { get; set; }
-        public double TotalWalkingTime { get; set; }
+        public int? NumberOfInterchanges { get; set; }
+        public double? TotalWaitingTime { get; set; }
+        public double? TotalWalkingTime { get; set; }
 
         [CSVIgnore]
         public List<JourneyBreakDowns> JourneyBreakDowns { get; set; }

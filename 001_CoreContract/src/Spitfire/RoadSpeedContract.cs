@@ -18,6 +18,12 @@ namespace Core.Contract.Spitfire
         private int _code;
         private string _roadName;
 
+        public RoadSpeedContract(double? speed, double? reverseSpeed)
+        {
+            _speed = speed;
+            _reverseSpeed = reverseSpeed;
+        }
+
         public int Code
         {
             get { return _code; }

@@ -3,7 +3,7 @@
  * vehicle types, per-entity counts, a header id, an active flag, a Guid identity and fares models.
  * Each setter raises PropertyChanged through OnPropertyChanged when its value changes. The default
  * constructor stamps a creation time and a fresh Guid. The second constructor runs the default one
- * first, then copies the network data from an existing PTNetwork and sets both projections. Name
+ * first, then copies the network data from an existing PTNetwork and sets both projections (0 when not given). Name
  * and Description reach IBaseSpitfireDatabaseContractObject through explicit members that forward
  * to the inherited PTNetwork properties.
  */
@@ -263,7 +263,7 @@ namespace Core.Contract.Spitfire
             Guid = Guid.NewGuid();
         }
 
-        public SpitfirePTNetwork(PTNetwork network, int internalProjection, int externalProjection)
+        public SpitfirePTNetwork(PTNetwork network, int internalProjection = 0, int externalProjection = 0)
             : this()
         {
             // Chaining to this() sets CreatedOn and Guid before this check, and a null network
