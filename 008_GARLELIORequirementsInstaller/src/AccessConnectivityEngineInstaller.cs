@@ -66,7 +66,7 @@ namespace GARLELIO.RequirementsInstaller.Installers
             }
             catch (Exception ex)
             {
-                CheckerProgress = ReportException(ex, $@"Access connectivity Engine downloading failed. {CheckerProgress.RawMessage}");
+                CheckerProgress = ReportException(ex, message: $@"Access connectivity Engine downloading failed. {CheckerProgress.RawMessage}");
                 result = false;
             }
 
@@ -139,7 +139,7 @@ namespace GARLELIO.RequirementsInstaller.Installers
                 }
                 catch (Exception ex)
                 {
-                    CheckerProgress = ReportException(ex, $@"Access connectivity Engine installation failed. {CheckerProgress.RawMessage}");
+                    CheckerProgress = ReportException(ex, message: $@"Access connectivity Engine installation failed. {CheckerProgress.RawMessage}");
                     result = false;
                 }
             }

@@ -100,7 +100,7 @@ namespace GARLELIO.RequirementsInstaller
                 }
                 catch (Exception ex)
                 {
-                    CheckerProgress = ReportException(ex, $@".Net installation failed. {CheckerProgress.RawMessage}");
+                    CheckerProgress = ReportException(ex, message: $@".Net installation failed. {CheckerProgress.RawMessage}");
                     result = false;
                 }
             }
@@ -149,7 +149,7 @@ namespace GARLELIO.RequirementsInstaller
             }
             catch (Exception ex)
             {
-                CheckerProgress = ReportException(ex, $@".Net 3.5 downloading failed. {CheckerProgress.RawMessage}");
+                CheckerProgress = ReportException(ex, message: $@".Net 3.5 downloading failed. {CheckerProgress.RawMessage}");
                 result = false;
             }
 

@@ -56,7 +56,7 @@ namespace GARLELIO.RequirementsInstaller
             }
             catch (Exception ex)
             {
-                CheckerProgress = ReportException(ex, $"GARLELIO installation file downloading failed. {CheckerProgress.RawMessage}");
+                CheckerProgress = ReportException(ex, message: $"GARLELIO installation file downloading failed. {CheckerProgress.RawMessage}");
 
                 result = false;
             }
@@ -147,7 +147,7 @@ namespace GARLELIO.RequirementsInstaller
                 }
                 catch (Exception ex)
                 {
-                    CheckerProgress = ReportException(ex, $"GARLELIO installation failed. {CheckerProgress.RawMessage}");
+                    CheckerProgress = ReportException(ex, message: $"GARLELIO installation failed. {CheckerProgress.RawMessage}");
 
                     result = false;
                 }

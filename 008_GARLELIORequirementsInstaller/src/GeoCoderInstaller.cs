@@ -67,7 +67,7 @@ namespace GARLELIO.RequirementsInstaller
             }
             catch (Exception ex)
             {
-                CheckerProgress = ReportException(ex, $@"GeoCoder Engine downloading failed. {CheckerProgress.RawMessage}");
+                CheckerProgress = ReportException(ex, message: $@"GeoCoder Engine downloading failed. {CheckerProgress.RawMessage}");
                 result = false;
             }
 
@@ -114,7 +114,7 @@ namespace GARLELIO.RequirementsInstaller
                 }
                 catch (Exception ex)
                 {
-                    CheckerProgress = ReportException(ex, $@"GeoCoder Engine installation failed. {CheckerProgress.RawMessage}");
+                    CheckerProgress = ReportException(ex, message: $@"GeoCoder Engine installation failed. {CheckerProgress.RawMessage}");
                     result = false;
                 }
             }

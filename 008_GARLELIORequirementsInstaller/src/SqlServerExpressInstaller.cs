@@ -95,7 +95,7 @@ namespace GARLELIO.RequirementsInstaller
             }
             catch (Exception exception)
             {
-                CheckerProgress = ReportException(exception, $"Sql Server Express Engine downloading failed. {CheckerProgress.RawMessage}");
+                CheckerProgress = ReportException(exception, message: $"Sql Server Express Engine downloading failed. {CheckerProgress.RawMessage}");
                 result = false;
             }
 
@@ -169,7 +169,7 @@ namespace GARLELIO.RequirementsInstaller
                 }
                 catch (Exception exception)
                 {
-                    CheckerProgress = ReportException(exception, $"Sql Server Express Engine installation failed. {CheckerProgress.RawMessage}");
+                    CheckerProgress = ReportException(exception, message: $"Sql Server Express Engine installation failed. {CheckerProgress.RawMessage}");
                     result = false;
                 }
             }

@@ -76,7 +76,7 @@ namespace GARLELIO.RequirementsInstaller
             }
             catch (Exception exception)
             {
-                CheckerProgress = ReportException(exception, $"Sql Server LocalDb Engine downloading failed. {CheckerProgress.RawMessage}");
+                CheckerProgress = ReportException(exception, message: $"Sql Server LocalDb Engine downloading failed. {CheckerProgress.RawMessage}");
                 result = false;
             }
 
@@ -184,7 +184,7 @@ namespace GARLELIO.RequirementsInstaller
                 }
                 catch (Exception exception)
                 {
-                    CheckerProgress = ReportException(exception, $"Sql Server LocalDb Engine installation failed. {CheckerProgress.RawMessage}");
+                    CheckerProgress = ReportException(exception, message: $"Sql Server LocalDb Engine installation failed. {CheckerProgress.RawMessage}");
                     result = false;
                 }
             }

@@ -60,7 +60,7 @@ namespace GARLELIO.RequirementsInstaller.Installers
             }
             catch (Exception e)
             {
-                CheckerProgress = ReportException(e, $"Could not set access rules for '{_sharedProjectSpitfireDirectory}'.");
+                CheckerProgress = ReportException(e, message: $"Could not set access rules for '{_sharedProjectSpitfireDirectory}'.");
                 return false;
             }
         }
