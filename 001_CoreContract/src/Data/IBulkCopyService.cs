@@ -19,6 +19,11 @@ namespace Core.Contract.Data
         int NumberOfRecords { get; set; }
 
         /// <summary>
+        /// The message of the last failed upload, as the caller set it.
+        /// </summary>
+        string UploadMessage { get; set; }
+
+        /// <summary>
         /// Maps an instance to a new row of table; T needs a parameterless constructor.
         /// </summary>
         DataRow AddRow<T>(DataTable table, T instance, CancellationToken cancellationToken = default) where T : IDataTableModel, new();

@@ -87,6 +87,8 @@ namespace GARLELIO.Services.Data.ContextBase
         /// <value>The number of records.</value>
         public int NumberOfRecords { get; set; }
 
+        public string UploadMessage { get; set; }
+
         /// <summary>
         /// Copies the data without rollback.
         /// </summary>
