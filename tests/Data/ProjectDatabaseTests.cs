@@ -35,7 +35,7 @@ namespace Tests.Data
                 var network = context.PTNetworks.Single();
                 var stop = context.Stops.Single(s => s.PTNetworkId == network.PTNetworkId);
 
-                AutoMapperInit.Init();
+                CoreStart.Mapper();
                 var contract = Mapper.Map<StopContract>(stop);
 
                 Assert.Equal("Bus network", network.Name);
