@@ -372,10 +372,13 @@ namespace Core.Service.Spitfire
                 case VehicleType.Walk:
                     return "bus";
                 case VehicleType.Bus:
+                case VehicleType.Local_Bus:
+                case VehicleType.Express_Bus:
                     return "bus";
                 case VehicleType.Coach:
                     return "coach";
                 case VehicleType.Tram:
+                case VehicleType.Light_Rail:
                     return "tram";
                 case VehicleType.Rail:
                     return "rail";
@@ -390,10 +393,13 @@ namespace Core.Service.Spitfire
                 case VehicleType.Underground:
                     return "underground";
                 case VehicleType.Metro:
+                case VehicleType.MetroOrTram:
                     return "metro";
                 case VehicleType.Car:
                     return "car";
                 case VehicleType.Train:
+                case VehicleType.Suburban_Rail:
+                case VehicleType.Long_Distance:
                     return "rail";
                 default:
                     // A VehicleType member without a case here throws. GetTXCModeMapper enumerates
