@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using Autofac;
+using Core.Contract.Exceptions;
+using Core.Contract.Interfaces.Mvvm;
 using System.Reflection;
 using Core.Themes.Controls.Notification;
 using GARLELIO.Services.DI;
@@ -20,12 +24,36 @@ namespace Tests
             // No WPF window hosts the notifications here: the notification helper's test start (internal, meant for unit
             // tests) lets busy messages be released at once instead of waiting a minute for a window.
             typeof(NotificationHelper).GetMethod("InitializeForTestingPurpose", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            new AutofacDependencyInjectionService().Initialize();
+            // The host program registers its UI services (file dialogs, exception reporting) through the setup action.
+            new AutofacDependencyInjectionService().Initialize(builder =>
+            {
+                builder.RegisterType<NoDialogs>().As<IDialogService>();
+                builder.RegisterType<NoReporting>().As<IExceptionReporter>();
+            });
             return s_mapper.Value;
         });
 
         public static void Mapper() => _ = s_mapper.Value;
 
         public static void Core() => _ = s_core.Value;
+
+        /// <summary>No user answers dialogs in a test.</summary>
+        private sealed class NoDialogs : IDialogService
+        {
+            public string Filter { get; set; }
+            public bool DialogResult { get; set; }
+            public int Projection { get; set; }
+            public IEnumerable<string> GetFiles(bool askForProjection = true, bool askForProjectionForEachFile = false) => throw new NotSupportedException();
+            public string GetFile(bool askForProjection = true) => throw new NotSupportedException();
+            public string Save(string fileName = "", string title = "", bool askForProjection = true) => throw new NotSupportedException();
+            public string GetFileWithProjection() => throw new NotSupportedException();
+            public string GetFolder(Guid? stateGuid = null, string initDirectory = null, string title = null) => throw new NotSupportedException();
+        }
+
+        /// <summary>Exceptions are not sent anywhere from a test.</summary>
+        private sealed class NoReporting : IExceptionReporter
+        {
+            public void ReportException(Exception exception) { }
+        }
     }
 }
