@@ -24,6 +24,14 @@ namespace Core.Contract.Spitfire.Args
 
         public int PtNetworkId { get; }
 
+        /// <summary>One vehicle-type mapping per vehicle type of the network, each with its default route type.</summary>
+        public GTFSExportArgs(int ptNetworkId, IEnumerable<VehicleType> vehicleTypes, bool hasFareData)
+        {
+            PtNetworkId = ptNetworkId;
+            HasFareData = hasFareData;
+            VehicleTypeMapper = vehicleTypes.Select(MapFromVehicle).ToList();
+        }
+
         public string Path
         {
             get
