@@ -40,16 +40,8 @@ namespace Core.Service.Spitfire
                 // when it equals "1". ServiceId and RouteDirectionId are compared even when null,
                 // and how a null compares depends on how Entity Framework translates the ==
                 // operator.
-                result = context.MassEditingTimeTableView
-                    .Where(stopInfo => stopInfo.PTNetworkId == source.PTNetworkId
-                        && ((stopInfo.Saturday == "1" && source.Saturday)
-                            || (stopInfo.Sunday == "1" && source.Sunday)
-                            || (stopInfo.Monday == "1" && source.Monday)
-                            || (stopInfo.Tuesday == "1" && source.Tuesday)
-                            || (stopInfo.Wednesday == "1" && source.Wednesday)
-                            || (stopInfo.Thursday == "1" && source.Thursday)
-                            || (stopInfo.Friday == "1" && source.Friday))
-                        && stopInfo.ServiceId == serviceId
+                result = RunningOnSelectedDays(context.MassEditingTimeTableView, source)
+                    .Where(stopInfo => stopInfo.ServiceId == serviceId
                         && stopInfo.RouteDirectionId == routeDirectionId)
                     .OrderBy(x => x.TripHeaderId)
                     .ToList()
@@ -69,19 +61,27 @@ namespace Core.Service.Spitfire
         {
             using (var context = _dbContextFactory.CreateContextBasedonActiveProject())
             {
-                var rows = context.MassEditingTimeTableView
-                    .Where(stopInfo => stopInfo.PTNetworkId == source.PTNetworkId
+                var rows = RunningOnSelectedDays(context.MassEditingTimeTableView, source)
+                    .OrderBy(x => x.TripHeaderId).ThenBy(x => x.StopSequence)
+                    .ToList();
+                return AutoMapper.Mapper.Map<List<MassEditingTimetableStopInformation>>(rows);
+            }
+        }
+
+        /// <summary>
+        /// The network's rows that run on at least one of the selected weekdays; a day flag counts
+        /// only when it equals "1".
+        /// </summary>
+        private static IQueryable<MassEditingTimeTableView> RunningOnSelectedDays(IQueryable<MassEditingTimeTableView> rows, MassEditingTimeTableOptionSource source)
+        {
+            return rows.Where(stopInfo => stopInfo.PTNetworkId == source.PTNetworkId
                         && ((stopInfo.Saturday == "1" && source.Saturday)
                             || (stopInfo.Sunday == "1" && source.Sunday)
                             || (stopInfo.Monday == "1" && source.Monday)
                             || (stopInfo.Tuesday == "1" && source.Tuesday)
                             || (stopInfo.Wednesday == "1" && source.Wednesday)
                             || (stopInfo.Thursday == "1" && source.Thursday)
-                            || (stopInfo.Friday == "1" && source.Friday)))
-                    .OrderBy(x => x.TripHeaderId).ThenBy(x => x.StopSequence)
-                    .ToList();
-                return AutoMapper.Mapper.Map<List<MassEditingTimetableStopInformation>>(rows);
-            }
+                            || (stopInfo.Friday == "1" && source.Friday)));
         }
 
         /// <summary>
