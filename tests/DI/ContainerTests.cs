@@ -52,14 +52,6 @@ namespace Tests.DI
             [typeof(Core.Contract.Sources.TabVectorSource)] = "the file path and the projection",
         };
 
-        /// <summary>
-        /// The one gap left under Mono, outside the container: disposing the scope disposes the BusyMessage it made, whose
-        /// release goes through Core.Themes' NotificationHelper.Invoke, which calls Dispatcher.Invoke(Action). Mono's own
-        /// WindowsBase lacks that overload, and the WPF stand-ins can't add a member to WindowsBase.
-        /// </summary>
-        private static bool IsMonoDispatcherGap(MissingMethodException ex) =>
-            Type.GetType("Mono.Runtime") != null && ex.Message.Contains("System.Windows.Threading.Dispatcher.Invoke(System.Action)");
-
         private readonly ITestOutputHelper _output;
 
         public ContainerTests(ITestOutputHelper output) => _output = output;
@@ -101,10 +93,6 @@ namespace Tests.DI
             finally
             {
                 try { scope.Dispose(); }
-                catch (MissingMethodException ex) when (IsMonoDispatcherGap(ex))
-                {
-                    _output.WriteLine($"known gap under Mono, disposing the scope: {ex.Message}");
-                }
                 catch (Exception ex) { failures.Add($"disposing the scope: {ex.GetType().Name}: {ex.Message}"); }
             }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using Basemap.IO.Contract.CIF.Lite;
@@ -22,9 +21,7 @@ namespace Tests.Data
         [Fact]
         public void A_network_exported_as_GTFS_imports_back_with_its_stops_route_trips_and_times()
         {
-            CoreStart.Core();
-            // The connection string as the program reads it back from the project (the stand-in keys databases by it).
-            var connectionString = new SqlConnectionStringBuilder($"data source=(localdb)\\MSSQLLocalDb;initial catalog=Gtfs{Guid.NewGuid():N};integrated security=True;").ConnectionString;
+            using var project = new TestProject("Gtfs");
             var stops = new[] { ("S1", "High Street"), ("S2", "Market Square"), ("S3", "Station") };
             // Trip code, Monday..Sunday, first and last date, hhmm times at S1..S3 (the first trip runs past midnight).
             var trips = new[]
@@ -34,7 +31,7 @@ namespace Tests.Data
             };
 
             int networkId;
-            using (var context = AutofacDependencyInjector.ResolveService<ITRACCDbContextFactory>().CreateContext(connectionString))
+            using (var context = project.Context())
             {
                 var network = new Entities.PTNetwork { Name = "Bus network", CreatedOn = DateTime.Now };
                 context.PTNetworks.Add(network);
@@ -61,11 +58,9 @@ namespace Tests.Data
                 context.SaveChanges();
             }
 
-            var previous = ApplicationLifeTimeService.ActiveProject;
             var folder = Path.Combine(Path.GetTempPath(), "gtfs-roundtrip-" + Guid.NewGuid().ToString("N"));
             try
             {
-                ApplicationLifeTimeService.ChangeActiveProject(new SpitfireProject { Guid = Guid.NewGuid(), Name = "GTFS round trip", ConnectionString = connectionString });
                 var gtfs = AutofacDependencyInjector.ResolveService<IGTFSService>();
                 var exportArgs = new GTFSExportArgs(networkId, new[] { VehicleType.Bus }, hasFareData: false) { Path = Path.Combine(folder, "feed.zip"), InternalProjection = 4326 };
                 gtfs.Export(exportArgs);
@@ -111,7 +106,6 @@ namespace Tests.Data
             }
             finally
             {
-                ApplicationLifeTimeService.ChangeActiveProject(previous);
                 if (Directory.Exists(folder))
                     Directory.Delete(folder, true);
             }

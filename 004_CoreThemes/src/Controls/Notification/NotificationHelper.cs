@@ -108,11 +108,11 @@ namespace Core.Themes.Controls.Notification
             }
             else
             {
-                NotificationDispatcher.Invoke(() =>
+                NotificationDispatcher.Invoke(DispatcherPriority.Send, new Action(() =>
                 {
                     s_notificationWindow.Topmost = true;
                     callback.Invoke();
-                });
+                }));
             }
         }
 
