@@ -276,8 +276,7 @@ namespace Core.Service.Spitfire
                 // update parimiteres
                 found.NumberOfStops = db.Stops.Count(x => x.PTNetworkId == ptNetworkId);
                 found.NumberOfRouteDirections = db.RouteDirections.Count(x => x.PTNetworkId == ptNetworkId);
-                // Route headers are counted from ResultHeaders.
-                found.NumberOfRouteHeaders = db.ResultHeaders.Count(x => x.PTNetworkId == ptNetworkId);
+                found.NumberOfRouteHeaders = db.RouteHeaders.Count(x => x.PTNetworkId == ptNetworkId);
                 found.NumberOfServices = db.Services.Count(x => x.PTNetworkId == ptNetworkId);
                 found.NumberOfTripTimes = db.TripTimes.Count(x => x.PTNetworkId == ptNetworkId);
                 found.NumberOfTripHeaders = db.TripHeaders.Count(x => x.PTNetworkId == ptNetworkId);
