@@ -279,6 +279,8 @@ namespace Core.Service.Spitfire
             using (var streamReader = new StreamReader(ptNetworkAddingArgs.Path))
             using (var csvReader = new CsvReader(streamReader, CultureInfo.InvariantCulture, false))
             {
+                csvReader.Read();
+                csvReader.ReadHeader();
                 while (csvReader.Read())
                 {
                     var stopLatitude = csvReader.GetField<double>(internationalStopImportingSource.SelectdLatitude);
@@ -286,8 +288,8 @@ namespace Core.Service.Spitfire
                     var stop = new CifStop
                     {
                         Name = csvReader.GetField<string>(internationalStopImportingSource.SelectedStopName),
-                        XCoord = stopLatitude,
-                        YCoord = stopLongitude,
+                        XCoord = stopLongitude,
+                        YCoord = stopLatitude,
                         StopId = ++counter
                     };
 
