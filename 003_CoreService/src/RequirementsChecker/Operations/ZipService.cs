@@ -196,7 +196,7 @@ namespace Core.Service.RequirementsChecker.Operations
                             // "C:\data\run\a\b.txt", the name becomes "\run\a\b.txt". The lookup
                             // uses the first occurrence of that segment in the file path.
                             var file1 = file.Substring(file.IndexOf(
-                                input.SourceDirectory.Substring(input.SourceDirectory.LastIndexOf('\\')),
+                                input.SourceDirectory.Substring(input.SourceDirectory.LastIndexOf(Path.DirectorySeparatorChar)),
                                 StringComparison.Ordinal));
                             var zipEntry = new ZipEntry(file1) { DateTime = DateTime.Now };
                             zipOutputStream.PutNextEntry(zipEntry);
