@@ -40,7 +40,7 @@ namespace Core.Service.Utilities
                 // The tool is expected in the application's base directory under this exact file
                 // name.
                 string requirementsInstallerPath = AppDomain.CurrentDomain.BaseDirectory +
-                                                   "\\TRACC Requirements Installer.exe";
+                                                   "\\GARLELIO.RequirementsInstaller.exe";
 
                 if (_fileService.Exists(requirementsInstallerPath))
                 {
