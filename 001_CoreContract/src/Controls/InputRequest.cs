@@ -2,7 +2,8 @@
  * Backs a small input dialog in which each InputRequest holds one labelled text value and raises
  * ValueChanged on every assignment. The control subscribes to all inputs and re-raises CanExecute,
  * so the OK button's enabled state follows each input's own check. The XAML updates Value on every
- * keystroke. Both buttons run ExitClick, which detaches the handlers.
+ * keystroke. Both buttons run ExitClick, which detaches the handlers, and close the dialog through
+ * DialogHost.CloseDialogCommand: OK with the inputs as the result, Cancel with none.
  */
 using System;
 using System.Collections.Generic;
