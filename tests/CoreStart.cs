@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Autofac;
+using Core.Common;
+using Core.Contract.Data;
 using Core.Contract.Exceptions;
 using Core.Contract.Interfaces.Mvvm;
 using System.Reflection;
@@ -12,7 +14,7 @@ using SqlServerStandIn;
 namespace Tests
 {
     /// <summary>
-    /// Starts the core once per test process, as the program does: the SQL Server stand-in, the container, then the
+    /// Starts the core once per test process, as the program does: the SQL Server stand-in, the container and the settings, then the
     /// AutoMapper maps (AutoMapperInit.Init registers maps on the static Mapper and runs only once per process).
     /// </summary>
     internal static class CoreStart
@@ -30,6 +32,8 @@ namespace Tests
                 builder.RegisterType<NoDialogs>().As<IDialogService>();
                 builder.RegisterType<NoReporting>().As<IExceptionReporter>();
             });
+            // The program loads its settings before any job.
+            AutofacDependencyInjector.ResolveService<ISettingsService>().InitializeSettings();
             return s_mapper.Value;
         });
 

@@ -1,5 +1,5 @@
 // Example start of the core, the way the program starts it: the SQL Server stand-in, the DI container and
-// AutoMapper; then one job: a GTFS feed imported into a PT network, whose header is stored in a new project
+// AutoMapper, then its settings; then one job: a GTFS feed imported into a PT network, whose header is stored in a new project
 // database on the stand-in and read back.
 using System;
 using System.Collections.Generic;
@@ -30,6 +30,8 @@ namespace ImportGtfs
             InMemorySqlServer.Register();
             new AutofacDependencyInjectionService().Initialize();
             AutoMapperInit.Init();
+            // The program loads its settings before any job (bulk copy chunk sizes, currencies, ...).
+            AutofacDependencyInjector.ResolveService<ISettingsService>().InitializeSettings();
 
             var firstDay = args.Length > 1 ? DateTime.Parse(args[1]) : DateTime.Today;
             var addingArgs = new PTNetworkAddingArgs
