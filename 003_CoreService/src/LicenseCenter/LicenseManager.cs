@@ -75,6 +75,7 @@ namespace Core.Service.LicenseCenter
         private LicenseStatusEnum ReadLicense(string fileAddress)
         {
             _type = LicenseTypeEnum.Unknown;
+            _expirationDate = default;
             _serverUrl = null;
             _extra = new Dictionary<string, string>();
             if (fileAddress == null || !File.Exists(fileAddress))
@@ -95,29 +96,31 @@ namespace Core.Service.LicenseCenter
             var root = document.DocumentElement;
             string Read(string name) => root?[name]?.InnerText.Trim();
             if (root?.Name != "License"
-                || !Enum.TryParse(Read("Type"), true, out _type)
+                || !Enum.TryParse(Read("Type"), true, out LicenseTypeEnum type)
                 || string.IsNullOrEmpty(Read("HardwareId"))
-                || !DateTime.TryParse(Read("ExpirationDate"), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out _expirationDate))
+                || !DateTime.TryParse(Read("ExpirationDate"), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out var expirationDate))
             {
                 return LicenseStatusEnum.InvalidLicenseFile;
             }
-            _serverUrl = Read("LicenseServerUrl");
-            foreach (XmlElement item in root.SelectNodes("Extra/Item"))
-            {
-                _extra[item.GetAttribute("key")] = item.InnerText;
-            }
-
             if (!string.Equals(Read("HardwareId"), GetHardwareId(), StringComparison.OrdinalIgnoreCase))
             {
                 return LicenseStatusEnum.HardwareNotMatched;
             }
-            if (_expirationDate < DateTime.UtcNow)
+            if (expirationDate < DateTime.UtcNow)
             {
                 return LicenseStatusEnum.LicenseExpired;
             }
             if (!IsSignatureValid(document))
             {
                 return LicenseStatusEnum.InvalidLicenseFile;
+            }
+
+            _type = type;
+            _expirationDate = expirationDate;
+            _serverUrl = Read("LicenseServerUrl");
+            foreach (XmlElement item in root.SelectNodes("Extra/Item"))
+            {
+                _extra[item.GetAttribute("key")] = item.InnerText;
             }
 
             switch (_type)

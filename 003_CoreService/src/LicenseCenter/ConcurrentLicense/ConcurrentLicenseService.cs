@@ -34,6 +34,10 @@ namespace Core.Service.LicenseCenter.ConcurrentLicense
 
         public async Task<IResult<LicenseStatusEnum>> ActivateCurrentMachine()
         {
+            if (_licenseManager.GetLicenseStatus() != LicenseStatusEnum.FoundLicenseServerUrl)
+            {
+                return new Result<LicenseStatusEnum> { Data = LicenseStatusEnum.NotLicensed, Messages = { "No verified concurrent licence" } };
+            }
             var extra = _licenseManager.GetExtraLicenseInformation();
             extra.TryGetValue("Email", out var email);
             extra.TryGetValue("Password", out var password);
