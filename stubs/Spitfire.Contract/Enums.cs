@@ -28,7 +28,10 @@ namespace Spitfire.Contract
         AccessToOpportunitiesByWalk
     }
 
-    /// <summary>The cost a calculation minimises or reports.</summary>
+    /// <summary>
+    /// The cost a calculation minimises or reports; a RAPTOR result header stores its own calculation type's
+    /// name here (DepartAt, ArriveBy, or DepartAfter, the other spelling of DepartAt).
+    /// </summary>
     public enum CalculationType
     {
         TimeCost = 0,
@@ -36,13 +39,17 @@ namespace Spitfire.Contract
         Generalized,
         AverageImpedance,
         ArrivalTimeCalculation,
-        TimeCatchment
+        TimeCatchment,
+        DepartAt,
+        ArriveBy,
+        DepartAfter = DepartAt
     }
 
     /// <summary>
-    /// Speed columns of a road link. Car/Cycle/Walk and Car2..Car6 name the stored columns, CarClass3..7 the
-    /// car classes offered for a calculation, CarSpeed/CycleSpeed/WalkSpeed and Congested4..8 the edit views.
-    /// Every name has its own value, since the callers build dictionaries over Enum.GetValues.
+    /// Speed columns of a road link: Car, Cycle, Walk and Car2..Car6 name the stored columns (the road speed
+    /// helper builds the column names from them). The other names are other spellings of the same columns:
+    /// CarSpeed/CycleSpeed/WalkSpeed (the road link's speeds), CarClass3..7 (the car classes offered for a
+    /// calculation, labelled 2..6) and Congested4..8 (the edit view's car columns after CarSpeed).
     /// </summary>
     public enum SpeedColumn
     {
@@ -54,19 +61,19 @@ namespace Spitfire.Contract
         Car4,
         Car5,
         Car6,
-        CarClass3,
-        CarClass4,
-        CarClass5,
-        CarClass6,
-        CarClass7,
-        CarSpeed,
-        CycleSpeed,
-        WalkSpeed,
-        Congested4,
-        Congested5,
-        Congested6,
-        Congested7,
-        Congested8
+        CarSpeed = Car,
+        CycleSpeed = Cycle,
+        WalkSpeed = Walk,
+        CarClass3 = Car2,
+        CarClass4 = Car3,
+        CarClass5 = Car4,
+        CarClass6 = Car5,
+        CarClass7 = Car6,
+        Congested4 = Car2,
+        Congested5 = Car3,
+        Congested6 = Car4,
+        Congested7 = Car5,
+        Congested8 = Car6
     }
 
     /// <summary>Which origins are routed to which destinations.</summary>
@@ -75,9 +82,10 @@ namespace Spitfire.Contract
         ManyToMany = 0
     }
 
-    /// <summary>Layout of a CSV result file; the option source only stores the choice.</summary>
+    /// <summary>Layout of a CSV result file; the option source only stores the choice (Default when none is made).</summary>
     public enum CsvResultFormat
     {
+        Default = 0
     }
 
     /// <summary>How an origin-destination pair was reached: None = not reached, NoData = direct walk, Walk = walk only, PT = by public transport.</summary>

@@ -90,7 +90,7 @@ namespace Core.Contract.Spitfire
             // settings; Walk and Cycle are never added.
             SpeedColumns = new List<Pair<SpeedColumn, string>>();
 
-            foreach (SpeedColumn speedColumn in Enum.GetValues(typeof(SpeedColumn)))
+            foreach (SpeedColumn speedColumn in Enum.GetValues(typeof(SpeedColumn)).Cast<SpeedColumn>().Distinct())
             {
                 switch (speedColumn)
                 {

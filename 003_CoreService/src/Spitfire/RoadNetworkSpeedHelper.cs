@@ -39,25 +39,28 @@ namespace Core.Service.Spitfire
             // Builds the SQL column name for each SpeedColumn. Car, Cycle and Walk map to
             // "<name>Speed" and "Reverse<name>Speed". Car2 to Car6 map to "<name>" and
             // "Rev<name>", for example Car3 becomes Car3 and RevCar3. A new enum value needs a
-            // case here, or the batched update will throw KeyNotFoundException.
-            foreach (var value in (SpeedColumn[]) Enum.GetValues(typeof(SpeedColumn)))
+            // case here, or the batched update will throw KeyNotFoundException. The names are
+            // matched, not the values: other spellings share these values, and the text of such
+            // a value may be any of its names.
+            foreach (var name in Enum.GetNames(typeof(SpeedColumn)))
             {
-                switch (value)
+                var value = (SpeedColumn) Enum.Parse(typeof(SpeedColumn), name);
+                switch (name)
                 {
-                    case SpeedColumn.Car:
-                    case SpeedColumn.Cycle:
-                    case SpeedColumn.Walk:
-                        _fieldnameMapper.Add(value, $"{value}Speed");
-                        _reverseieldnameMapper.Add(value, $"Reverse{value}Speed");
+                    case nameof(SpeedColumn.Car):
+                    case nameof(SpeedColumn.Cycle):
+                    case nameof(SpeedColumn.Walk):
+                        _fieldnameMapper.Add(value, $"{name}Speed");
+                        _reverseieldnameMapper.Add(value, $"Reverse{name}Speed");
                         break;
-                    case SpeedColumn.Car2:
-                    case SpeedColumn.Car3:
-                    case SpeedColumn.Car4:
-                    case SpeedColumn.Car5:
-                    case SpeedColumn.Car6:
+                    case nameof(SpeedColumn.Car2):
+                    case nameof(SpeedColumn.Car3):
+                    case nameof(SpeedColumn.Car4):
+                    case nameof(SpeedColumn.Car5):
+                    case nameof(SpeedColumn.Car6):
 
-                        _fieldnameMapper.Add(value, $"{value}");
-                        _reverseieldnameMapper.Add(value, $"Rev{value}");
+                        _fieldnameMapper.Add(value, $"{name}");
+                        _reverseieldnameMapper.Add(value, $"Rev{name}");
                         break;
                 }
             }
@@ -129,7 +132,7 @@ namespace Core.Service.Spitfire
             IList<RoadNetworkFeatureContract> roadNetworkFeatures)
         {
             var roadTypeByCode = _roadNetworkService.GetAllRoadTypes().ToDictionary(r => r.Code);
-            var speedColumns = (SpeedColumn[]) Enum.GetValues(typeof(SpeedColumn));
+            var speedColumns = ((SpeedColumn[]) Enum.GetValues(typeof(SpeedColumn))).Distinct().ToArray();
 
             // Every SpeedColumn gets a list, even when there are no features. Each list holds one
             // entry per feature, in the same order as the features.
