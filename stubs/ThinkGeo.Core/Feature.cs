@@ -148,7 +148,7 @@ namespace ThinkGeo.Core
         public override string ToString() => ColumnName;
     }
 
-    /// <summary>Column types of a DBF file.</summary>
+    /// <summary>Column types of a DBF file. Double is the other spelling of Number (a number with decimals).</summary>
     public enum DbfColumnType
     {
         Null = 0,
@@ -162,7 +162,7 @@ namespace ThinkGeo.Core
         ShortDate = 8,
         IntegerInBinary = 9,
         DoubleInBinary = 10,
-        Double = 11
+        Double = Number
     }
 
     /// <summary>A DBF column of a shapefile.</summary>

@@ -103,14 +103,17 @@ namespace ThinkGeo.Core
     /// <summary>Builds grids.</summary>
     public static class GridFeatureSource
     {
-        /// <summary>The grid of cells (rows from the top) with interpolated values; cells with no known point in reach get NaN.</summary>
+        /// <summary>
+        /// The grid of cells (rows from the top) with interpolated values; cells with no known point in reach get NaN.
+        /// A cell size that is not positive gives a grid of no cells, which the isoline step refuses.
+        /// </summary>
         public static GridCell[,] GenerateGridMatrix(GridDefinition gridDefinition, GridInterpolationModel gridInterpolationModel)
         {
             var extent = gridDefinition.GridExtent;
             var cellSize = gridDefinition.CellSize;
             if (cellSize <= 0)
             {
-                throw new ArgumentException("The cell size must be positive.", nameof(gridDefinition));
+                return new GridCell[0, 0];
             }
 
             var columns = Math.Max(1, (int)Math.Ceiling(extent.Width / cellSize));
@@ -196,7 +199,15 @@ namespace ThinkGeo.Core
 
         public string DataValueColumnName { get; set; } = "Value";
 
-        public Collection<Feature> GetIsoLineFeatures() => IsoLineType == IsoLineType.LinesOnly ? GetLines() : GetBands();
+        public Collection<Feature> GetIsoLineFeatures()
+        {
+            if (gridMatrix.Length == 0)
+            {
+                throw new InvalidOperationException("The grid has no cells.");
+            }
+
+            return IsoLineType == IsoLineType.LinesOnly ? GetLines() : GetBands();
+        }
 
         /// <summary>The triangles whose three values are all known.</summary>
         private IEnumerable<(Coordinate[] points, double[] values)> Triangles()

@@ -331,7 +331,6 @@ namespace ThinkGeo.Core
                 case DbfColumnType.Float:
                 case DbfColumnType.IntegerInBinary:
                 case DbfColumnType.DoubleInBinary:
-                case DbfColumnType.Double:
                     length = Math.Max(1, Math.Min(length <= 0 ? 18 : length, 19));
                     var decimals = Math.Max(0, Math.Min(column.DecimalLength, Math.Max(0, length - 2)));
                     return decimals == 0 && column.ColumnType == DbfColumnType.Numeric && length <= 10
