@@ -142,6 +142,9 @@ namespace GARLELIO.Services.Data.ContextBase
                 modelBuilder.Entity<RoadNetworkFeature>().Ignore(_ => _.Location);
                 modelBuilder.Entity<Stop>().Ignore(_ => _.LocationGeometry);
                 modelBuilder.Entity<Stop>().Ignore(_ => _.Location);
+                // Without Location the provider can't compute the stop coordinates, so they are stored as given.
+                modelBuilder.Entity<Stop>().Property(_ => _.XCoord).HasDatabaseGeneratedOption(System.ComponentModel.DataAnnotations.Schema.DatabaseGeneratedOption.None);
+                modelBuilder.Entity<Stop>().Property(_ => _.YCoord).HasDatabaseGeneratedOption(System.ComponentModel.DataAnnotations.Schema.DatabaseGeneratedOption.None);
                 modelBuilder.Entity<RouteStopDistances>().Ignore(_ => _.Shape);
             }
         }
