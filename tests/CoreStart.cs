@@ -37,7 +37,10 @@ namespace Tests
 
         public static void Core() => _ = s_core.Value;
 
-        /// <summary>No user answers dialogs in a test.</summary>
+        /// <summary>The file a test picks in the save dialogs that follow; without one a save dialog is not answered.</summary>
+        public static string SaveAs { get; set; }
+
+        /// <summary>No user answers dialogs in a test, except a save dialog with the file in SaveAs.</summary>
         private sealed class NoDialogs : IDialogService
         {
             public string Filter { get; set; }
@@ -45,7 +48,7 @@ namespace Tests
             public int Projection { get; set; }
             public IEnumerable<string> GetFiles(bool askForProjection = true, bool askForProjectionForEachFile = false) => throw new NotSupportedException();
             public string GetFile(bool askForProjection = true) => throw new NotSupportedException();
-            public string Save(string fileName = "", string title = "", bool askForProjection = true) => throw new NotSupportedException();
+            public string Save(string fileName = "", string title = "", bool askForProjection = true) => (DialogResult = SaveAs != null) ? SaveAs : throw new NotSupportedException();
             public string GetFileWithProjection() => throw new NotSupportedException();
             public string GetFolder(Guid? stateGuid = null, string initDirectory = null, string title = null) => throw new NotSupportedException();
         }
