@@ -19,10 +19,11 @@ namespace Tests.Service
     /// </summary>
     public class TimetableTests
     {
-        private static Views.MassEditingTimeTableView Row(int trip, int sequence, short departure, string monday, string saturday) => new Views.MassEditingTimeTableView
+        /// <summary>A timetable row of service 1 (route direction 1 outbound, 3 circular).</summary>
+        private static Views.MassEditingTimeTableView Row(int trip, int sequence, int stop, short departure, string direction = "O", string monday = "1", string saturday = "0") => new Views.MassEditingTimeTableView
         {
-            PTNetworkId = 1, RouteStopId = sequence, TripHeaderId = trip, TripTimeId = trip * 10 + sequence, StopId = sequence, StopName = "S" + sequence, StopSequence = sequence,
-            ServiceId = 1, ServiceNumber = "10 ", Operator = "OP1", RouteHeaderCode = "R1", RouteDirectionId = 1, RouteDirection = "O", VehicleTypeId = 1,
+            PTNetworkId = 1, RouteStopId = sequence, TripHeaderId = trip, TripTimeId = trip * 10 + sequence, StopId = stop, StopName = "S" + stop, StopSequence = sequence,
+            ServiceId = 1, ServiceNumber = "10 ", Operator = "OP1", RouteHeaderCode = "R1", RouteDirectionId = direction == "C" ? 3 : 1, RouteDirection = direction, VehicleTypeId = 1,
             Monday = monday, Tuesday = "0", Wednesday = "0", Thursday = "0", Friday = "0", Saturday = saturday, Sunday = "0", DepartureTime = departure, ArrivalTime = departure
         };
 
@@ -33,7 +34,7 @@ namespace Tests.Service
             using (var context = project.Context())
             {
                 // Trip 1 runs on Mondays, trip 2 on Saturdays only.
-                foreach (var row in new[] { Row(1, 2, 715, "1", "0"), Row(1, 1, 705, "1", "0"), Row(2, 1, 905, "0", "1") })
+                foreach (var row in new[] { Row(1, 2, 2, 715), Row(1, 1, 1, 705), Row(2, 1, 1, 905, monday: "0", saturday: "1") })
                     context.MassEditingTimeTableView.Add(row);
                 context.SaveChanges();
             }
@@ -64,6 +65,24 @@ namespace Tests.Service
                 "\t\t\tStop Sequence: '1'\t\tBefore Update: '07:05:00'\t\tAfter Update: '07:10:00'\t\tTime Offset: '5'",
                 "\t\t\tStop Sequence: '2'\t\tBefore Update: '07:15:00'\t\tAfter Update: '07:20:00'\t\tTime Offset: '5'",
             }, log.Where(l => l.Contains("Stop Sequence")));
+        }
+
+        [Fact]
+        public void A_circular_trip_of_the_chosen_service_and_direction_drops_its_doubled_first_and_last_calls()
+        {
+            using var project = new TestProject("MassEditCircular");
+            using (var context = project.Context())
+            {
+                foreach (var row in new[] { Row(3, 1, 1, 700, "C"), Row(3, 2, 1, 702, "C"), Row(3, 3, 2, 710, "C"), Row(3, 4, 1, 720, "C"), Row(3, 5, 1, 718, "C"), Row(4, 1, 1, 800) })
+                    context.MassEditingTimeTableView.Add(row);
+                context.SaveChanges();
+            }
+
+            var trips = AutofacDependencyInjector.ResolveService<IMassEditingTimeTableService>().GetCumulativeServices(new MassEditingTimeTableOptionSource { PTNetworkId = 1, Monday = true }, 1, 3);
+
+            // Of the two S1 calls the earlier stays at the start, the later at the end.
+            Assert.Equal(new[] { 3 }, trips.Keys);
+            Assert.Equal(new short?[] { 700, 710, 720 }, trips[3].Select(r => r.DepartureTime));
         }
 
         [Fact]
