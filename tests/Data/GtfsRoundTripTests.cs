@@ -38,7 +38,7 @@ namespace Tests.Data
                 context.SaveChanges();
                 networkId = network.PTNetworkId;
                 for (var i = 0; i < stops.Length; i++)
-                    context.Stops.Add(new Entities.Stop { PTNetworkId = networkId, StopId = i + 1, Code = stops[i].Item1, Name = stops[i].Item2 });
+                    context.Stops.Add(new Entities.Stop { PTNetworkId = networkId, StopId = i + 1, Code = stops[i].Item1, Name = stops[i].Item2, XCoord = -0.12 + i * 0.01, YCoord = 51.5 + i * 0.005 });
                 context.Services.Add(new Entities.Service { PTNetworkId = networkId, ServiceId = 1, Number = "42", Description = "High Street - Station", OperatorId = "OP1", VehicleType = (int)VehicleType.Bus, ImportedDate = DateTime.Now });
                 context.RouteDirections.Add(new Entities.RouteDirection { PTNetworkId = networkId, RouteDirectionId = 1, Name = "O" });
                 context.RouteHeaders.Add(new Entities.RouteHeader { PTNetworkId = networkId, RouteHeaderId = 1, ServiceId = 1, RouteDirectionId = 1, Code = "42", NumberOfStops = 3 });
@@ -64,8 +64,7 @@ namespace Tests.Data
                 var gtfs = AutofacDependencyInjector.ResolveService<IGTFSService>();
                 var exportArgs = new GTFSExportArgs(networkId, new[] { VehicleType.Bus }, hasFareData: false) { Path = Path.Combine(folder, "feed.zip"), InternalProjection = 4326 };
                 gtfs.Export(exportArgs);
-                // Stop points are SQL Server computed columns (of the spatial Location, which the stand-in drops), so the
-                // coordinates to come back are the ones the program reads from the project database.
+                // The coordinates to come back are the ones the program reads from the project database.
                 var exported = AutofacDependencyInjector.ResolveService<IPTNetworkService>().GetSpitfirePTNetworkWithChildObjects(networkId);
 
                 var importArgs = new PTNetworkAddingArgs
@@ -84,6 +83,7 @@ namespace Tests.Data
                     Assert.Equal(source.XCoord, stop.XCoord, 6);
                     Assert.Equal(source.YCoord, stop.YCoord, 6);
                 }
+                Assert.Equal((-0.11, 51.505), (Math.Round(imported.Stops.Single(s => s.Code == "S2").XCoord, 6), Math.Round(imported.Stops.Single(s => s.Code == "S2").YCoord, 6)));
 
                 var service = Assert.Single(imported.Services);
                 Assert.Equal(("42", "High Street - Station", "OP1", VehicleType.Bus), (service.Number, service.Description, service.OperatorId, service.VehicleType));
