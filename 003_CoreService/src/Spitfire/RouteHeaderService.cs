@@ -201,9 +201,9 @@ namespace Core.Service.Spitfire
             using (var entities = DbContextFactory.CreateContextBasedonActiveProject())
             {
                 List<RouteDirection> routeDirections = entities.RouteDirections.Where(x => x.PTNetworkId == ptNetworkId).ToList();
-                // The keys are first letters, so ToDictionary throws if two Direction names share
-                // a first letter.
-                var directionsInDictionary = Enum.GetValues(typeof(Direction)).Cast<Direction>().ToDictionary(direction => direction.ToString().ToUpper()[0].ToString(CultureInfo.InvariantCulture));
+                // The keys are first letters. Where two Direction names share one (Outbound and
+                // Other), the first in enum order keeps it, so "O" reads as Outbound.
+                var directionsInDictionary = Enum.GetValues(typeof(Direction)).Cast<Direction>().GroupBy(direction => direction.ToString().ToUpper()[0].ToString(CultureInfo.InvariantCulture)).ToDictionary(group => group.Key, group => group.First());
 
                 foreach (RouteHeaderContract routeHeaderContract in result)
                 {
