@@ -358,6 +358,11 @@ namespace Core.Service.Spitfire
         {
             using (var entities = DbContextFactory.CreateContextBasedonActiveProject())
             {
+                // Plain entities, not lazy-loading proxies, are mapped: AutoMapper 4.1.0 looks up a
+                // proxy's map by pairing the proxy type with each base of the destination before the
+                // entity type, so once a proxy was mapped to RouteHeaderContract (an update) that map
+                // would make RouteHeaderContract items here, which are no RouteHeaderWithServiceContract.
+                entities.Configuration.ProxyCreationEnabled = false;
                 var selectedRouteHeaders =
                     entities.RouteHeaders.Where(x => x.PTNetworkId == headerId).Where(x => x.Suspend == true).ToList();
                 List<RouteHeaderWithServiceContract> result = new List<RouteHeaderWithServiceContract>();
