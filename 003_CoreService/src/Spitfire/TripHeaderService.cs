@@ -205,9 +205,14 @@ namespace Core.Service.Spitfire
                     Suspend = tripheader.Suspend,
                     IsSelected = false,
                     Code = tripheader.Code,
+                    Monday = tripheader.Monday == "1",
+                    Tuesday = tripheader.Tuesday == "1",
+                    Wednesday = tripheader.Wednesday == "1",
+                    Thursday = tripheader.Thursday == "1",
+                    Friday = tripheader.Friday == "1",
+                    Saturday = tripheader.Saturday == "1",
+                    Sunday = tripheader.Sunday == "1",
                 };
-
-                SetDaysOfWeek(tripHeaderModel, tripheader);
 
                 yield return tripHeaderModel;
             }
