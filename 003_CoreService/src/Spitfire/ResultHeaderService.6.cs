@@ -28,66 +28,64 @@ namespace Core.Service.Spitfire
         /// <summary>
         /// Builds one report row per stored result of the header, naming its origin and
         /// destination. It is an inner join, so a result whose origin or destination row is absent
-        /// yields no report row.
+        /// yields no report row. The query runs on the caller's context, which must stay open
+        /// until it is enumerated.
         /// </summary>
-        private IQueryable<ResultReportContract> GetResultReportQueryable(int resultHeaderId)
+        private IQueryable<ResultReportContract> GetResultReportQueryable(ITRACCDbContext context, int resultHeaderId)
         {
-            using (var context = DbContextFactory.CreateContextBasedonActiveProject())
-            {
-                // A null OriginId or OriginHeaderId is turned into 0, so such a result matches
-                // only an origin stored with id 0 under header 0.
-                var query = from s1 in context.Results.AsNoTracking().Where(x => x.ResultHeaderId == resultHeaderId)
-                            join s2 in context.Origins on new { A = s1.OriginId ?? 0, B = s1.OriginHeaderId ?? 0 }
-                                equals new
-                                {
-                                    A = s2.OriginId ,
-                                    B = s2.OriginHeaderId
-                                }
-                            select new
+            // A null OriginId or OriginHeaderId is turned into 0, so such a result matches
+            // only an origin stored with id 0 under header 0.
+            var query = from s1 in context.Results.AsNoTracking().Where(x => x.ResultHeaderId == resultHeaderId)
+                        join s2 in context.Origins on new { A = s1.OriginId ?? 0, B = s1.OriginHeaderId ?? 0 }
+                            equals new
                             {
-                                s2.Name,
-                                s1.ResultHeaderId,
-                                s1.OriginId,
-                                s1.ResultId,
-                                s1.DestinationId,
-                                s1.OriginXCoord,
-                                s1.OriginYCoord,
-                                s1.TotalJourneyDistance,
-                                s1.TotalJourneyTime,
-                                s1.DestinationHeaderId
+                                A = s2.OriginId ,
+                                B = s2.OriginHeaderId
                             }
-                            into intermediate
-                            join destination in context.Destinations on new
+                        select new
+                        {
+                            s2.Name,
+                            s1.ResultHeaderId,
+                            s1.OriginId,
+                            s1.ResultId,
+                            s1.DestinationId,
+                            s1.OriginXCoord,
+                            s1.OriginYCoord,
+                            s1.TotalJourneyDistance,
+                            s1.TotalJourneyTime,
+                            s1.DestinationHeaderId
+                        }
+                        into intermediate
+                        join destination in context.Destinations on new
+                        {
+                            // Both sides are cast to int? so the two anonymous key types
+                            // match, which the join requires.
+                            A = (int?) intermediate.DestinationId ,
+                            B = (int?) intermediate.DestinationHeaderId
+                        }
+                            equals new
                             {
-                                // Both sides are cast to int? so the two anonymous key types
-                                // match, which the join requires.
-                                A = (int?) intermediate.DestinationId ,
-                                B = (int?) intermediate.DestinationHeaderId
+                                A = (int?) destination.DestinationId,
+                                B = (int?) destination.DestinationHeaderId
                             }
-                                equals new
-                                {
-                                    A = (int?) destination.DestinationId,
-                                    B = (int?) destination.DestinationHeaderId
-                                }
-                            select new ResultReportContract
-                            {
-                                OriginName = intermediate.Name,
-                                ResultHeaderId = intermediate.ResultHeaderId,
-                                OriginId = intermediate.OriginId,
-                                ResultId = intermediate.ResultId,
-                                DestinationDescription = destination.Description,
-                                DestinationId = intermediate.DestinationId,
-                                DestinationName = destination.Name,
-                                DestinationXCoord = destination.XCoord,
-                                DestinationYCoord = destination.YCoord,
-                                OriginXCoord = intermediate.OriginXCoord,
-                                OriginYCoord = intermediate.OriginYCoord,
-                                TotalJourneyDistance = intermediate.TotalJourneyDistance,
-                                TotalJourneyTime = intermediate.TotalJourneyTime,
-                            };
+                        select new ResultReportContract
+                        {
+                            OriginName = intermediate.Name,
+                            ResultHeaderId = intermediate.ResultHeaderId,
+                            OriginId = intermediate.OriginId,
+                            ResultId = intermediate.ResultId,
+                            DestinationDescription = destination.Description,
+                            DestinationId = intermediate.DestinationId,
+                            DestinationName = destination.Name,
+                            DestinationXCoord = destination.XCoord,
+                            DestinationYCoord = destination.YCoord,
+                            OriginXCoord = intermediate.OriginXCoord,
+                            OriginYCoord = intermediate.OriginYCoord,
+                            TotalJourneyDistance = intermediate.TotalJourneyDistance,
+                            TotalJourneyTime = intermediate.TotalJourneyTime,
+                        };
 
-                return query;
-            }
+            return query;
         }
 
         /// <summary>

@@ -144,11 +144,11 @@ namespace Core.Service.Spitfire
         /// </summary>
         public List<ResultReportItem> GetResultReportByPage(int resultHeaderId, int start, int size)
         {
-            // The context is opened here but not passed on, so it only scopes the lifetime of what
-            // GetResultReportQueryable uses.
-            using (var _ = DbContextFactory.CreateContextBasedonActiveProject())
+            // The context is opened here and handed to GetResultReportQueryable, so it stays open
+            // while the query runs.
+            using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                var resultReportContracts = GetResultReportQueryable(resultHeaderId)
+                var resultReportContracts = GetResultReportQueryable(context, resultHeaderId)
                     .OrderBy(r => r.OriginId)
                     .ThenBy(r => r.DestinationId)
                     .Skip(start)
@@ -167,9 +167,9 @@ namespace Core.Service.Spitfire
         /// </summary>
         public int GetResultReportCount(int resultHeaderId)
         {
-            using (var _ = DbContextFactory.CreateContextBasedonActiveProject())
+            using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                return GetResultReportQueryable(resultHeaderId).Count();
+                return GetResultReportQueryable(context, resultHeaderId).Count();
             }
         }
 
