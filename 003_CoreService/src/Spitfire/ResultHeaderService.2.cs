@@ -20,7 +20,7 @@ namespace Core.Service.Spitfire
                 // journey time differs from ignoreValue, so an origin whose only results equal
                 // ignoreValue counts as non-accessible.
                 return ctx.Origins.Where(x => x.OriginHeaderId == oridinHeaderId)
-                          .Where(origin => ctx != null && !ctx.Results.Where(x => x.ResultHeaderId == resultHeaderId && x.TotalJourneyTime != ignoreValue).Select(x => x.OriginId).Contains(origin.OriginId))
+                          .Where(origin => !ctx.Results.Where(x => x.ResultHeaderId == resultHeaderId && x.TotalJourneyTime != ignoreValue).Select(x => x.OriginId).Contains(origin.OriginId))
                           .Select(origin => origin.OriginId).Distinct().ToList();
             }
         }
