@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using AutoMapper;
 using Basemap.IO.Contract.GMLRoad;
 using Core.Contract;
@@ -424,14 +426,20 @@ namespace GARLELIO.Services.Mapping
                    .IgnoreAllNonExisting();
 
             // PTAL result rows are not mapped with the header, and HeaderId becomes
-            // PTALResultHeaderId.
+            // PTALResultHeaderId. The per-vehicle VehicleDistanceCatchment and
+            // VehicleTimeReliability are stored as text, one "VehicleType number:value" pair per
+            // vehicle joined with commas, values in the invariant culture (numbers keep every
+            // vehicle type within the 200-character column): Bus 640 and Rail 960 become
+            // "1:640,4:960".
             Mapper.CreateMap<PTALResultHeaderContract, PTALResultHeaders>()
                   .ForMember(des => des.PTALResults, opt => opt.Ignore())
                   .ForMember(x => x.PTALResultHeaderId, z => z.MapFrom(x => x.HeaderId))
+                  .ForMember(x => x.VehicleDistanceCatchment, z => z.MapFrom(x => string.Join(",", x.VehicleDistanceCatchment.Select(d => (int)d.Key + ":" + d.Value.ToString(CultureInfo.InvariantCulture)))))
+                  .ForMember(x => x.VehicleTimeReliability, z => z.MapFrom(x => string.Join(",", x.VehicleTimeReliability.Select(d => (int)d.Key + ":" + d.Value.ToString(CultureInfo.InvariantCulture)))))
                   .IgnoreAllNonExisting();
 
-            // The entity stores VehicleDistanceCatchment and VehicleTimeReliability as text, which
-            // does not map onto the contract's per-vehicle dictionaries, so both are left unset. The stored begin
+            // The stored VehicleDistanceCatchment and VehicleTimeReliability text is read back
+            // into the contract's per-vehicle dictionaries, the reverse of the map above. The stored begin
             // and end TimeSpans are added to DateTime.Today, so the date part is whatever day the
             // mapping runs. For example, a BeginTime of 07:30 becomes today at 07:30, and a
             // TimeSpan of 24 hours or more rolls into the following day. WorkingPeriodWeekDay
@@ -443,8 +451,8 @@ namespace GARLELIO.Services.Mapping
                   .ForMember(x => x.WorkingPeriodArrivalTime, z => z.MapFrom(x => DateTime.Today + x.BeginTime))
                   .ForMember(x => x.WorkingPeriodDepartureTime, z => z.MapFrom(x => DateTime.Today + x.EndTime))
                   .ForMember(x => x.WorkingPeriodWeekDay, z => z.MapFrom(x => x.WorkingDayEnum.ToString()))
-                  .ForMember(x => x.VehicleDistanceCatchment, opt => opt.Ignore())
-                  .ForMember(x => x.VehicleTimeReliability, opt => opt.Ignore())
+                  .ForMember(x => x.VehicleDistanceCatchment, opt => opt.MapFrom(x => x.VehicleDistanceCatchment.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(':')).ToDictionary(p => (Basemap.IO.Contract.CIF.Lite.VehicleType)int.Parse(p[0], CultureInfo.InvariantCulture), p => int.Parse(p[1], CultureInfo.InvariantCulture))))
+                  .ForMember(x => x.VehicleTimeReliability, opt => opt.MapFrom(x => x.VehicleTimeReliability.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(':')).ToDictionary(p => (Basemap.IO.Contract.CIF.Lite.VehicleType)int.Parse(p[0], CultureInfo.InvariantCulture), p => double.Parse(p[1], CultureInfo.InvariantCulture))))
                   .ForMember(x => x.Results, z => z.Ignore())
                   .ForMember(x => x.OriginHeaderName, z => z.Ignore())
                   .IgnoreAllNonExisting();
