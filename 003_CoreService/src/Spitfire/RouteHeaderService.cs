@@ -201,9 +201,9 @@ namespace Core.Service.Spitfire
             using (var entities = DbContextFactory.CreateContextBasedonActiveProject())
             {
                 List<RouteDirection> routeDirections = entities.RouteDirections.Where(x => x.PTNetworkId == ptNetworkId).ToList();
-                // The keys are first letters, so ToDictionary throws if two Direction names share
-                // a first letter.
-                var directionsInDictionary = Enum.GetValues(typeof(Direction)).Cast<Direction>().ToDictionary(direction => direction.ToString().ToUpper()[0].ToString(CultureInfo.InvariantCulture));
+                // The keys are first letters. Where two Direction names share one (Outbound and
+                // Other), the first in enum order keeps it, so "O" reads as Outbound.
+                var directionsInDictionary = Enum.GetValues(typeof(Direction)).Cast<Direction>().GroupBy(direction => direction.ToString().ToUpper()[0].ToString(CultureInfo.InvariantCulture)).ToDictionary(group => group.Key, group => group.First());
 
                 foreach (RouteHeaderContract routeHeaderContract in result)
                 {
@@ -358,6 +358,11 @@ namespace Core.Service.Spitfire
         {
             using (var entities = DbContextFactory.CreateContextBasedonActiveProject())
             {
+                // Plain entities, not lazy-loading proxies, are mapped: AutoMapper 4.1.0 looks up a
+                // proxy's map by pairing the proxy type with each base of the destination before the
+                // entity type, so once a proxy was mapped to RouteHeaderContract (an update) that map
+                // would make RouteHeaderContract items here, which are no RouteHeaderWithServiceContract.
+                entities.Configuration.ProxyCreationEnabled = false;
                 var selectedRouteHeaders =
                     entities.RouteHeaders.Where(x => x.PTNetworkId == headerId).Where(x => x.Suspend == true).ToList();
                 List<RouteHeaderWithServiceContract> result = new List<RouteHeaderWithServiceContract>();
