@@ -65,9 +65,10 @@ namespace Tests.Service
             {
                 SelectedResult1 = departing, SelectedResult2 = arriving, Name = "Later of the two", ComparisonMode = ComparisonModes.Max
             };
-            // The compared rows go in by bulk copy, which only SQL Server runs; the comparison header is stored before that.
+            // The compared rows go in by bulk copy with SqlGeometry locations, which only SQL Server runs (once settings are
+            // loaded, the empty location's conversion throws ArgumentNullException); the comparison header is stored before that.
             try { service.CompareResults(args); }
-            catch (Exception e) when (!(e is ArgumentException)) { }
+            catch (Exception e) when (!(e is ArgumentException) || e is ArgumentNullException) { }
 
             using (var context = project.Context())
             {
