@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Autofac;
+using Core.Common;
+using Core.Contract.Data;
 using Core.Contract.Exceptions;
 using Core.Contract.Interfaces.Mvvm;
 using System.Reflection;
@@ -12,7 +14,7 @@ using SqlServerStandIn;
 namespace Tests
 {
     /// <summary>
-    /// Starts the core once per test process, as the program does: the SQL Server stand-in, the container, then the
+    /// Starts the core once per test process, as the program does: the SQL Server stand-in, the container and the settings, then the
     /// AutoMapper maps (AutoMapperInit.Init registers maps on the static Mapper and runs only once per process).
     /// </summary>
     internal static class CoreStart
@@ -30,6 +32,8 @@ namespace Tests
                 builder.RegisterType<NoDialogs>().As<IDialogService>();
                 builder.RegisterType<NoReporting>().As<IExceptionReporter>();
             });
+            // The program loads its settings before any job.
+            AutofacDependencyInjector.ResolveService<ISettingsService>().InitializeSettings();
             return s_mapper.Value;
         });
 
@@ -37,7 +41,10 @@ namespace Tests
 
         public static void Core() => _ = s_core.Value;
 
-        /// <summary>No user answers dialogs in a test.</summary>
+        /// <summary>The file a test picks in the save dialogs that follow; without one a save dialog is not answered.</summary>
+        public static string SaveAs { get; set; }
+
+        /// <summary>No user answers dialogs in a test, except a save dialog with the file in SaveAs.</summary>
         private sealed class NoDialogs : IDialogService
         {
             public string Filter { get; set; }
@@ -45,7 +52,7 @@ namespace Tests
             public int Projection { get; set; }
             public IEnumerable<string> GetFiles(bool askForProjection = true, bool askForProjectionForEachFile = false) => throw new NotSupportedException();
             public string GetFile(bool askForProjection = true) => throw new NotSupportedException();
-            public string Save(string fileName = "", string title = "", bool askForProjection = true) => throw new NotSupportedException();
+            public string Save(string fileName = "", string title = "", bool askForProjection = true) => (DialogResult = SaveAs != null) ? SaveAs : throw new NotSupportedException();
             public string GetFileWithProjection() => throw new NotSupportedException();
             public string GetFolder(Guid? stateGuid = null, string initDirectory = null, string title = null) => throw new NotSupportedException();
         }
