@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Basemap.IO.Contract.CIF.Lite;
 using Core.Common;
-using Core.Contract.Data;
 using Core.Service.Spitfire.PTAL;
 using PointMap.Geometry;
 using Xunit;
@@ -20,7 +19,6 @@ namespace Tests.Service
         public void The_accessibility_index_of_two_bus_routes_adds_the_best_in_full_and_the_other_by_half()
         {
             CoreStart.Core();
-            AutofacDependencyInjector.ResolveService<ISettingsService>().InitializeSettings();
             PTALCalculatingAccessibilityIndexItem.Duration = 60;
             PTALCalculatingAccessibilityIndexItem.VehicleTimeReliability = new Dictionary<VehicleType, double> { [VehicleType.Bus] = 2 };
             var origin = new BasemapPoint(0, 0) { Id = 1 };

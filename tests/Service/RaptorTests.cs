@@ -6,7 +6,6 @@ using System.Linq;
 using Core.Common;
 using Core.Common.Enumerations;
 using Core.Contract;
-using Core.Contract.Data;
 using Core.Contract.Interfaces.Spitfire;
 using Core.Contract.Spitfire.Sources;
 using PointMap.Geometry;
@@ -29,7 +28,6 @@ namespace Tests.Service
         public void A_depart_at_journey_with_one_interchange_is_timed_from_the_latest_departure_and_written_as_csv()
         {
             using var project = new TestProject("Raptor");
-            AutofacDependencyInjector.ResolveService<ISettingsService>().InitializeSettings();
             // Stops A, B and C lie 5 km apart; bus 1 runs A 08:05 - B 08:20, bus 2 runs B 08:25 - C 08:40 (minutes after midnight).
             var calcParams = new PTCalculationParams
             {
