@@ -191,6 +191,7 @@ namespace Core.Contract.Extensions
             var projectedFeatures = new FeatureCollection() { Columns = features.Columns };
             projectedFeatures.AddRange(features.Select(proj.ConvertToExternalProjection));
             projectedFeatures.Columns = features.Columns;
+            proj.Close();
             return projectedFeatures;
         }
 
@@ -214,9 +215,15 @@ namespace Core.Contract.Extensions
             {
                 var proj = ProjectionHelper.GetProj4Projection(projectionArgs);
                 proj.Open();
-                var vert = proj.ConvertToExternalProjection(basemapPoint.XCoord, basemapPoint.YCoord);
-                projectedPoint = new BasemapPoint(vert.X, vert.Y);
-                proj.Close();
+                try
+                {
+                    var vert = proj.ConvertToExternalProjection(basemapPoint.XCoord, basemapPoint.YCoord);
+                    projectedPoint = new BasemapPoint(vert.X, vert.Y);
+                }
+                finally
+                {
+                    proj.Close();
+                }
             }
             catch (InvalidOperationException) {}
 
