@@ -683,8 +683,7 @@ namespace Core.Contract
         /// Maps a connection string back to its display name. The engine list is searched before
         /// the LocalDB list, and the first entry whose ConnectionString matches with ordinal ==
         /// wins, so a string saved in both lists returns the engine entry's name. The remote list
-        /// is not searched, so a remote connection string yields string.Empty, as does any string
-        /// with no match.
+        /// is searched last, and any string with no match yields string.Empty.
         /// </summary>
         public string GetConnectionName(string connectionString)
         {
@@ -696,6 +695,10 @@ namespace Core.Contract
                 SqlServerLocalDbEngineConnections.FirstOrDefault(
                     x => x.ConnectionString == connectionString);
             if (localDbConnection != null) return localDbConnection.ConnectionName;
+            var remoteConnection =
+                SqlServerRemoteDbEngineConnections.FirstOrDefault(
+                    x => x.ConnectionString == connectionString);
+            if (remoteConnection != null) return remoteConnection.ConnectionName;
             return string.Empty;
         }
 
