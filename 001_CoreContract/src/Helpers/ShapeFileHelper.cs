@@ -27,12 +27,17 @@ namespace Core.Contract.Helpers
             // returned.
             var shapeFileLayer = Load(shapeFilePath, FileAccess.Read);
             shapeFileLayer.Open();
-            // ToList reads every feature before Close runs. The list stays usable after the layer
-            // is closed.
-            var featureList = shapeFileLayer.QueryTools.GetAllFeatures(ReturningColumnsType.AllColumns).ToList();
-            shapeFileLayer.Close();
-
-            return featureList;
+            try
+            {
+                // ToList reads every feature before Close runs. The list stays usable after the layer
+                // is closed.
+                var featureList = shapeFileLayer.QueryTools.GetAllFeatures(ReturningColumnsType.AllColumns).ToList();
+                return featureList;
+            }
+            finally
+            {
+                shapeFileLayer.Close();
+            }
         }
 
         /// <summary>
@@ -93,6 +98,10 @@ namespace Core.Contract.Helpers
                         ((ShapeFileFeatureSource)layer.FeatureSource).StreamLoading += new EventHandler<StreamLoadingEventArgs>(StreamLoading);
 
                         return layer;
+                    }
+                    catch (CoreGenericException)
+                    {
+                        throw;
                     }
                     catch (Exception)
                     {
