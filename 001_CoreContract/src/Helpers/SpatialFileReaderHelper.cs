@@ -586,19 +586,31 @@ namespace Core.Contract.Helpers
         public static IEnumerable<FeatureSourceColumn> GetColumns(string filename)
         {
             var layer = LoadTabOrShp(filename);
-            layer.Open();
-            var columns = layer.QueryTools.GetColumns();
-            layer.Close();
-            return columns;
+            try
+            {
+                layer.Open();
+                var columns = layer.QueryTools.GetColumns();
+                return columns;
+            }
+            finally
+            {
+                layer.Close();
+            }
         }
 
         public static string GetExtent(string filename)
         {
             var layer = LoadTabOrShp(filename) as Layer;
-            layer.Open();
-            var extend = layer.GetBoundingBox().GetWellKnownText();
-            layer.Close();
-            return extend;
+            try
+            {
+                layer.Open();
+                var extend = layer.GetBoundingBox().GetWellKnownText();
+                return extend;
+            }
+            finally
+            {
+                layer.Close();
+            }
         }
 
         public static (List<RoadNetworkFeatureContract> features, List<SpatialFileReaderLogs> logs) LoadRoadNetworkFile(RoadNetworkAddingArgs args)
