@@ -34,11 +34,16 @@ namespace Core.Contract.IExporter
                 if (!fileFL.IsOpen)
                     fileFL.Open();
 
-                // Dictionary.Add throws ArgumentException if the same path appears twice in the
-                // list.
-                ShapeFiles.Add(file, ShapeFileHelper.GetType(fileFL.GetShapeFileType()));
-
-                fileFL.Close();
+                try
+                {
+                    // Dictionary.Add throws ArgumentException if the same path appears twice in the
+                    // list.
+                    ShapeFiles.Add(file, ShapeFileHelper.GetType(fileFL.GetShapeFileType()));
+                }
+                finally
+                {
+                    fileFL.Close();
+                }
             }
         }
     }
