@@ -759,6 +759,13 @@ namespace Core.Contract.ImportingSources
                 // message.
                 MessageBox.Show(message ?? "", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
+            finally
+            {
+                if (ShapeFile != null && ShapeFile.IsOpen)
+                {
+                    ShapeFile.Close();
+                }
+            }
         }
 
         #endregion Public Constructors
