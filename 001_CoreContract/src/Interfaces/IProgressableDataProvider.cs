@@ -37,13 +37,18 @@ namespace Core.Contract.Interfaces
                 // One Guid is shared by every per-sector busy message and by the final release, so
                 // the release targets the same identifier the messages used.
                 var guid = Guid.NewGuid();
-                foreach (var sector in iFilterable.Sectors)
+                try
                 {
-                    NotificationHelper.NotifyBusy(guid, $"Initializing {vectorSource.DisplayName}: {sector.DisplayName}");
-                    sector.Initialise();
+                    foreach (var sector in iFilterable.Sectors)
+                    {
+                        NotificationHelper.NotifyBusy(guid, $"Initializing {vectorSource.DisplayName}: {sector.DisplayName}");
+                        sector.Initialise();
+                    }
                 }
-
-                NotificationHelper.ReleaseBusy(guid);
+                finally
+                {
+                    NotificationHelper.ReleaseBusy(guid);
+                }
             });
 
         }
