@@ -142,6 +142,7 @@ namespace Core.Contract.MassEditingTimetable
                 }
                 operationInProgress = value;
                 OnPropertyChanged(nameof(OperationInProgress));
+                CheckCanClose();
             }
         }
 
