@@ -66,6 +66,7 @@ namespace Core.Contract
                 }
 
                 this.urbanGridSpacing = value;
+                this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(UrbanGridSpacing)));
             }
         }
 
@@ -89,6 +90,7 @@ namespace Core.Contract
                 }
 
                 this.suburbanGridSpacing = value;
+                this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SuburbanGridSpacing)));
             }
         }
 
@@ -112,6 +114,7 @@ namespace Core.Contract
                 }
 
                 this.ruralGridSpacing = value;
+                this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(RuralGridSpacing)));
             }
         }
 
@@ -135,6 +138,7 @@ namespace Core.Contract
                 }
 
                 this.customGridSpacing = value;
+                this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(CustomGridSpacing)));
             }
         }
     }
