@@ -86,16 +86,16 @@ namespace Core.Contract
 
             // Members with a numeric value of zero or below are skipped. Each item's name is the
             // member name followed by a colon, passed through AddSpacesBeforeCapitalLetter.
-            // MetroOrTram gets a distance catchment of 640 and a time reliability of 2; every
-            // other type gets 960 and 0.75.
+            // MetroOrTram gets a distance catchment of 960 and a time reliability of 0.75; every
+            // other type gets 640 and 2.
             PTALVehicleTypes = Enum.GetValues(typeof(VehicleType))
                                         .Cast<VehicleType>()
                                         .Where(v => (int)v > 0)
                                         .Select(vehicleType => new PTALSelectionItem
                                         {
                                             Name = string.Format("{0}:", vehicleType).AddSpacesBeforeCapitalLetter(),
-                                            DistanceCatchment = vehicleType == VehicleType.MetroOrTram ? 640 : 960,
-                                            TimeReliability = vehicleType == VehicleType.MetroOrTram ? 2 : 0.75,
+                                            DistanceCatchment = vehicleType == VehicleType.MetroOrTram ? 960 : 640,
+                                            TimeReliability = vehicleType == VehicleType.MetroOrTram ? 0.75 : 2,
                                             VehicleType = vehicleType
                                         }).ToList();
 
