@@ -35,6 +35,7 @@ namespace Core.Contract
                 }
 
                 this.northingArrowPath = value;
+                this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(this.NorthingArrowPath)));
             }
         }
 
