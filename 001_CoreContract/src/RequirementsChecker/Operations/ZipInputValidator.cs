@@ -14,7 +14,7 @@ namespace Core.Contract.RequirementsChecker.Operations
 			RuleFor(x => x.SourceDirectory).Must(Directory.Exists);
 			RuleFor(x => x.SearchPattern).ShouldNotBeNullOrWhitespace();
 			RuleFor(x => x.ZipFilePath).ShouldNotBeNullOrWhitespace();
-			RuleFor(x => x.ZipFilePath).Must(y => Path.GetExtension(y).ToLower() == ".zip").WithMessage("File Extension should be in *.zip format");
+			RuleFor(x => x.ZipFilePath).Must(y => Path.GetExtension(y)?.ToLower() == ".zip").WithMessage("File Extension should be in *.zip format");
 		}
 	}
 }
