@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Linq.Expressions;
+using System.Text.RegularExpressions;
 using Core.Contract.Interfaces;
 
 namespace Core.Contract.Sector
@@ -10,6 +12,7 @@ namespace Core.Contract.Sector
         private Column _column;
         private string _filterOperator;
         private string _value;
+        private static readonly string[] AllowedOperators = { "=", "<>", "!=", "<", ">", "<=", ">=", "LIKE", "NOT LIKE", "IS", "IS NOT" };
         /// <summary>
         /// The column that the filter acts on
         /// </summary>
@@ -86,8 +89,13 @@ namespace Core.Contract.Sector
             // Single quotes are doubled inside string literals. For example O'Brien becomes
             // 'O''Brien', giving [Name] = 'O''Brien'.
             var value = isString ? Value?.Replace("'", "''") : Value;
-            // Numeric and boolean values go in unquoted, so the operator and value are put into
-            // the SQL as given.
+            // Numeric and boolean values go in unquoted, so they must be a single plain token, and
+            // the operator must be a known comparison.
+            var op = FilterOperator?.Trim();
+            if (op == null || !AllowedOperators.Contains(op, StringComparer.OrdinalIgnoreCase))
+                throw new InvalidOperationException("Unsupported filter operator: " + FilterOperator);
+            if (!isString && value != null && !Regex.IsMatch(value, @"^\s*[\w.+\-]*\s*$"))
+                throw new InvalidOperationException("Invalid filter value for column " + column.Name);
             return "[" + column.Name + "] " + FilterOperator + " " + quote  + value + quote;
         }
         /// <summary>
