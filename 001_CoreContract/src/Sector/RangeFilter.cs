@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq.Expressions;
 using Core.Contract.Interfaces;
 using PointMap;
@@ -78,6 +79,7 @@ namespace Core.Contract.Sector
                 _isUpperValueLessThanOrEqualTo = value;
                 OnPropertyChanged(nameof(UpperOperator));
                 OnPropertyChanged(nameof(IsUpperValueLessThanOrEqualTo));
+                UpdateDisplayName();
             }
         }
         /// <summary>
@@ -110,11 +112,11 @@ namespace Core.Contract.Sector
         /// <returns>A string representing the where clause for this filter.</returns>
         public override string GetWhereClause(Column column)
         {
-            // Values are formatted with the current culture, so a culture that uses a decimal
-            // comma writes 1,5 into the clause.
+            // Values are formatted with the invariant culture, so the clause always uses a
+            // decimal point.
             var quote = column.DataType == Common.Enumerations.ColumnDataType.String ? "'" : "";
             // For Pop with 10 and 20 the result is [Pop] >= 10 AND [Pop] < 20.
-            return string.Format("[{0}] {1} {2}{3}{4} AND [{5}] {6} {7}{8}{9}", column.Name, LowerOperator, quote,
+            return string.Format(CultureInfo.InvariantCulture, "[{0}] {1} {2}{3}{4} AND [{5}] {6} {7}{8}{9}", column.Name, LowerOperator, quote,
                 LowerValue, quote, column.Name, UpperOperator, quote, UpperValue, quote);
         }
 
@@ -128,8 +130,8 @@ namespace Core.Contract.Sector
         protected override void UpdateDisplayName()
         {
             DisplayName = $"{LowerValue} to {UpperValue}";
-            // The tooltip always says "less than", even when the upper bound is inclusive.
-            Tooltip = $"{LowerValue} to less than {UpperValue}";
+            // The tooltip says "less than" or "less than or equal to" to match the upper bound.
+            Tooltip = $"{LowerValue} to {(IsUpperValueLessThanOrEqualTo ? "less than or equal to" : "less than")} {UpperValue}";
         }
     }
 }
