@@ -55,17 +55,18 @@ namespace Core.Contract.Sources
                     // Each ValueStyle gives one parenthesised OR group, and the groups are ANDed.
                     // For example, Code values 3000 and 3001 give "Where (Code=3000 OR
                     // Code=3001)".
-                    var whereClause = "Where " + string.Join(" AND ", zoomLevel.CustomStyles.OfType<ValueStyle>().Select(WhereClauseBuilder));
+                    var groups = zoomLevel.CustomStyles.OfType<ValueStyle>().Select(WhereClauseBuilder).Where(g => g.Length > 0).ToArray();
+                    var whereClause = groups.Length > 0 ? "Where " + string.Join(" AND ", groups) : "";
                     _whereClauses[level - 1] = whereClause;
                     if (zoomLevel.ApplyUntilZoomLevel == ApplyUntilZoomLevel.None)
                         continue;
 
                     // The clause is copied forward to every level up to ApplyUntilZoomLevel. The
                     // loop then resumes after that level, so those levels are not examined again.
-                    while (level <= ((int)zoomLevel.ApplyUntilZoomLevel))
+                    while (level < ((int)zoomLevel.ApplyUntilZoomLevel))
                     {
-                        _whereClauses[level - 1] = whereClause;
                         level++;
+                        _whereClauses[level - 1] = whereClause;
                     }
                 }
             }
@@ -88,7 +89,7 @@ namespace Core.Contract.Sources
                 return "(" + string.Join(" OR ", valueStyle.ValueItems.Select(i => valueStyle.ColumnName + "=" + i.Value)) + ")";
             }
 
-            // A style with no items returns an empty string, which still gets joined with " AND ".
+            // A style with no items returns an empty string, which the caller leaves out of the join.
             return "";
         }
     }
