@@ -172,6 +172,8 @@ namespace Core.Contract.Sources
 			var valueFilters = CreateValueGroups(Column).OrderBy(v => v.Value);
 
 			FeatureLayer.Open();
+			try
+			{
 			Parallel.ForEach(valueFilters, valueFilter =>
 													  {
 														  var roadCode = valueFilter.Value;
@@ -191,7 +193,11 @@ namespace Core.Contract.Sources
 														  Sectors.Add(valueFilter);
 
 													  });
-			FeatureLayer.Close();
+			}
+			finally
+			{
+				FeatureLayer.Close();
+			}
 		}
 
 		private List<ValueItem> GetRoadStyleValueItems(List<string> codes)
