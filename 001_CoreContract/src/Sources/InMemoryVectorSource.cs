@@ -75,8 +75,8 @@ namespace Core.Contract.Sources
                 return VectorType.None;
             }
 
-            // First throws when rows exist but every shape cell is null or not a BaseShape.
-            var shape = Data.AsEnumerable().Select(r => r[_shapeColumnName] as BaseShape).First(s => s != null);
+            // When rows exist but every shape cell is null or not a BaseShape, the type is None.
+            var shape = Data.AsEnumerable().Select(r => r[_shapeColumnName] as BaseShape).FirstOrDefault(s => s != null);
 
             if (shape is PointBaseShape)
             {
@@ -158,12 +158,13 @@ namespace Core.Contract.Sources
                 // comparable with each other; a DBNull value makes the conversion throw.
                 var array = Data.AsEnumerable().Select(r => r[column.Name]).Distinct().ToArray();
                 var min = Convert.ToDouble(array.Min());
-                var step = Math.Round((Convert.ToDouble(array.Max()) - min)/factor, 5);
+                var max = Convert.ToDouble(array.Max());
+                var step = Math.Round((max - min)/factor, 5);
 
                 for (var i = 0; i < factor; i++)
                 {
                     var lowerValue = min + i*step;
-                    var upperValue = lowerValue + step;
+                    var upperValue = i == factor - 1 ? max : lowerValue + step;
 
                     var rangeFilter = new RangeFilter(this, lowerValue, upperValue);
 
