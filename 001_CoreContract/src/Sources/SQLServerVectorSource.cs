@@ -118,7 +118,7 @@ namespace Core.Contract.Sources
                 // Doubling a closing bracket keeps a column name that contains "]" inside the
                 // bracketed identifier; the table name is inserted unquoted.
                 var columnName = column.Name?.Replace("]", "]]");
-                var query = $"SELECT COUNT (*) FROM (SELECT DISTINCT [{columnName}] FROM {TableName} group by [{columnName}]) as InternalQuery";
+                var query = $"SELECT COUNT (*) FROM (SELECT DISTINCT [{columnName}] FROM {TableName}{WhereSuffix()} group by [{columnName}]) as InternalQuery";
 
                 // More than 100 distinct values throws instead of building an unusable number of
                 // value groups.
@@ -128,7 +128,7 @@ namespace Core.Contract.Sources
                                         $"The number of distinct rows for column '{column.Name}' exceeds the allowed maximum");
                 }
 
-                query = $" SELECT DISTINCT [{columnName}] FROM {TableName}";
+                query = $" SELECT DISTINCT [{columnName}] FROM {TableName}{WhereSuffix()}";
 
                 return FeatureLayer.QueryTools.ExecuteQuery(query).AsEnumerable()
                                    .Select(r => new ValueFilter(this, r[0].ToString())).ToArray();
@@ -153,18 +153,19 @@ namespace Core.Contract.Sources
                 FeatureLayer.Open();
 
                 var columnName = column.Name?.Replace("]", "]]");
-                var query = $"SELECT MIN ([{columnName}]), MAX ([{columnName}]) FROM {TableName}";
+                var query = $"SELECT MIN ([{columnName}]), MAX ([{columnName}]) FROM {TableName}{WhereSuffix()}";
                 var dataTable = FeatureLayer.QueryTools.ExecuteQuery(query);
 
                 var min = Convert.ToDouble(dataTable.Rows[0][0]);
+                var max = Convert.ToDouble(dataTable.Rows[0][1]);
                 // The step is rounded to 5 decimals, so for example min 0, max 10, factor 3 gives
-                // step 3.33333 and the last range ends at 9.99999, not 10.
-                var step = Math.Round((Convert.ToDouble(dataTable.Rows[0][1]) - min)/factor, 5);
+                // step 3.33333; the last range still ends at the column maximum.
+                var step = Math.Round((max - min)/factor, 5);
 
                 for (var i = 0; i < factor; i++)
                 {
                     var lowerValue = min + i*step;
-                    var upperValue = lowerValue + step;
+                    var upperValue = i == factor - 1 ? max : lowerValue + step;
 
                     var rangeFilter = new RangeFilter(this, lowerValue, upperValue);
 
@@ -195,6 +196,17 @@ namespace Core.Contract.Sources
                 }
             }
         } // end of method CreateRangeGroups
+
+        private string WhereSuffix()
+        {
+            if (string.IsNullOrWhiteSpace(WhereClause))
+            {
+                return string.Empty;
+            }
+
+            var clause = WhereClause.Trim();
+            return clause.StartsWith("WHERE ", StringComparison.OrdinalIgnoreCase) ? " " + clause : " WHERE " + clause;
+        }
 
         #endregion
     } // end of class SQLServerVectorSource
