@@ -284,14 +284,19 @@ namespace Core.Contract.Sources
             {
                 FeatureLayer.Open();
                 // The converter is taken off for this query so features come back in their stored
-                // coordinates, and then put back. If the query throws, the converter stays null on
-                // the layer.
+                // coordinates, and then put back, even if the query throws.
                 var projectionConverter = FeatureLayer.FeatureSource.ProjectionConverter;
                 FeatureLayer.FeatureSource.ProjectionConverter = null;
-                var featureCollection = new FeatureCollection(FeatureLayer.QueryTools.GetAllFeatures(ReturningColumnsType.AllColumns).ToArray(),
-                    FeatureLayer.QueryTools.GetColumns());
-                FeatureLayer.FeatureSource.ProjectionConverter = projectionConverter;
-                return featureCollection;
+                try
+                {
+                    var featureCollection = new FeatureCollection(FeatureLayer.QueryTools.GetAllFeatures(ReturningColumnsType.AllColumns).ToArray(),
+                        FeatureLayer.QueryTools.GetColumns());
+                    return featureCollection;
+                }
+                finally
+                {
+                    FeatureLayer.FeatureSource.ProjectionConverter = projectionConverter;
+                }
             }
             finally
             {
@@ -328,11 +333,12 @@ namespace Core.Contract.Sources
             {
                 if (_style == value)
                     return;
+                if (_style != null)
+                    _style.PropertyChanged -= OnStylePropertyChanged;
                 _style = value;
                 OnPropertyChanged(nameof(Style));
                 // The event is raised before the handler is attached, and setting Style to null
-                // throws here. The old style's handler is never removed, so an old style that
-                // changes later still raises StyleChanged.
+                // throws here. The old style's handler is removed before the new style is set.
                 RaiseStyleChanged(new ItemsChangedEventArgs(new[] { this }, ItemsChangedEventArgs.ChangeTypes.Style));
                 _style.PropertyChanged += OnStylePropertyChanged;
             }
@@ -367,19 +373,16 @@ namespace Core.Contract.Sources
         }
         public override void Dispose()
         {
-            // A source whose layer was never created returns early, so its sectors and base are
-            // not disposed.
-            if (FeatureLayer == null)
-                return;
-            if (FeatureLayer.IsOpen)
+            // A source whose layer was never created still disposes its sectors and base.
+            if (FeatureLayer != null && FeatureLayer.IsOpen)
                 FeatureLayer.Close();
             this.RemoveAllEventHandlers();
-            // Sectors must be non-null here, or the loop throws.
-            foreach (var filter in this.Sectors)
+            // Sectors may be null here, in which case there is nothing to dispose.
+            foreach (var filter in this.Sectors ?? Enumerable.Empty<Sector.Sector>())
             {
                 filter.Dispose();
             }
-            this.Sectors.Clear();
+            this.Sectors?.Clear();
             base.Dispose();
         }
         public override object Clone()
