@@ -93,8 +93,10 @@ namespace Core.Contract.Spitfire
             set
             {
                 if (AtoB == value) return;
-                this.RoadNetworkFeatureContract.Direction = -1;
+                this.RoadNetworkFeatureContract.Direction = value == 1 ? -1 : 0;
                 RaisePropertyChanged(() => SpeedLabel);
+                RaisePropertyChanged(() => IsOneWay);
+                RaisePropertyChanged(() => BtoA);
                 OnPropertyChanged(nameof(AtoB));
             }
         }
@@ -108,8 +110,10 @@ namespace Core.Contract.Spitfire
             set
             {
                 if (BtoA == value) return;
-                this.RoadNetworkFeatureContract.Direction = 1;
+                this.RoadNetworkFeatureContract.Direction = value == 1 ? 1 : 0;
                 RaisePropertyChanged(() => SpeedLabel);
+                RaisePropertyChanged(() => IsOneWay);
+                RaisePropertyChanged(() => AtoB);
                 OnPropertyChanged(nameof(BtoA));
             }
         }
@@ -261,9 +265,18 @@ namespace Core.Contract.Spitfire
 
                 OnPropertyChanged(nameof(RoadNetworkFeatureContract));
 
-                // With no restriction list the setter stops here, leaving NotOneWayRestrictions
-                // and its subscriptions as they were.
-                if (_roadNetworkFeatureContract.RoadNetworkFeatureRestrictions == null) return;
+                // With no restriction list the setter stops here, after unsubscribing and clearing
+                // any existing NotOneWayRestrictions, as on a model that never had a list.
+                if (_roadNetworkFeatureContract.RoadNetworkFeatureRestrictions == null)
+                {
+                    if (NotOneWayRestrictions != null)
+                    {
+                        foreach (var restrictionPropertiesModel in NotOneWayRestrictions)
+                            restrictionPropertiesModel.NeighboursRoadLinkIdChanged -= RestrictionOnNeighboursRoadLinkIdChanged;
+                        NotOneWayRestrictions = null;
+                    }
+                    return;
+                }
 
                 // Entries whose Instruction is OneWay are left out, which matches the child's
                 // Instructions list that never offers OneWay.
