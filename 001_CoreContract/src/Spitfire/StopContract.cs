@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Core.Common;
 using Microsoft.SqlServer.Types;
 using PointMap.Wpf;
@@ -249,8 +250,8 @@ namespace Core.Contract.Spitfire
     {
       // The point text is built from XCoord and YCoord only and does not read or update
       // LocationString; e.g. X 1.5, Y 2 gives "POINT (1.5 2)". Numbers are formatted with the
-      // current culture, so a comma decimal separator would yield "POINT (1,5 2)".
-      string stopLocation = $"POINT ({XCoord} {YCoord})";
+      // invariant culture, so the decimal separator is always a point.
+      string stopLocation = $"POINT ({XCoord.ToString(CultureInfo.InvariantCulture)} {YCoord.ToString(CultureInfo.InvariantCulture)})";
 
       return stopLocation;
     }
