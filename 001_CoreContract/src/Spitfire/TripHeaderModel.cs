@@ -517,9 +517,8 @@ namespace Core.Contract.Spitfire
         {
             unchecked
             {
-                // Mixes the fields with a multiply-by-397-and-xor scheme. unchecked lets the
-                // products wrap on overflow instead of throwing, even in a checked build.
-                return (((((((((((((((Code != null ? Code.GetHashCode() : 0) * 397 ^ EndDate.GetHashCode()) * 397 ^ Friday.GetHashCode()) * 397 ^ Monday.GetHashCode()) * 397 ^ PTNetworkId) * 397 ^ RouteHeaderId.GetHashCode()) * 397 ^ Saturday.GetHashCode()) * 397 ^ StartDate.GetHashCode()) * 397 ^ Sunday.GetHashCode()) * 397 ^ Suspend.GetHashCode()) * 397 ^ Thursday.GetHashCode()) * 397 ^ TripHeaderId) * 397 ^ Tuesday.GetHashCode()) * 397 ^ VehicleType.GetHashCode()) * 397 ^ Wednesday.GetHashCode()) * 397 ^ IsSelected.GetHashCode();
+                // Hashes UniqueCode alone, matching Equals, so equal models share a hash.
+                return UniqueCode != null ? UniqueCode.GetHashCode() : 0;
             }
         }
         public bool Equals(TripHeaderModel other)
