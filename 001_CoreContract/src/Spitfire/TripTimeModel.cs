@@ -280,7 +280,7 @@ namespace Core.Contract.Spitfire
 
         public static short? GetIntFromTimeSpan(TimeSpan? time)
         {
-            return time == null ? (short?)null : short.Parse($"{ time.Value.Hours:D2}{time.Value.Minutes:D2}");
+            return time == null ? (short?)null : short.Parse($"{ (int)time.Value.TotalHours:D2}{time.Value.Minutes:D2}");
         }
 
         public static TimeSpan? GetTimeSpanFromInt(short? time)
