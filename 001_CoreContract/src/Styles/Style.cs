@@ -206,9 +206,10 @@ namespace Core.Contract.Styles
                 _labelFontStyle = value;
                 OnPropertyChanged(UtilityHelper.GetComponentInstance().IsDefaultLabelStyle);
                 OnPropertyChanged(UtilityHelper.GetComponentInstance().LabelFontStyle);
-                // Font style changes do not raise DisplayTextStyleChanged, unlike family, size and
+                // Font style changes raise DisplayTextStyleChanged, like family, size and
                 // colours.
                 RaisePropertyChanged(() => LabelFontStyle);
+                OnStyleChanged();
             }
         }
 
