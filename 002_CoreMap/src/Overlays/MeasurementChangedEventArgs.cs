@@ -24,9 +24,8 @@ namespace Core.Map.Overlays
             if (!convert)
                 return string.Format("{0:n0}", Math.Round(MetersAmount, 2)) + (MeasurementType == MeasurementType.Area ? " m²" : " m");
 
-            // Area uses the same 1000 threshold, so 5000 m² becomes 0.005 km² and formats as "0
-            // km²".
-            if (MetersAmount > 1000f)
+            // Area switches to km² only above 1,000,000 m², so small areas stay in m².
+            if (MetersAmount > (MeasurementType == MeasurementType.Area ? 1000000f : 1000f))
             {
                 if (MeasurementType != MeasurementType.Area)
                     return string.Format("{0:n0}", Math.Round(MetersAmount / 1000, 2)) + " km";
@@ -42,13 +41,14 @@ namespace Core.Map.Overlays
         {
             // 1 m ≈ 3.2808 ft; 2000 m gives 6561.68 ft, which with convert becomes 1.24 mi and
             // prints "1 mi".
-            double feet = MetersAmount * 3.2808399;
-            // Areas are converted with the linear factor too, so this is only a length in feet or
-            // miles.
-            if (convert && feet > 5280)
-                return string.Format("{0:n0}", Math.Round(feet / 5280, 2)) + " mi";
+            bool area = MeasurementType == MeasurementType.Area;
+            double feet = area ? MetersAmount * 3.2808399 * 3.2808399 : MetersAmount * 3.2808399;
+            double mile = area ? 5280.0 * 5280.0 : 5280.0;
+            // Areas use the squared factors, giving square feet or square miles.
+            if (convert && feet > mile)
+                return string.Format("{0:n0}", Math.Round(feet / mile, 2)) + (area ? " mi²" : " mi");
             else
-                return string.Format("{0:n0}", Math.Round(feet, 2)) + " ft";
+                return string.Format("{0:n0}", Math.Round(feet, 2)) + (area ? " ft²" : " ft");
         }
     }
 }
