@@ -224,9 +224,11 @@ namespace Core.Service.Contours
             // FirstOrDefault yields 0 when no boundary exceeds the minimum; IndexOf then finds the
             // inserted 0 and gives -1, keeping every level from the start.
             var minIsoLevel = isos.IndexOf(isos.FirstOrDefault(f => f > valMin)) - 1;
-            // If no boundary exceeds the maximum, this index is 0 and the result keeps at most the
-            // first two boundaries.
-            var maxIsoLevel = isos.IndexOf(isos.FirstOrDefault(f => f > valMax));
+            // If no boundary exceeds the maximum, this index is the last one, so every boundary
+            // from the minimum upward is kept.
+            var maxIsoLevel = isos.Any(f => f > valMax)
+                ? isos.IndexOf(isos.First(f => f > valMax))
+                : isos.Count - 1;
 
             // Example: boundaries 0,5,10,20 with values 6 to 12 give indices 0 and 3, keeping
             // 0,5,10,20.
