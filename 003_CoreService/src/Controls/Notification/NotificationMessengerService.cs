@@ -58,8 +58,8 @@ namespace Core.Service.Controls.Notification
         }
 
         /// <summary>
-        /// Cancellation is detected by type and message text; a custom cancellation message falls
-        /// through and the original exception is rethrown.
+        /// Cancellation is detected by exception type; any other exception falls through and the
+        /// original exception is rethrown.
         /// </summary>
         private void HandleKnownExceptions(Exception exception, CancellationToken cancellationToken, Action onCanceledAction)
         {
@@ -70,13 +70,12 @@ namespace Core.Service.Controls.Notification
                 throw new BusyOperationCanceledException(exception, cancellationToken);
             }
 
-            // The message comparison uses the current culture, so a localised cancellation message
-            // is not matched.
-            if (exception is OperationCanceledException && string.Equals(exception.Message, "The operation was canceled.", StringComparison.CurrentCultureIgnoreCase))
+            // Matching by type covers localised and custom cancellation messages alike.
+            if (exception is OperationCanceledException)
             {
                 ThrowBusyOperationCanceledException();
             }
-            else if (exception is TaskCanceledException && string.Equals(exception.Message, "A task was canceled.", StringComparison.CurrentCultureIgnoreCase))
+            else if (exception is TaskCanceledException)
             {
                 ThrowBusyOperationCanceledException();
             }
