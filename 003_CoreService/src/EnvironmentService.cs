@@ -65,7 +65,7 @@ namespace Core.Service
 
                 // The shell call passes the path back through this builder; its return value only
                 // signals success.
-                var pathSb = new System.Text.StringBuilder();
+                var pathSb = new System.Text.StringBuilder(260);
                 SHGetSpecialFolderPath(IntPtr.Zero, pathSb, 0x29, false);
 
                 return pathSb.ToString();
