@@ -192,7 +192,11 @@ namespace Core.Service.Exceptions
             {
                 // Drive query failures are shown as fatal but the log entry still gets placeholder
                 // text.
-                LogFatal(e);
+                _displayMessageService.ShowMessage("Fatal Error occurred: '" + e.GetType().Name + "' " +
+                        Environment.NewLine + e.Message,
+                    "Fatal Error",
+                    MessageBoxButton.OK,
+                    MessageBoxImage.Error);
             }
 
             return "There is a problem in getting DriveInfo";
