@@ -121,6 +121,7 @@ namespace Core.Service.Exceptions
             // unclaimed exceptions reach the report dialog.
             if (CheckOverManagedException(exception))
             {
+                task?.Wait();
                 return;
             }
 
