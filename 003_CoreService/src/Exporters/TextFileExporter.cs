@@ -79,33 +79,34 @@ namespace Core.Service.Exporters
             var path = arguments.FilePath;
             StartTimeTicks = DateTime.Now.Ticks;
 
-            // Always overwrites; the writer is closed only on normal completion, not on cancel or
-            // exception.
-            var sw = new StreamWriter(path, false);
-            WriteHeader(sw);
-            var recordCount = 0;
-
-            foreach (var f in _features)
+            // Always overwrites; the writer is closed on completion, cancel or exception.
+            using (var sw = new StreamWriter(path, false))
             {
-                if (e.Cancel)
+                WriteHeader(sw);
+                var recordCount = 0;
+
+                foreach (var f in _features)
                 {
-                    return;
+                    if ((sender as BackgroundWorker)?.CancellationPending == true)
+                    {
+                        return;
+                    }
+
+                    // Each feature is projected as it is written, so the whole collection is never
+                    // projected at once.
+                    var feature = f.Project(new ProjectionArgs(arguments.InternalProjection, arguments.ExternalProjection));
+
+                    WriteRow(sw, feature);
+
+                    recordCount++;
+
+                    Progress = (recordCount * 100) / arguments.Features.Count;
+
+                    _worker.ReportProgress(Progress);
                 }
 
-                // Each feature is projected as it is written, so the whole collection is never
-                // projected at once.
-                var feature = f.Project(new ProjectionArgs(arguments.InternalProjection, arguments.ExternalProjection));
-
-                WriteRow(sw, feature);
-
-                recordCount++;
-
-                Progress = (recordCount * 100) / arguments.Features.Count;
-
-                _worker.ReportProgress(Progress);
+                sw.Close();
             }
-
-            sw.Close();
 
             e.Result = path;
         }
@@ -145,11 +146,11 @@ namespace Core.Service.Exporters
             foreach (var columnValue in feature.ColumnValues)
             {
                 var valueString = columnValue.Value;
-                // Values holding the delimiter are wrapped in quotes; quotes inside a value are
-                // not escaped.
+                // Values holding the delimiter are wrapped in quotes; quotes inside such a value are
+                // doubled.
                 if (valueString.Contains(_delimeter))
                 {
-                    valueString = "\"" + valueString + "\"";
+                    valueString = "\"" + valueString.Replace("\"", "\"\"") + "\"";
                 }
                 csvWriter.Write(valueString);
 
