@@ -6,6 +6,7 @@ namespace Core.Service.Helpers
     using Core.Contract.Interfaces;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.IO.Compression;
     using System.Linq;
@@ -76,7 +77,7 @@ namespace Core.Service.Helpers
 
                 if (lenght != null)
                 {
-                    roadLink.LinkLength = Convert.ToDouble(lenght.Value);
+                    roadLink.LinkLength = Convert.ToDouble(lenght.Value, CultureInfo.InvariantCulture);
                 }
 
                 var coordinates = node.Descendants().FirstOrDefault(r => r.Name.LocalName == "coordinates");
@@ -186,14 +187,14 @@ namespace Core.Service.Helpers
             return value.Split(' ')
                 .Select(val => val.Split(','))
                 .Where(xy => !string.IsNullOrEmpty(xy[0]) && !string.IsNullOrEmpty(xy[1]))
-                .Select(xy => new Point(Convert.ToDouble(xy[0]), Convert.ToDouble(xy[1])))
+                .Select(xy => new Point(Convert.ToDouble(xy[0], CultureInfo.InvariantCulture), Convert.ToDouble(xy[1], CultureInfo.InvariantCulture)))
                 .ToList();
         }
 
         public static Point ExtractSingleXY(string value)
         {
             var xy = value.Split(',');
-            return new Point(Convert.ToDouble(xy[0]), Convert.ToDouble(xy[1]));
+            return new Point(Convert.ToDouble(xy[0], CultureInfo.InvariantCulture), Convert.ToDouble(xy[1], CultureInfo.InvariantCulture));
         }
 
         /// <summary>
