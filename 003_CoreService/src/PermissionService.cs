@@ -62,17 +62,37 @@ namespace Core.Service
             }
             FileInfo fileInfo = new FileInfo(filename);
 
-            // The code-access check for write access on the full path runs first. If it denies, a
+            // The code-access check for write access on the full path runs first. If it grants, an
+            // existing file is opened for writing to apply file system rules. If it denies, a
             // demand for all access on the path as given decides the result.
             if (SecurityManager.IsGranted(new FileIOPermission(FileIOPermissionAccess.Write, fileInfo.FullName)))
             {
-                return true;
+                return CanOpenForWrite(fileInfo);
             }
 
             FileIOPermission writePermission = new FileIOPermission(FileIOPermissionAccess.AllAccess, filename);
             try
             {
                 writePermission.Demand();
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        private static bool CanOpenForWrite(FileInfo fileInfo)
+        {
+            if (!fileInfo.Exists)
+            {
+                return true;
+            }
+            try
+            {
+                using (fileInfo.Open(FileMode.Open, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete))
+                {
+                }
                 return true;
             }
             catch
