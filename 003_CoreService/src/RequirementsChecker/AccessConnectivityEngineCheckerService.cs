@@ -34,8 +34,8 @@ namespace Core.Service.RequirementsChecker
             var isOk = false;
             try
             {
-                var baseKey = _registryService.OpenBaseKey(RegistryHive.LocalMachine, EnvironmentService.Is64BitOperatingSystem() ? RegistryView.Registry64 : RegistryView.Registry32);
-                var key = _registryService.OpenSubKey(baseKey, @"SOFTWARE\Microsoft\Office");
+                using (var baseKey = _registryService.OpenBaseKey(RegistryHive.LocalMachine, EnvironmentService.Is64BitOperatingSystem() ? RegistryView.Registry64 : RegistryView.Registry32))
+                using (var key = _registryService.OpenSubKey(baseKey, @"SOFTWARE\Microsoft\Office"))
                 if (key != null)
                 {
                     var installedProducts = GetInstalledOfficeProducts(key);
@@ -106,7 +106,11 @@ namespace Core.Service.RequirementsChecker
             var parseableSubKeys = _registryService.GetSubKeyNames(msOfficeRegistryKey).Where(a => Version.TryParse(a, out _));
             foreach (var installedProduct in parseableSubKeys)
             {
-                var subProducts = _registryService.OpenSubKey(msOfficeRegistryKey, installedProduct)?.GetSubKeyNames();
+                string[] subProducts;
+                using (var productKey = _registryService.OpenSubKey(msOfficeRegistryKey, installedProduct))
+                {
+                    subProducts = productKey?.GetSubKeyNames();
+                }
 
                 // Pairs each child name with each expected product and keeps those equal to the
                 // product name, ignoring case, whose parent version prints the same. For example,
@@ -120,11 +124,21 @@ namespace Core.Service.RequirementsChecker
                         {
                             Name = subProduct,
                             Version = new Version(installedProduct),
-                            InstallationPath = msOfficeRegistryKey.OpenSubKey(installedProduct)?.OpenSubKey(subProduct)?.OpenSubKey("InstallRoot")?.GetValue("Path") as string
+                            InstallationPath = ReadInstallationPath(msOfficeRegistryKey, installedProduct, subProduct)
                         }
                     ));
             }
             return installedAccessConnectivityEngines;
+        }
+
+        private static string ReadInstallationPath(RegistryKey msOfficeRegistryKey, string version, string product)
+        {
+            using (var versionKey = msOfficeRegistryKey.OpenSubKey(version))
+            using (var productKey = versionKey?.OpenSubKey(product))
+            using (var rootKey = productKey?.OpenSubKey("InstallRoot"))
+            {
+                return rootKey?.GetValue("Path") as string;
+            }
         }
     }
 }
