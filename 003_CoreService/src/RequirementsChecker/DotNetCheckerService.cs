@@ -114,7 +114,8 @@ namespace Core.Service.RequirementsChecker
 
                     if (!version.StartsWith("v")) continue;
 
-                    RegistryKey versionKey = _registryService.OpenSubKey(ndpKey, version);
+                    using (RegistryKey versionKey = _registryService.OpenSubKey(ndpKey, version))
+                    {
 
                     if (versionKey == null)
                     {
@@ -159,7 +160,8 @@ namespace Core.Service.RequirementsChecker
 
                     foreach (var subKeyName in _registryService.GetSubKeyNames(versionKey))
                     {
-                        RegistryKey subKey = _registryService.OpenSubKey(versionKey, subKeyName);
+                        using (RegistryKey subKey = _registryService.OpenSubKey(versionKey, subKeyName))
+                        {
                         if (subKey == null)
                         {
                             throw new InvalidOperationException("Could not find key " + subKeyName);
@@ -188,6 +190,8 @@ namespace Core.Service.RequirementsChecker
                                 netFrameworkVersions.Add(!string.IsNullOrEmpty(sp) ? subKeyName + "  " + ver + "  SP" + sp : subKeyName + "  " + ver);
                             }
                         }
+                        }
+                    }
                     }
                 }
             }
