@@ -25,7 +25,10 @@ namespace Core.Service.RequirementsChecker.Operations {
                     using (var webClient = new WebClient()) {
 
                         using (var registration = token.Register(webClient.CancelAsync)) {
-                            webClient.DownloadFileCompleted += (s, e) => result.Progress = ReportCompleted("Download completed successfully into " + input.DownloadedFilePath + ".");
+                            webClient.DownloadFileCompleted += (s, e) => {
+                                if (e.Error == null && !e.Cancelled)
+                                    result.Progress = ReportCompleted("Download completed successfully into " + input.DownloadedFilePath + ".");
+                            };
                             webClient.DownloadProgressChanged += (s, e) => result.Progress = ReportProgress(100d, e.ProgressPercentage, "Downloading file...");
 
                             await webClient.DownloadFileTaskAsync(new Uri(input.DownloadLink), input.DownloadedFilePath);
@@ -41,7 +44,9 @@ namespace Core.Service.RequirementsChecker.Operations {
 
                 return result;
             } catch (Exception e) {
-                result.Progress = ReportException(e);
+                result.Progress = token.IsCancellationRequested
+                    ? ReportCancellationRequested()
+                    : ReportException(e);
             }
 
             return result;
