@@ -30,7 +30,7 @@ namespace Core.Service.RequirementsChecker.Operations {
 
                     var exitCodeMessage = ParseProcessExitCode(process.ExitCode);
 
-                    result.Progress = ReportCompleted(process.ExitCode == 0
+                    result.Progress = ReportCompleted(process.ExitCode == 0 || process.ExitCode == 3010 || process.ExitCode == 1641
                         ? $"{input.Category} installation completed with exit code {process.ExitCode} ({exitCodeMessage})"
                         : $"{input.Category} installation failed with exit code {process.ExitCode} ({exitCodeMessage})");                
                 }
