@@ -1,7 +1,7 @@
 /*
  * Confirms that the fixed shared projects directory exists and that the Everyone account holds
  * full control on it. The directory's access rules, both explicit and inherited, are read with
- * identities given as account names. The first rule named Everyone decides the result.
+ * identities given as security identifiers. The first allow rule for Everyone with full control decides the result.
  */
 using System;
 using System.Security.AccessControl;
@@ -26,12 +26,14 @@ namespace Core.Service.RequirementsChecker
 
                 var accessControlList = DirectoryService.GetAccessControl(_sharedProjectSpitfireDirectory, AccessControlSections.All);
                 FileSystemAccessRule fileSystemAccessRule = null;
-                // Passing typeof(NTAccount) turns each rule's identity into an account name so it
-                // can be compared as text. The comparison with "Everyone" is exact, and the loop
-                // stops at the first match.
-                foreach (FileSystemAccessRule rule in accessControlList.GetAccessRules(true, true, typeof(NTAccount)))
+                // Passing typeof(SecurityIdentifier) gives each rule's identity as a SID so it can be
+                // compared with the world SID regardless of display language. Only allow rules granting
+                // full control are taken, and the loop stops at the first match.
+                var worldSid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                foreach (FileSystemAccessRule rule in accessControlList.GetAccessRules(true, true, typeof(SecurityIdentifier)))
                 {
-                    if (rule.IdentityReference.Value == "Everyone")
+                    if (worldSid.Equals(rule.IdentityReference) && rule.AccessControlType == AccessControlType.Allow
+                        && rule.FileSystemRights.HasFlag(FileSystemRights.FullControl))
                     {
                         fileSystemAccessRule = rule;
                         break;
