@@ -77,7 +77,7 @@ namespace Core.Service.Shapes
 
             failedRows += ResultShapeFile.EditTools.CommitTransaction().TotalFailureCount;
             CurrentMergingId += iteration;
-            Progress = (int) (CurrentMergingId*100/EstimatTotalNumberofFeatures);
+            Progress = (int) (CurrentMergingId*100/Math.Max(1, EstimatTotalNumberofFeatures));
             Worker.ReportProgress(Progress);
 
             return failedRows;
@@ -116,10 +116,21 @@ namespace Core.Service.Shapes
 
             ShapeFileFeatureLayer pointShapefile = ShapeFileHelper.Load(_pointShapeFilename, FileAccess.Read);
             pointShapefile.Open();
-            int numberofFailedRows = SaveFeatures(areaFeatures, pointShapefile);
-            pointShapefile.Close();
+            int numberofFailedRows;
+            try
+            {
+                numberofFailedRows = SaveFeatures(areaFeatures, pointShapefile);
+            }
+            finally
+            {
+                if (ResultShapeFile.EditTools.IsInTransaction)
+                {
+                    ResultShapeFile.EditTools.RollbackTransaction();
+                }
+                pointShapefile.Close();
 
-            ResultShapeFile.Close();
+                ResultShapeFile.Close();
+            }
             e.Result = FinalizeResult(new List<string>(), numberofFailedRows);
         }
 
