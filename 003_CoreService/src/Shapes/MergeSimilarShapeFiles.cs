@@ -80,7 +80,7 @@ namespace Core.Service.Shapes
 
             numberofFailedRows += ResultShapeFile.EditTools.CommitTransaction().TotalFailureCount;
             CurrentMergingId += iteration;
-            Progress = (int) (CurrentMergingId * 100 / EstimatTotalNumberofFeatures);
+            Progress = (int) (CurrentMergingId * 100 / Math.Max(1, EstimatTotalNumberofFeatures));
             Worker.ReportProgress(Progress);
 
             // Once this file is saved, the guess for the remaining files is taken back out, so the
@@ -104,39 +104,50 @@ namespace Core.Service.Shapes
             int numberofFailedRows = 0;
             int currentFileIndex = 0;
 
-            foreach (string filename in Args.ShapeFiles.Keys)
+            try
             {
-                ShapeFileFeatureLayer shapefile = ShapeFileHelper.Load(filename, FileAccess.Read);
-                shapefile.Open();
-
-                // Files whose geometry type or columns differ from the first file are skipped and
-                // named in the result instead of failing the merge.
-                if (shapefile.GetShapeFileType() == ResultfileType &&
-                    CompareShapeFileColumns(ResultColumns, shapefile.QueryTools.GetColumns()))
+                foreach (string filename in Args.ShapeFiles.Keys)
                 {
-                    var features = shapefile.QueryTools.GetAllFeatures(ReturningColumnsType.AllColumns);
-                    numberofFailedRows = SaveFeatures(numberofFailedRows, features, ++currentFileIndex,
-                                                      Args.ShapeFiles.Count);
-                }
-                else
-                {
-                    long count = shapefile.QueryTools.GetCount();
-                    EstimatTotalNumberofFeatures += count;
-                    // A skipped file still adds to the estimate and to the done count, so progress
-                    // keeps moving forward past it.
-                    EstimatTotalNumberofFeatures += (Args.ShapeFiles.Count - (++currentFileIndex))*count;
-                    CurrentMergingId += count;
-                    Progress = (int) (CurrentMergingId*100/EstimatTotalNumberofFeatures);
-                    Worker.ReportProgress(Progress);
+                    ShapeFileFeatureLayer shapefile = ShapeFileHelper.Load(filename, FileAccess.Read);
+                    shapefile.Open();
 
-                    // The skipped name is wrapped in single quotes, as in 'roads'.
-                    notMatchingFiles.Add(string.Format("{0}{1}{0}", '\'', Path.GetFileNameWithoutExtension(filename)));
-                }
+                    try
+                    {
+                        // Files whose geometry type or columns differ from the first file are skipped and
+                        // named in the result instead of failing the merge.
+                        if (shapefile.GetShapeFileType() == ResultfileType &&
+                            CompareShapeFileColumns(ResultColumns, shapefile.QueryTools.GetColumns()))
+                        {
+                            var features = shapefile.QueryTools.GetAllFeatures(ReturningColumnsType.AllColumns);
+                            numberofFailedRows = SaveFeatures(numberofFailedRows, features, ++currentFileIndex,
+                                                              Args.ShapeFiles.Count);
+                        }
+                        else
+                        {
+                            long count = shapefile.QueryTools.GetCount();
+                            EstimatTotalNumberofFeatures += count;
+                            // A skipped file still adds to the estimate and to the done count, so progress
+                            // keeps moving forward past it.
+                            EstimatTotalNumberofFeatures += (Args.ShapeFiles.Count - (++currentFileIndex))*count;
+                            CurrentMergingId += count;
+                            Progress = (int) (CurrentMergingId*100/Math.Max(1, EstimatTotalNumberofFeatures));
+                            Worker.ReportProgress(Progress);
+                            EstimatTotalNumberofFeatures -= (Args.ShapeFiles.Count - currentFileIndex)*count;
 
-                shapefile.Close();
+                            // The skipped name is wrapped in single quotes, as in 'roads'.
+                            notMatchingFiles.Add(string.Format("{0}{1}{0}", '\'', Path.GetFileNameWithoutExtension(filename)));
+                        }
+                    }
+                    finally
+                    {
+                        shapefile.Close();
+                    }
+                }
             }
-
-            ResultShapeFile.Close();
+            finally
+            {
+                ResultShapeFile.Close();
+            }
             e.Result = FinalizeResult(notMatchingFiles, numberofFailedRows);
         }
 
