@@ -205,24 +205,30 @@ namespace Core.Service.Spitfire
         void ReadFeatures(ImportDemographicParams importDemographicParams, ProjectionArgs projectionArgs, CancellationToken cancellationToken)
         {
             importDemographicParams.FeatureLayer.Open();
-            foreach (var feature in importDemographicParams.FeatureLayer.QueryTools
-                                        .GetAllFeatures(ReturningColumnsType.AllColumns)
-                                        .WithCancellation(cancellationToken))
+            try
             {
-                // Shapes are reprojected before storage so their locations are in the internal
-                // projection.
-                var newFeature = feature.Project(new ProjectionArgs(projectionArgs.InternalProjection, projectionArgs.ExternalProjection));
-                var featureValue = newFeature.ColumnValues[importDemographicParams.SelectedShapeFileColumn.ColumnName].ToLower();
-                if (!_features.ContainsKey(featureValue))
+                foreach (var feature in importDemographicParams.FeatureLayer.QueryTools
+                                            .GetAllFeatures(ReturningColumnsType.AllColumns)
+                                            .WithCancellation(cancellationToken))
                 {
-                    _features.Add(featureValue, newFeature);
-                }
-                else
-                {
-                    _features[featureValue] = newFeature;
+                    // Shapes are reprojected before storage so their locations are in the internal
+                    // projection.
+                    var newFeature = feature.Project(new ProjectionArgs(projectionArgs.InternalProjection, projectionArgs.ExternalProjection));
+                    var featureValue = newFeature.ColumnValues[importDemographicParams.SelectedShapeFileColumn.ColumnName].ToLower();
+                    if (!_features.ContainsKey(featureValue))
+                    {
+                        _features.Add(featureValue, newFeature);
+                    }
+                    else
+                    {
+                        _features[featureValue] = newFeature;
+                    }
                 }
             }
-            importDemographicParams.FeatureLayer.Close();
+            finally
+            {
+                importDemographicParams.FeatureLayer.Close();
+            }
         }
 
         /// <summary>
