@@ -90,8 +90,8 @@ namespace Core.Service.Spitfire
             int ignoreValue, 
             CancellationToken cancellationToken)
         {
-            // X and Y are not reset for each area, so an area with no geometry, or where no grid
-            // point is found, reuses the previous area's point, or 0,0 for the first.
+            // X and Y are reset for each area, so an area with no geometry, or where no grid
+            // point is found, gets 0,0.
             var X = (double)0;
             var Y = (double)0;
             // Placeholder ids count down from int.MaxValue so each one is distinct within this
@@ -104,6 +104,8 @@ namespace Core.Service.Spitfire
                 .WithCancellation(cancellationToken))
             {
                 var isFind = false;
+                X = 0;
+                Y = 0;
                 var censusGeometry = censusArea.LocationGeometry;
 
                 //Try to geome the centroid of the census polygon, if the centroid is not in the ploygon, 
