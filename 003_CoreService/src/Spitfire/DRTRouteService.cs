@@ -46,22 +46,14 @@ namespace Core.Service.Spitfire
         }
 
         /// <summary>
-        /// Next id is the network's highest RouteId plus one. Max over no rows throws, and any
-        /// exception here, including a connection failure, yields 1. Two callers running at once
-        /// can get the same id.
+        /// Next id is the network's highest RouteId plus one; a network with no routes gives 1.
+        /// Two callers running at once can get the same id.
         /// </summary>
         private int GetNewDRTRouteId(int ptNetworkId)
         {
             using (var contextBasedonActiveProject = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                try
-                {
-                    return contextBasedonActiveProject.DRTRoutes.AsNoTracking().Where(x => x.PTNetworkId == ptNetworkId).Max(x => x.RouteId) + 1;
-                }
-                catch (Exception e)
-                {
-                    return 1;
-                }
+                return (contextBasedonActiveProject.DRTRoutes.AsNoTracking().Where(x => x.PTNetworkId == ptNetworkId).Max(x => (int?)x.RouteId) ?? 0) + 1;
             }
         }
         /// <summary>
@@ -226,12 +218,11 @@ namespace Core.Service.Spitfire
                 roadSpeeds.AddRange((from drtRouteRoadSpeed in roadSpeedsDbContracts
                     select new RoadSpeed()
                     {
-                        // Round-trips through invariant text and back with the current culture, so
-                        // the value is only preserved where the current culture parses "." as the
-                        // decimal point.
-                        Speed = Convert.ToDouble(drtRouteRoadSpeed.CarSpeed.ToString(System.Globalization.CultureInfo.InvariantCulture)),
+                        // Round-trips through invariant text and back with the invariant culture, so
+                        // the value is preserved whatever the current culture.
+                        Speed = Convert.ToDouble(drtRouteRoadSpeed.CarSpeed.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture),
                         ReverseSpeed = Convert.ToDouble(
-                            drtRouteRoadSpeed.ReverseCarSpeed.ToString(System.Globalization.CultureInfo.InvariantCulture)),
+                            drtRouteRoadSpeed.ReverseCarSpeed.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture),
                         RoadName = drtRouteRoadSpeed.RoadType.Name,
                         Code = drtRouteRoadSpeed.RoadType.Code
                     }).ToList());
