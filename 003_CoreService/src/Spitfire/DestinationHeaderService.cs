@@ -67,9 +67,9 @@ namespace Core.Service.Spitfire
             }
             else
             {
-                // Shape-column coordinates are cast to int, so fractional parts are dropped: a
-                // point at 12.7, 3.9 is stored as 12, 3.
-                contractList.AddRange(args.DataTable.Rows.Cast<System.Data.DataRow>().Select(row => new { row, point = row[args.ShapeColumnName] as ThinkGeo.Core.PointShape }).Select(a => DestinationService.DataTableRowToDestination(inputHeader, index++, a.row, (int)a.point.X, (int)a.point.Y)));
+                // Shape-column coordinates are passed as doubles, so fractional parts are kept: a
+                // point at 12.7, 3.9 is stored as 12.7, 3.9.
+                contractList.AddRange(args.DataTable.Rows.Cast<System.Data.DataRow>().Select(row => new { row, point = row[args.ShapeColumnName] as ThinkGeo.Core.PointShape }).Select(a => DestinationService.DataTableRowToDestination(inputHeader, index++, a.row, a.point.X, a.point.Y)));
             }
 
             var header = new ODHeader<DestinationContract>()
