@@ -38,9 +38,9 @@ namespace Core.Service.Spitfire
                 c.ExternalProjection = accessionImportArgs.ExternalProjection;
                 ++counter;
             },cancellationToken);
-            // This Select is lazy, so each header is only inserted when the caller enumerates the
-            // result, and again on every further enumeration.
-            return data.Select(header => _destinationHeaderService.Insert(header, busyMessage, cancellationToken));
+            // Each header is inserted once here, and the resulting ids are returned as a
+            // materialised list.
+            return data.Select(header => _destinationHeaderService.Insert(header, busyMessage, cancellationToken)).ToList();
 
         }
     }
