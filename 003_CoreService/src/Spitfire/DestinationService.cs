@@ -60,23 +60,15 @@ namespace Core.Service.Spitfire
         }
 
         /// <summary>
-        /// Returns one more than the largest DestinationId under the header. Max on an empty set
-        /// throws, and the catch turns that, or any other failure, into 1, so the first point under
-        /// a header gets id 1.
+        /// Returns one more than the largest DestinationId under the header, so the first point
+        /// under a header gets id 1.
         /// </summary>
         private int GetValidDestinationId(int headerId)
         {
-            try
+            using (var db = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                using (var db = DbContextFactory.CreateContextBasedonActiveProject())
-                {
-                    var id = db.Destinations.Where(x => x.DestinationHeaderId == headerId).Max(x => x.DestinationId) + 1;
-                    return id;
-                }
-            }
-            catch
-            {
-                return 1;
+                var id = (db.Destinations.Where(x => x.DestinationHeaderId == headerId).Max(x => (int?)x.DestinationId) ?? 0) + 1;
+                return id;
             }
         }
 
@@ -100,8 +92,13 @@ namespace Core.Service.Spitfire
             // A positive DestinationId is treated as an existing point. That point is deleted and
             // then re-inserted with the same id, so an update is really delete plus insert. Delete
             // throws if no matching row exists.
+            Destination previous = null;
             if (destinationContract.DestinationId > 0)
             {
+                using (var db = DbContextFactory.CreateContextBasedonActiveProject())
+                {
+                    previous = db.Destinations.AsNoTracking().Where(x => x.DestinationHeaderId == headerId).First(x => x.DestinationId == destinationContract.DestinationId);
+                }
                 Delete(headerId, destinationContract);
             }
             else
@@ -111,7 +108,22 @@ namespace Core.Service.Spitfire
                 destinationContract.DestinationId = id;
             }
             var insertRangeArgs = new InsertRangeArgs(new List<DestinationContract>() { destinationContract }, headerId);
-            InsertRange(insertRangeArgs);
+            try
+            {
+                InsertRange(insertRangeArgs);
+            }
+            catch
+            {
+                if (previous != null)
+                {
+                    using (var db = DbContextFactory.CreateContextBasedonActiveProject())
+                    {
+                        db.Destinations.Add(previous);
+                        db.SaveChanges();
+                    }
+                }
+                throw;
+            }
             // Runs after the insert and only widens the header's stored extent to include the
             // point. When a point moves, the extent never shrinks.
             UpdateCurrentExtent(headerId, destinationContract);
