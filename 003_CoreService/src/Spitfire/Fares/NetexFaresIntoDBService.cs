@@ -251,8 +251,8 @@ namespace Core.Service.Spitfire.Fares
             using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
                 List<GARLELIO.Services.Data.Entities.Service> services = context.Services.Where(s => s.PTNetworkId == ptNetworkId).ToList();
-                // Every operator is tried against every line, so the same service id can be added
-                // once per matching pair.
+                // Every operator is tried against every line; a service id is added only once even
+                // when several pairs match it.
                 foreach (NetexFares.XmlModel.Model.Netex.Operator operatorCode in fares.OperatorCodes.Values)
                 {
                     foreach (NetexFares.XmlModel.Model.Netex.Line line in fares.Lines.Values)
@@ -264,7 +264,8 @@ namespace Core.Service.Spitfire.Fares
 
                         if (service != null)
                         {
-                            serviceIds.Add(service.ServiceId);
+                            if (!serviceIds.Contains(service.ServiceId))
+                                serviceIds.Add(service.ServiceId);
                             // Field widths of -5 left-align each value in at least five characters
                             // for readable output.
                             newMatches.Add($"New match for line: {line,-5} ---> Service ID: {service.ServiceId,-5} Service Number: {service.Number,-5}");
@@ -292,11 +293,11 @@ namespace Core.Service.Spitfire.Fares
                     // Passes, tickets and their prices are removed through the summary's
                     // collections, all in the one SaveChanges below.
                     spitfireContext.FareFileSummaries.Remove(existingFareFileSummary);
-                    existingFareFileSummary.FarePasses.ForEach(f => spitfireContext.FarePasses.Remove(f));
-                    existingFareFileSummary.FareUserTickets.ForEach(u =>
+                    existingFareFileSummary.FarePasses.ToList().ForEach(f => spitfireContext.FarePasses.Remove(f));
+                    existingFareFileSummary.FareUserTickets.ToList().ForEach(u =>
                     {
                         spitfireContext.FareUserTickets.Remove(u);
-                        u.FareCombinations.ForEach(f => spitfireContext.FareCombinations.Remove(f));
+                        u.FareCombinations.ToList().ForEach(f => spitfireContext.FareCombinations.Remove(f));
                     });
                     spitfireContext.SaveChanges();
                 }
