@@ -341,12 +341,19 @@ namespace Core.Service.Spitfire
                 eventShapeFile.FeatureLayer.Open();
             }
 
-            ICollection<Feature> features = eventShapeFile.FeatureLayer.QueryTools.GetAllFeatures(ReturningColumnsType.AllColumns);
+            ICollection<Feature> features;
+            try
+            {
+                features = eventShapeFile.FeatureLayer.QueryTools.GetAllFeatures(ReturningColumnsType.AllColumns);
 
-            cancellationToken.ThrowIfCancellationRequested();
-            // All features are read into memory before the layer is closed, so no point generation
-            // runs against an open file. A cancellation at this point leaves the layer open.
-            eventShapeFile.FeatureLayer.Close();
+                cancellationToken.ThrowIfCancellationRequested();
+            }
+            finally
+            {
+                // All features are read into memory before the layer is closed, so no point generation
+                // runs against an open file. The layer is closed even when reading fails or is cancelled.
+                eventShapeFile.FeatureLayer.Close();
+            }
 
             return new ODHeader<TContract>
             {
@@ -379,10 +386,17 @@ namespace Core.Service.Spitfire
                 eventShapeFile.FeatureLayer.Open();
             }
 
-            ICollection<Feature> features = eventShapeFile.FeatureLayer.QueryTools.GetAllFeatures(ReturningColumnsType.AllColumns);
+            ICollection<Feature> features;
+            try
+            {
+                features = eventShapeFile.FeatureLayer.QueryTools.GetAllFeatures(ReturningColumnsType.AllColumns);
 
-            cancellationToken.ThrowIfCancellationRequested();
-            eventShapeFile.FeatureLayer.Close();
+                cancellationToken.ThrowIfCancellationRequested();
+            }
+            finally
+            {
+                eventShapeFile.FeatureLayer.Close();
+            }
             return new ODHeader<TContract>
             {
                 Points = new List<TContract>(CreateCenterPointsByFeature(features, cancellationToken)).ToList(),
