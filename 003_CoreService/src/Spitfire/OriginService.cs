@@ -106,21 +106,13 @@ namespace Core.Service.Spitfire
 
         /// <summary>
         /// Returns the highest id under the header plus one, so ids 1, 2 and 7 give 8. With no
-        /// origins, Max over an empty int sequence throws and the catch returns 1. Any other
-        /// failure also returns 1.
+        /// origins it returns 1.
         /// </summary>
         private int GetValidOriginId(int headerId)
         {
-            try
+            using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                using (var context = DbContextFactory.CreateContextBasedonActiveProject())
-                {
-                    return context.Origins.Where(x => x.OriginHeaderId == headerId).Max(x => x.OriginId) + 1;
-                }
-            }
-            catch
-            {
-                return 1;
+                return (context.Origins.Where(x => x.OriginHeaderId == headerId).Max(x => (int?)x.OriginId) ?? 0) + 1;
             }
         }
 
@@ -160,8 +152,14 @@ namespace Core.Service.Spitfire
         public void AddOrUpdate(int headerId, OriginContract originContract)
         {
             // delete row with specific key
+            Origin storedOrigin = null;
             if (originContract.OriginId > 0)
             {
+                // The stored row is kept so it can be restored if the reinsert below fails.
+                using (var context = DbContextFactory.CreateContextBasedonActiveProject())
+                {
+                    storedOrigin = context.Origins.AsNoTracking().Where(x => x.OriginHeaderId == headerId).FirstOrDefault(x => x.OriginId == originContract.OriginId);
+                }
                 // A positive id marks an existing origin, which is removed and then reinserted
                 // under the same id. Delete uses First, so a positive id that is not stored throws
                 // before anything is inserted.
@@ -176,7 +174,24 @@ namespace Core.Service.Spitfire
             // InsertRange overwrites this contract's coordinates with projected, rounded values,
             // so the extent update at 142 sees those values rather than the caller's originals.
             var insertOriginsRangeArgs = new InsertOriginsRangeArgs(new List<OriginContract>() { originContract }, headerId);
-            InsertRange(insertOriginsRangeArgs);
+            try
+            {
+                InsertRange(insertOriginsRangeArgs);
+            }
+            catch
+            {
+                if (storedOrigin != null)
+                {
+                    using (var context = DbContextFactory.CreateContextBasedonActiveProject())
+                    {
+                        context.Origins.Add(storedOrigin);
+                        context.SaveChanges();
+                    }
+                }
+
+                throw;
+            }
+
             UpdateCurrentExtent(headerId, originContract);
         }
 
