@@ -51,6 +51,7 @@ namespace Core.Service.Spitfire.PTAL
         private int _numberOfItems;
         private bool _preProcessingFinish;
         private bool _processingFinish;
+        private volatile Exception _backgroundError;
         private IDictionary<int, IList<PTALStopFrequencyItem>> _stopFrequency;
 
         private RectangleShape _stopFrequencyExtent;
@@ -226,6 +227,7 @@ namespace Core.Service.Spitfire.PTAL
                 while (_stopFrequencyExtent == null)
                 {
                     cancellationToken.ThrowIfCancellationRequested();
+                    if (_backgroundError != null) throw _backgroundError;
                     Thread.Sleep(PassParametersBuffer);
 
                 }
@@ -237,6 +239,7 @@ namespace Core.Service.Spitfire.PTAL
                 while (!_processingFinish || _ptalResultQueue.Count != 0)
                 {
                     cancellationToken.ThrowIfCancellationRequested();
+                    if (_backgroundError != null) throw _backgroundError;
                     if (_ptalResultQueue.Count == 0)
                     {
                         Thread.Sleep(PassParametersBuffer);
@@ -261,6 +264,8 @@ namespace Core.Service.Spitfire.PTAL
                     // as duplicates or in empty tiles are never counted, so it may stay below 100.
                     OnProgressChange((count * 100d) / _numberOfItems);
                 }
+
+                if (_backgroundError != null) throw _backgroundError;
 
                 if (_calculationOption.IsLoggingCalculationTime)
                 {
@@ -315,14 +320,20 @@ namespace Core.Service.Spitfire.PTAL
                     _semaphore.WaitOne();
                     tasks.Add(Task.Run(() =>
                     {
-                        var sw = Stopwatch.StartNew();
-                        parameter.Results = PointToPointsWalkDistance(_calculationParams, parameter.Features,
-                            ((IEnumerable<BasemapPoint>)parameter.Stops.Values).Cast<BasemapPoint>().ToList(),
-                            parameter.Origins.Values.ToList());
-                        sw.Stop();
-                        parameter.ProcessingTime = sw.ElapsedMilliseconds;
-                        _ptalResultQueue.Enqueue(parameter);
-                        _semaphore.Release();
+                        try
+                        {
+                            var sw = Stopwatch.StartNew();
+                            parameter.Results = PointToPointsWalkDistance(_calculationParams, parameter.Features,
+                                ((IEnumerable<BasemapPoint>)parameter.Stops.Values).Cast<BasemapPoint>().ToList(),
+                                parameter.Origins.Values.ToList());
+                            sw.Stop();
+                            parameter.ProcessingTime = sw.ElapsedMilliseconds;
+                            _ptalResultQueue.Enqueue(parameter);
+                        }
+                        finally
+                        {
+                            _semaphore.Release();
+                        }
                     }));
                 }
             }
@@ -492,18 +503,26 @@ namespace Core.Service.Spitfire.PTAL
         {
             // Pre-processing and processing run in the background; this call blocks until
             // post-processing is done.
-            Task.Run(() => PTALPreProcessing());
+            Task.Run(() => PTALPreProcessing()).ContinueWith(t =>
+            {
+                _backgroundError = t.Exception;
+                _preProcessingFinish = true;
+            }, TaskContinuationOptions.OnlyOnFaulted);
 
-            Task.Run(() => PTALProcessing());
+            Task.Run(() => PTALProcessing()).ContinueWith(t => _backgroundError = t.Exception, TaskContinuationOptions.OnlyOnFaulted);
             return PTALPostProcessing(getOutput);
         }
 
 
         public List<MDResult> StartCalculation(bool getOutput, CancellationToken cancellationToken)
         {
-            Task.Run(() => PTALPreProcessing(cancellationToken));
+            Task.Run(() => PTALPreProcessing(cancellationToken)).ContinueWith(t =>
+            {
+                _backgroundError = t.Exception;
+                _preProcessingFinish = true;
+            }, TaskContinuationOptions.OnlyOnFaulted);
 
-            Task.Run(() => PTALProcessing(cancellationToken));
+            Task.Run(() => PTALProcessing(cancellationToken)).ContinueWith(t => _backgroundError = t.Exception, TaskContinuationOptions.OnlyOnFaulted);
             return PTALPostProcessing(getOutput, cancellationToken);
         }
 
