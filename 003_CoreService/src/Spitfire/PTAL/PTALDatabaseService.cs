@@ -78,8 +78,10 @@ namespace Core.Service.Spitfire.PTAL
 
         public void InsertResult(IList<PTALResults> results, CancellationToken cancellationToken = default)
         {
-            // The table is filled before the connection opens; if the write throws, Clear is
-            // skipped and the rows remain for the next call.
+            // The table is filled before the connection opens; it is cleared whether or not the
+            // fill or the write succeeds.
+            try
+            {
             FillBulkInsertTable(results, cancellationToken);
             using var connection = DbConnectionFactory.CreateConnectionBasedonActiveProject() as SqlConnection;
             var bulkInsert = new SqlBulkCopy(connection);
@@ -92,7 +94,11 @@ namespace Core.Service.Spitfire.PTAL
             // PTALResults table.
             bulkInsert.WriteToServer(_bulkInsertDataTable);
             connection.Close();
+            }
+            finally
+            {
             _bulkInsertDataTable.Clear();
+            }
         }
     }
 }
