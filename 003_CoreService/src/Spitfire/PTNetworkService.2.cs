@@ -145,7 +145,11 @@ namespace Core.Service.Spitfire
                             else
                             {
                                 toRemoveServiceIdRouteHeaderIds.Add(service.ServiceId, new Dictionary<int, string> { { routeHeader.RouteHeaderId, routeIdsToDirection[routeHeader.RouteDirectionId] } });
-                                duplicatesInformation.Add($"{service.Number}, {service.OperatorId}, {routeIdsToDirection[routeHeader.RouteDirectionId]}");
+
+                                if (!duplicatesInformation.Contains($"{service.Number}, {service.OperatorId}, {routeIdsToDirection[routeHeader.RouteDirectionId]}"))
+                                {
+                                    duplicatesInformation.Add($"{service.Number}, {service.OperatorId}, {routeIdsToDirection[routeHeader.RouteDirectionId]}");
+                                }
                             }
                         }
                     }
