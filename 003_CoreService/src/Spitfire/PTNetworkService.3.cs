@@ -126,6 +126,7 @@ namespace Core.Service.Spitfire
                 {
                     if (network.PTNetworkId > 0 && network.Stops.Any())
                     {
+                        var pendingStops = network.Stops.Take(0).ToList();
                         foreach (var existingStop in network.Stops.Where(x => x.PTNetworkId == network.PTNetworkId))
                         {
                             var dbStop = _stopService.GetFirstOrDefault(existingStop.Code, network.PTNetworkId);
@@ -134,6 +135,7 @@ namespace Core.Service.Spitfire
                                 // stop does not exists
                                 var stop = new Basemap.IO.Contract.CIF.Lite.Stop();
                                 journeyPlannerStops.Add(Mapper.Map(existingStop, stop));
+                                pendingStops.Add(existingStop);
                             }
                             else
                             {
@@ -150,6 +152,10 @@ namespace Core.Service.Spitfire
                             // The stops to be inserted get their ids reassigned against the stored
                             // network before their rows are built.
                             UpdateStopIdsBasedonExistingPTNetworksOnDB(network, FindPTNetworkSummary(network.PTNetworkId), false, cancellationToken);
+                            for (var i = 0; i < journeyPlannerStops.Count; i++)
+                            {
+                                Mapper.Map(pendingStops[i], journeyPlannerStops[i]);
+                            }
                             foreach (var selectedStop in journeyPlannerStops.WithCancellation(cancellationToken))
                             {
                                 table.Rows.Add(new Stop()
