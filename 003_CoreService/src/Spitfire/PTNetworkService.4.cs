@@ -50,9 +50,12 @@ namespace Core.Service.Spitfire
             var dict = new Dictionary<string, string>();
             using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                // Find returns null for an unknown id, so the lines below would throw a
-                // NullReferenceException.
+                // Find returns null for an unknown id, which gives an empty dictionary.
                 var ptnetwork = context.PTNetworks.Find(Convert.ToInt32(ptNetworkId));
+                if (ptnetwork == null)
+                {
+                    return dict;
+                }
 
                 dict.Add("Created On: ", ptnetwork.CreatedOn.ToString());
                 dict.Add("Number of Stops: ", ptnetwork.NumberOfStops.ToString());
