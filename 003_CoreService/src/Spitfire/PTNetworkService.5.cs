@@ -56,7 +56,7 @@ namespace Core.Service.Spitfire
                     // The ids are joined with the same '#' that is passed as Delimiter, so the two
                     // must stay in step. An empty list sends an empty string.
                     command.Parameters.Add(new System.Data.SqlClient.SqlParameter("VehicleTypes", string.Join("#", vehicleTypeIds)));
-                    command.Parameters.Add(new System.Data.SqlClient.SqlParameter("Delimiter", '#'));
+                    command.Parameters.Add(new System.Data.SqlClient.SqlParameter("Delimiter", "#"));
 
                     List<ServiceFrequencyPerStopsContract> result;
                     using (var reader = command.ExecuteReader())
@@ -209,7 +209,7 @@ namespace Core.Service.Spitfire
                     // operator and a trimmed headsign, only the first one is exported.
                     var service = ptNetwork.Services
                         .First(s =>
-                        s.HeadSign.Trim() == routeNumberId &&
+                        s.HeadSign != null && s.HeadSign.Trim() == routeNumberId &&
                         s.OperatorId == operatorRouteNumberId.Key);
                     network.Services.Add(service);
                     network.RouteHeaders = ptNetwork.RouteHeaders.Where(rh => rh.ServiceId == service.ServiceId).ToList();
