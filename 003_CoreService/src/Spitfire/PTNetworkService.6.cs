@@ -161,6 +161,8 @@ namespace Core.Service.Spitfire
             foreach (var route in network.Routes.OfType<DRTRoute>().Where(x => x.StopId == null).WithCancellation(cancellationToken))
             {
                 var point = new PointShape(route.DropOffPointLocationString);
+                if (network.Stops == null)
+                    network.Stops = EmptyListOf(network.Stops);
                 network.Stops.Add(new DRTStop
                 {
                     StopId = startStopId,
@@ -195,6 +197,11 @@ namespace Core.Service.Spitfire
                 // when routes 5 and 9 both point at one stop.
                 network.Stops.First(x => x.StopId == group.StopId).Code += $"(DRTRoute: {string.Join(",", group.RouteIds)})";
             }
+        }
+
+        private static List<T> EmptyListOf<T>(IEnumerable<T> source)
+        {
+            return new List<T>();
         }
 
         public RectangleShape CalculateExtent(IEnumerable<PointShape> stops)
