@@ -122,15 +122,15 @@ namespace Core.Service.Spitfire
                             )
                             ,Id= retVal.Journeys.Count + 1
                             };
-                            var tripTimes = tripTime.TripTimes.ToArray();
+                            var tripTimes = tripTime.TripTimes.Where(t => routeStopsByRouteHeaderId.Any(s => s.StopId == t.StopId)).ToArray();
 
                             var tripTimeLength = tripTimes.Count();
                             for(int k=0;k<tripTimeLength;k++)
                             {
                                 var t=tripTimes[k];
                                 var stop = routeStopsByRouteHeaderId.Where(s => s.StopId == t.StopId).ToArray();
-                                // Trip times whose stop is not on this route header are skipped,
-                                // so k still counts them as positions.
+                                // Trip times whose stop is not on this route header are filtered
+                                // out above, so k counts only the kept rows.
                                 if (!stop.Any())
                                     continue;
                                 var mstop=stop.First().Stop;
@@ -258,7 +258,7 @@ namespace Core.Service.Spitfire
                 // activeStopsId is shared across all DRT routes. After the first route keeps a
                 // representative, other routes lose that stop. Ids unknown to the map are always
                 // kept.
-                route.StopIds = route.StopIds.Where(stopId =>
+                route.StopIds = route.StopIds.Select(stopId => otherStopsIdToSelectedStopId.ContainsKey(stopId) ? otherStopsIdToSelectedStopId[stopId] : stopId).Where(stopId =>
                 {
                     var retVal = activeStopsId.Contains(stopId);
                     if (!retVal) {
@@ -271,7 +271,7 @@ namespace Core.Service.Spitfire
                         if (!retVal)
                             activeStopsId.Add(stopId);
                     }
-                    return retVal;
+                    return !retVal;
                 }).ToList();
             }, cancellationToken);
         }
