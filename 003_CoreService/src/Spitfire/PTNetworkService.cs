@@ -287,8 +287,8 @@ namespace Core.Service.Spitfire
 
         /// <summary>
         /// Reduces each direction name to its first part and replaces any name not in the Direction
-        /// enum with the first part of Other. Names are compared against upper-cased enum names but
-        /// the item's own first part is not upper-cased, so the match is case-sensitive. A null
+        /// enum with the first part of Other. The item's own first part is upper-cased before it is
+        /// compared against the upper-cased enum names, so the match ignores case. A null
         /// name will throw.
         /// </summary>
         public void ValidateRouteDirection(IEnumerable<RouteDirection> routeDirections)
@@ -298,8 +298,8 @@ namespace Core.Service.Spitfire
 
             foreach (var item in routeDirections)
             {
-                item.Name = (validDirections.Contains(item.Name.ReadFirstPart()) ?
-                        item.Name.ReadFirstPart() : Direction.Other.ToString().ReadFirstPart());
+                item.Name = (validDirections.Contains(item.Name.ReadFirstPart().ToUpperInvariant()) ?
+                        item.Name.ReadFirstPart().ToUpperInvariant() : Direction.Other.ToString().ReadFirstPart());
             }
         }
 
