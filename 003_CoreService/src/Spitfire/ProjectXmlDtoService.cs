@@ -48,6 +48,11 @@ namespace Core.Service.Spitfire
 
         public T SingleOrDefault(string xmlFileLocation, Guid guid)
         {
+            if (!_fileService.Exists(xmlFileLocation))
+            {
+                return default;
+            }
+
             lock (_lock)
             {
                 var xDocument = _xDocumentService.Load(xmlFileLocation);
@@ -154,6 +159,7 @@ namespace Core.Service.Spitfire
             lock (_lock)
             {
 
+                projectXmlDto.CreatedOn = projectXmlDto.CreatedOn == default ? DateTime.Now : projectXmlDto.CreatedOn;
                 var creator = new XElement(ProjectXmlRoot);
                 creator.Add(SerializeElement(projectXmlDto));
                 _safeWriterService.SaveElement(creator, xmlFileLocation);
