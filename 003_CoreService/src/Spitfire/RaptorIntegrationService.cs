@@ -53,6 +53,8 @@ namespace Core.Service.Spitfire
             RaptorOutput raptorRes = null;
             // Any other calculation type leaves raptorRes null, and the dereference of its results
             // below then fails.
+            try
+            {
             switch (source.RaptorCalculationType)
             {
                 case RaptorCalculationType.DepartAt:
@@ -67,8 +69,12 @@ namespace Core.Service.Spitfire
                     raptorRes = _raptorAdaptor.ArriveBy(calcParams, arriveByTime, source.HasTimeCatchment ? source.TimeCatchment : (int?)null, cancellationToken, source.SaveODPathReport, source.MaximumWaitTime);
                     break;
             }
-            // to prevent memory leak
-            _raptorAdaptor.RemoveAllEventHandlers();
+            }
+            finally
+            {
+                // to prevent memory leak
+                _raptorAdaptor.RemoveAllEventHandlers();
+            }
             int destHeaderId = source.DestinationHeaderId;
             var raptorResult = ConvertODPathToResult(raptorRes.Results, calcParams.IgnoreValue, calcParams.CalculateEnhancedOutput, cancellationToken);
             var resultHeader = _calculationService.InitiateResultHeader(source, destHeaderId, raptorResult);
