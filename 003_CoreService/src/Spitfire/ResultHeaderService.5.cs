@@ -68,7 +68,7 @@ namespace Core.Service.Spitfire
                 // is saved.
                 var validRange = GetMinMaxValidValue(mapResults, (AccessibilityType)Enum.Parse(typeof(AccessibilityType), resultHeaderEntity.AccessibilityType, true),
                     (CalculationType)Enum.Parse(typeof(CalculationType), resultHeaderEntity.CalculationType, true), (CalculationMode)Enum.Parse(typeof(CalculationMode), resultHeaderEntity.CalculationMode, true),
-                    resultHeaderEntity.IgnoreValue.Value);
+                    ignoreValue);
                 resultHeaderEntity.MinValidValue = validRange.Item1;
                 resultHeaderEntity.MaxValidValue = validRange.Item2;
 
@@ -337,8 +337,8 @@ namespace Core.Service.Spitfire
                 results = results2;
             }
 
-            // Keyed by OriginId alone. Origins present in only one set keep their original row,
-            // including that row's own header id.
+            // Keyed by OriginId alone. Origins present in only one set keep their original index,
+            // stored under the new header id.
             return results.Concat(next).ToLookup(p => p.OriginId).Select(g =>
                 g.Aggregate((r1, r2) =>
                     new PTALResults
@@ -348,7 +348,12 @@ namespace Core.Service.Spitfire
                         TotalAccessibilityIndex =
                             Compare(r1.TotalAccessibilityIndex, r2.TotalAccessibilityIndex, comparisonModes,
                                 Int32.MaxValue, reverse)
-                    }));
+                    })).Select(r => new PTALResults
+                    {
+                        OriginId = r.OriginId,
+                        PTALResultHeaderId = ptalResultHeaderId,
+                        TotalAccessibilityIndex = r.TotalAccessibilityIndex
+                    });
         }
     }
 }
