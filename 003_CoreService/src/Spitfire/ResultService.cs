@@ -70,7 +70,7 @@ namespace Core.Service.Spitfire
                 resultId++;
             }
 
-            FlushBulkCopyRecords(table);
+            FlushBulkCopyRecords(table, busyMessage, cancellationToken);
         }
 
         private void InsertMissingResults(IEnumerable<global::Spitfire.Contract.Result> results, IEnumerable<BasemapPoint> origins, ResultHeaderContract resultHeader, DataTable table, int index, IBusyMessage busyMessage = null, CancellationToken cancellationToken = default)
@@ -162,7 +162,7 @@ namespace Core.Service.Spitfire
             {
                 // Cast throws if any result is not a PTResult, so enhanced output assumes every
                 // result is public transport.
-                InsertJourneyDetails(results.Cast<PTResult>().ToList(), resultHeader);
+                InsertJourneyDetails(results.Cast<PTResult>().ToList(), resultHeader, busyMessage, cancellationToken);
             }
 
             // The value is one past the last ResultId written. For example, 5 results return 6, so
