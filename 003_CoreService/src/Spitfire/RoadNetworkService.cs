@@ -584,7 +584,7 @@ namespace Core.Service.Spitfire
                     command.Parameters.AddWithValue("@BGradeSeparation", roadNetworkFeaturePropertiesModel.RoadNetworkFeatureContract.BGradeSeparation);
                     // The geometry is sent as WKT and rebuilt with SRID 0.
                     command.Parameters.AddWithValue("@Location", roadNetworkFeaturePropertiesModel.RoadNetworkFeatureContract.Location.ToString());
-                    command.Parameters.AddWithValue("@RoadFeatureId", roadNetworkFeaturePropertiesModel.RoadNetworkFeatureContract.RoadFeatureId);
+                    command.Parameters.AddWithValue("@RoadFeatureId", roadNetworkFeature.RoadFeatureId);
                     command.ExecuteNonQuery();
                     var restrictionCommand = new SqlCommand(updateRoadLinkIdInRoadFeatureRestrictionSql, connection);
                     restrictionCommand.Parameters.AddWithValue("@RoadLinkId", roadNetworkFeaturePropertiesModel.RoadNetworkFeatureContract.RoadLinkId ?? string.Empty);
@@ -809,10 +809,10 @@ namespace Core.Service.Spitfire
                     roadNetworkFeatureContract.RoadNetworkFeatureRestrictions = restrictionContracts[roadNetworkFeatureContract.RoadFeatureId];
                 }
 
-                // fid is read without synchronization while other threads increment it, so ids and
-                // progress values are approximate and may repeat.
-                var basemapFeature = roadNetworkFeatureContract.ToBasemapFeature(fid);
-                // Features with no conversion or no vertices are skipped and do not advance fid.
+                // Each feature takes its id atomically, so ids do not repeat.
+                int featureFid = Interlocked.Increment(ref fid) - 1;
+                var basemapFeature = roadNetworkFeatureContract.ToBasemapFeature(featureFid);
+                // Features with no conversion or no vertices are skipped.
                 if (basemapFeature == null) return;
 
                 basemapFeature.Location = roadNetworkFeatureWithStringLocation.Location;
@@ -827,13 +827,11 @@ namespace Core.Service.Spitfire
                     roadNetworkFeatureContracts.TryAdd(Guid.NewGuid().ToString(), feature);
                 }
 
-                if (fid % SettingsService.GetBulkCopyChunkSize() == 0 && displayProgressOnUI)
+                if (featureFid % SettingsService.GetBulkCopyChunkSize() == 0 && displayProgressOnUI)
                 {
-                    busyMessage?.ChangeNotificationMessage(String.Format(Settings.Default.PercentageOfRecordsLoaded, total == 0 ? 0 : (fid * 100 / total), Settings.Default.RoadNetworkFeature));
+                    busyMessage?.ChangeNotificationMessage(String.Format(Settings.Default.PercentageOfRecordsLoaded, total == 0 ? 0 : (featureFid * 100 / total), Settings.Default.RoadNetworkFeature));
                 }
 
-
-                Interlocked.Increment(ref fid);
             }).IsCompleted)
             {
                 cancellationToken.ThrowIfCancellationRequested();
