@@ -181,8 +181,8 @@ public class RouteStopsService : BaseService, IRouteStopsService
         }
 
         // The new id is the maximum across every network, not only this one, so it cannot collide
-        // in any network. This throws if the table is empty.
-        var maxId = context.RouteStops.Max(x => x.RouteStopId) + 1;
+        // in any network. An empty table gives id 1.
+        var maxId = (context.RouteStops.Max(x => (int?)x.RouteStopId) ?? 0) + 1;
 
         context.RouteStops.Add(new RouteStop
         {
