@@ -26,18 +26,9 @@ namespace Core.Service.Spitfire
         {
             using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                try
-                {
-                    // Ids are numbered per network, one above the current highest, so a network
-                    // whose highest id is 41 gets 42.
-                    return context.Services.Where(x => x.PTNetworkId == ptNetworkId).Max(x => x.ServiceId) + 1;
-                }
-                catch (Exception)
-                {
-                    // Max over a network with no services throws, because there is no value to
-                    // return, so the first service of a network gets id 1.
-                    return 1;
-                }
+                // Ids are numbered per network, one above the current highest, so a network
+                // whose highest id is 41 gets 42. A network with no services gets id 1.
+                return (context.Services.Where(x => x.PTNetworkId == ptNetworkId).Max(x => (int?)x.ServiceId) ?? 0) + 1;
             }
         }
 
@@ -50,6 +41,10 @@ namespace Core.Service.Spitfire
                 if (serviceContract.ServiceId > 0)
                 {
                     var service = context.Services.FirstOrDefault(x => x.ServiceId == serviceContract.ServiceId && x.PTNetworkId == serviceContract.PTNetworkId);
+                    if (service == null)
+                    {
+                        throw new KeyNotFoundException($"Service {serviceContract.ServiceId} was not found in network {serviceContract.PTNetworkId}.");
+                    }
                     AutoMapper.Mapper.Map(serviceContract, service);
                     service.LastUpdatedDate = DateTime.Now;
                     context.SaveChanges();
@@ -373,6 +368,10 @@ namespace Core.Service.Spitfire
             using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
                 var entity = context.Services.Where(x => x.PTNetworkId == serviceContract.PTNetworkId).FirstOrDefault(x => x.ServiceId == serviceContract.ServiceId);
+                if (entity == null)
+                {
+                    throw new KeyNotFoundException($"Service {serviceContract.ServiceId} was not found in network {serviceContract.PTNetworkId}.");
+                }
                 entity.LastUpdatedDate = DateTime.Now;
                 entity.Suspend = serviceContract.Suspend;
                 context.SaveChanges();
