@@ -560,6 +560,11 @@ namespace Core.Service.Spitfire
 				return value;
 			}
 			
+			if (decimal.TryParse(value, out decimal exact))
+			{
+				return "osgb" + exact.ToString("F99").TrimEnd("0".ToCharArray()).TrimEnd(".".ToCharArray());
+			}
+
 			if (double.TryParse(value, out double number))
 			{
 				// A numeric id is written out with up to 99 decimals and trailing zeros and point
