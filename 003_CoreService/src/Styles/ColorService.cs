@@ -80,9 +80,9 @@ namespace Core.Service.Styles
 
         public string GenerateRandomColor(byte alpha = 255)
         {
-            var red = (byte)_random.Next(255);
-            var green = (byte)_random.Next(255);
-            var blue = (byte)_random.Next(255);
+            var red = (byte)_random.Next(256);
+            var green = (byte)_random.Next(256);
+            var blue = (byte)_random.Next(256);
             return GetHexColorString(alpha, red, green, blue);
         }
 
@@ -92,9 +92,9 @@ namespace Core.Service.Styles
             var randomColors = new List<Vector3>();
             do
             {
-                var red = (byte)_random.Next(255);
-                var green = (byte)_random.Next(255);
-                var blue = (byte)_random.Next(255);
+                var red = (byte)_random.Next(256);
+                var green = (byte)_random.Next(256);
+                var blue = (byte)_random.Next(256);
                 var currentColor = new Vector3(red, green, blue);
                 // A candidate is kept only if it is farther than the minimum from every colour
                 // already kept. The first candidate is always kept because All is true for an
@@ -111,10 +111,10 @@ namespace Core.Service.Styles
 
         public string GenerateRandomColorWithRandomAlpha(byte minAlpha = 200, byte maxAlpha = 255)
         {
-            var alpha = (byte)_random.Next(minAlpha, maxAlpha);
-            var red = (byte)_random.Next(255);
-            var green = (byte)_random.Next(255);
-            var blue = (byte)_random.Next(255);
+            var alpha = (byte)_random.Next(minAlpha, maxAlpha + 1);
+            var red = (byte)_random.Next(256);
+            var green = (byte)_random.Next(256);
+            var blue = (byte)_random.Next(256);
             return GetHexColorString(alpha, red, green, blue);
         }
     }
