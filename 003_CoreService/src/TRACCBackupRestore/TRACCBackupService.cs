@@ -2,8 +2,9 @@
  * Writes a project's database backup either as a bare .bak file or as a zip archive that also
  * holds the project record and, on request, copies of the projection and settings files. Both
  * entry points first refresh the project's connection string through the project service and stop
- * if no database engine has the project. For the zip, every file is first staged in the archive's
- * own folder, then compressed into the archive, then deleted.
+ * if no database engine has the project. For the zip, the .bak is staged in the archive's own
+ * folder and the other files in a throwaway temp folder, then compressed into the archive, then
+ * deleted.
  */
 using AutoMapper;
 using Basemap.IO.Contract.Interfaces.Zip;
@@ -24,17 +25,20 @@ namespace Core.Service.TRACCBackupRestore
         private readonly IProjectService _projectService;
         private readonly IGeneralConfigurationService _generalConfiguration;
         private readonly IFileService _fileService;
+        private readonly IDirectoryService _directoryService;
 
         public TRACCBackupService(IProjectService projectService,
             IZipService zipService,
             IDbBackupRestoreService dbBackupRestoreService,
             IProjectXmlDtoService<ProjectXmlDto> projectXmlDbService,
             IGeneralConfigurationService generalConfiguration,
-            IFileService fileService) : base(zipService, dbBackupRestoreService, generalConfiguration, projectXmlDbService)
+            IFileService fileService,
+            IDirectoryService directoryService) : base(zipService, dbBackupRestoreService, generalConfiguration, projectXmlDbService)
         {
             _projectService = projectService;
             _generalConfiguration = generalConfiguration;
             _fileService = fileService;
+            _directoryService = directoryService;
         }
 
         /// <summary>
@@ -62,28 +66,52 @@ namespace Core.Service.TRACCBackupRestore
                 throw new System.ArgumentNullException(nameof(backupZipAddress));
             }
 
-            var backupDirectory = Path.GetDirectoryName(backupZipAddress);
             // The .bak is staged under the archive's base name, so C:\Backups\Plan.zip stages
-            // C:\Backups\Plan.bak, and the project record is staged beside it.
+            // C:\Backups\Plan.bak. The project record and the copies are staged in a temp folder
+            // of their own, so they never land on the application's own files.
             var bakBackupPath = Path.ChangeExtension(backupZipAddress, ".bak");
             DbBackupRestoreService.BackupDatabase(bakBackupPath, project.Guid.ToString(), project.ConnectionString, p => busyMessage.ChangeNotificationMessage(string.Format("Backup Database {0}%", p)));
 
+            var backupDirectory = _generalConfiguration.GetTempFullPath(System.Guid.NewGuid().ToString());
+            _directoryService.CreateDirectory(backupDirectory);
             var projectPath = BackupProject(backupDirectory, project);
             // The project record and the .bak are always archived; projection and settings copies
             // are added only when requested.
             var zipFiles = new List<string> { projectPath, bakBackupPath };
 
-            if (backupProjections)
+            try
             {
-                zipFiles.Add(BackupProjection(backupDirectory));
-            }
+                if (backupProjections)
+                {
+                    zipFiles.Add(BackupProjection(backupDirectory));
+                }
 
-            if (backupSettings)
+                if (backupSettings)
+                {
+                    zipFiles.Add(BackupSettings(backupDirectory));
+                }
+
+                CreateZipFile(backupZipAddress, zipFiles, busyMessage);
+            }
+            catch
             {
-                zipFiles.Add(BackupSettings(backupDirectory));
-            }
+                foreach (var zipFile in zipFiles)
+                {
+                    if (_fileService.Exists(zipFile))
+                    {
+                        _fileService.Delete(zipFile);
+                    }
+                }
 
-            CreateZipFile(backupZipAddress, zipFiles, busyMessage);
+                throw;
+            }
+            finally
+            {
+                if (_directoryService.Exists(backupDirectory))
+                {
+                    _directoryService.Delete(backupDirectory, true);
+                }
+            }
         }
 
         private string BackupProject(string backupDirectory, Project project)
