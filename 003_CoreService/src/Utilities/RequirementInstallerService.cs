@@ -51,7 +51,8 @@ namespace Core.Service.Utilities
                             CreateNoWindow = false,
                             WindowStyle = ProcessWindowStyle.Hidden,
                             UseShellExecute = true,
-                            Verb = "runas"
+                            Verb = "runas",
+                            Arguments = string.Join(" ", args)
                         };
 
                         Guid guid = Guid.NewGuid();
@@ -61,7 +62,20 @@ namespace Core.Service.Utilities
                             NotificationHelper.NotifyBusy(guid, "Opening TRACC Requirements Checker");
                         }
 
-                        process.Start();
+                        try
+                        {
+                            process.Start();
+                        }
+                        catch (Exception)
+                        {
+                            if (ShowNotifications)
+                            {
+                                NotificationHelper.ReleaseBusy(guid);
+                            }
+
+                            Mouse.OverrideCursor = null;
+                            return;
+                        }
 
                         // The flag is set only after Start succeeds, so a failed launch does not
                         // block later tries.
