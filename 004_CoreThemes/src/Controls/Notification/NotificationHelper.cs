@@ -321,7 +321,10 @@ namespace Core.Themes.Controls.Notification
 
             Invoke(() =>
             {
-                BusyList[guid].Message.Header = header;
+                if (BusyList.TryGetValue(guid, out NotificationMessageBuilder builder))
+                {
+                    builder.Message.Header = header;
+                }
             });
         }
 
