@@ -76,6 +76,9 @@ namespace Core.Themes.Controls.Notification
         {
             // Get the current screen position of the owner window and place this window over it with the owner's size.
             Point currentWindowLocation = this.Owner.PointToScreen(new Point(0, 0));
+            PresentationSource ownerSource = PresentationSource.FromVisual(this.Owner);
+            if (ownerSource?.CompositionTarget != null)
+                currentWindowLocation = ownerSource.CompositionTarget.TransformFromDevice.Transform(currentWindowLocation);
 
             // Forced back to Normal first, because a maximized or minimized window would ignore
             // the new size and position.
