@@ -10,6 +10,7 @@ namespace Core.Themes.Controls
     {
         protected override void OnGotFocus(RoutedEventArgs e)
         {
+            base.OnGotFocus(e);
             base.SelectAll();
             e.Handled = true;
         }
