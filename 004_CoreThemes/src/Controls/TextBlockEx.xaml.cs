@@ -4,8 +4,8 @@
  * adds one new Run, with weight, slant, decoration, size, family and brush read from the control's
  * current property values. Block therefore holds at most one run. It stays empty until some
  * property first moves off its default, because WPF raises no changed callback for a default
- * value. The callbacks differ in which value they take from the change arguments and in how Strike
- * and Underline combine.
+ * value. The callbacks differ in which value they take from the change arguments; in every one
+ * Strike outranks Underline.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -207,11 +207,11 @@ namespace Core.Themes.Controls
         public static void UnderlinePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
             (source as TextBlockEx).Block.Inlines.Clear();
-            // True applies underline alone and ignores Strike. False falls back to strikethrough
+            // True applies underline unless Strike is set, which still outranks it. False falls back to strikethrough
             // when Strike is set, and to no decoration otherwise.
             if ((bool)e.NewValue)
             {
-                (source as TextBlockEx).Block.Inlines.Add(new Run((source as TextBlockEx).ContentText) { TextDecorations = TextDecorations.Underline, FontStyle = (source as TextBlockEx).Italic ? FontStyles.Italic : FontStyles.Normal, FontWeight = (source as TextBlockEx).Bold ? FontWeights.Bold : FontWeights.Normal, FontSize = (source as TextBlockEx).FontSize1, FontFamily = string.IsNullOrEmpty((source as TextBlockEx).FontName1) ? new FontFamily("Arial") : new FontFamily((source as TextBlockEx).FontName1), Foreground = new SolidColorBrush((source as TextBlockEx).FontColor1) });
+                (source as TextBlockEx).Block.Inlines.Add(new Run((source as TextBlockEx).ContentText) { TextDecorations = (source as TextBlockEx).Strike ? TextDecorations.Strikethrough : TextDecorations.Underline, FontStyle = (source as TextBlockEx).Italic ? FontStyles.Italic : FontStyles.Normal, FontWeight = (source as TextBlockEx).Bold ? FontWeights.Bold : FontWeights.Normal, FontSize = (source as TextBlockEx).FontSize1, FontFamily = string.IsNullOrEmpty((source as TextBlockEx).FontName1) ? new FontFamily("Arial") : new FontFamily((source as TextBlockEx).FontName1), Foreground = new SolidColorBrush((source as TextBlockEx).FontColor1) });
             }
             else
             {
