@@ -22,7 +22,7 @@ namespace Core.Themes.Converters
             // Only the first attribute on the field counts; if it is not a DescriptionAttribute
             // the result is null, which Convert replaces with the name. For example, a member
             // marked [Description("Big")] shows as Big.
-            object[] attrs = enumObj.GetType().GetField(enumObj.ToString()).GetCustomAttributes(false);
+            object[] attrs = enumObj.GetType().GetField(enumObj.ToString())?.GetCustomAttributes(false) ?? new object[0];
             return attrs.Length == 0 ? enumObj.ToString() : (attrs[0] as DescriptionAttribute)?.Description;
         }
 
