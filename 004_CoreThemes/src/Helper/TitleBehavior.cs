@@ -16,6 +16,29 @@ namespace Core.Themes.Helper
     {
         public const string WindowContentElementName = "Part_Window_Content";
 
+        private Window _window;
+        private MouseButtonEventHandler _downHandler;
+        private MouseButtonEventHandler _upHandler;
+        private MouseEventHandler _leaveHandler;
+        private MouseEventHandler _moveHandler;
+
+        private void RemoveHandlers()
+        {
+            if (_downHandler != null)
+            {
+                AssociatedObject.MouseLeftButtonDown -= _downHandler;
+                _window.MouseLeftButtonUp -= _upHandler;
+                _window.MouseLeave -= _leaveHandler;
+                _window.MouseMove -= _moveHandler;
+            }
+
+            _window = null;
+            _downHandler = null;
+            _upHandler = null;
+            _leaveHandler = null;
+            _moveHandler = null;
+        }
+
         protected override void OnAttached()
         {
             base.OnAttached();
@@ -25,11 +48,13 @@ namespace Core.Themes.Helper
         protected override void OnDetaching()
         {
             AssociatedObject.Loaded -= AssociatedObject_Loaded;
+            RemoveHandlers();
             base.OnDetaching();
         }
 
         private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
         {
+            RemoveHandlers();
             Window currentWindow = AssociatedObject.FindParent<Window>();
             // The name is resolved in the title element's namescope, so the content must share
             // that namescope.
@@ -43,7 +68,7 @@ namespace Core.Themes.Helper
             Point? startPtScreen = null;
             Point? startPtCanvas = null;
 
-            AssociatedObject.MouseLeftButtonDown += (o, args) =>
+            _downHandler = (o, args) =>
             {
                 startPtScreen = Mouse.GetPosition(currentWindow);
                 // Canvas.GetLeft is NaN when the element has no explicit Left or Top, which makes
@@ -55,7 +80,7 @@ namespace Core.Themes.Helper
                 currentWindow.CaptureMouse();
             };
 
-            currentWindow.MouseLeftButtonUp += (o, args) =>
+            _upHandler = (o, args) =>
             {
                 startPtScreen = null;
                 startPtCanvas = null;
@@ -64,7 +89,7 @@ namespace Core.Themes.Helper
             };
 
             // Leaving the window ends the drag, so the content never follows a pointer outside it.
-            currentWindow.MouseLeave += (o, args) =>
+            _leaveHandler = (o, args) =>
             {
                 startPtScreen = null;
                 startPtCanvas = null;
@@ -72,7 +97,7 @@ namespace Core.Themes.Helper
                 currentWindow.ReleaseMouseCapture();
             };
 
-            currentWindow.MouseMove += (o, args) =>
+            _moveHandler = (o, args) =>
             {
                 if (startPtScreen.HasValue && startPtCanvas.HasValue &&
                     args.LeftButton == MouseButtonState.Pressed)
@@ -98,6 +123,12 @@ namespace Core.Themes.Helper
                     uiElement.BeginAnimation(Canvas.TopProperty, topAnimation);
                 }
             };
+
+            _window = currentWindow;
+            AssociatedObject.MouseLeftButtonDown += _downHandler;
+            currentWindow.MouseLeftButtonUp += _upHandler;
+            currentWindow.MouseLeave += _leaveHandler;
+            currentWindow.MouseMove += _moveHandler;
         }
     }
 }
