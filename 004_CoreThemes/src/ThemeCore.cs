@@ -71,6 +71,11 @@ namespace Core.Themes
                 // The theme is applied only when a value is set. Setting null keeps the currently
                 // applied theme.
                 Themes.ThemeHelper.SetAsTheme(_theme.Value);
+
+                if (MergedDictionaries.Count < 2)
+                {
+                    ThemeHelper_OnThemeChanging(this, _theme.Value);
+                }
             }
         }
         
