@@ -367,7 +367,7 @@ namespace GARLELIO.Services.Data.Entities.Metadata
         public static DataTable StopTable()
         {
             var table = CreateTable(new Stop(),
-                except: except => except.Name is "PTNetwork" or "RouteStops" or "TripTimes" or "FareCombinations" or "LocationGeometry" or "LocationString" or "XCoord" or "YCoord");
+                except: except => except.Name is "PTNetwork" or "RouteStops" or "TripTimes" or "FareCombinations" or "FareCombinations1" or "LocationGeometry" or "LocationString" or "XCoord" or "YCoord");
 
             return table;
         }
@@ -521,16 +521,15 @@ namespace GARLELIO.Services.Data.Entities.Metadata
                     if (info.Name == col.ColumnName)
                     {
                         // A SqlGeometry cell is converted back to DbGeometry so it round-trips
-                        // with the conversion in AddRow. DBNull cells fall to the plain SetValue,
-                        // which throws for a reference-type property, so rows with null geometry
-                        // do not convert.
+                        // with the conversion in AddRow. DBNull cells are passed to SetValue as
+                        // null, so empty cells of any type convert.
                         if (dr[col.ColumnName].GetType() == typeof(SqlGeometry))
                         {
                             var value = DbGeometry.FromBinary(((dr[col.ColumnName] as SqlGeometry)!).STAsBinary().Buffer);
                             info.SetValue(obj, value, null);
                         }
                         else
-                            info.SetValue(obj, dr[col.ColumnName], null);
+                            info.SetValue(obj, dr[col.ColumnName] is DBNull ? null : dr[col.ColumnName], null);
                     }
 
             return obj;
