@@ -18,6 +18,7 @@ namespace GARLELIO.Services.Data.Entities
             RouteStops = new List<RouteStop>();
             TripTimes = new List<TripTime>();
             FareCombinations = new List<FareCombination>();
+            FareCombinations1 = new List<FareCombination>();
         }
 
         // PK
@@ -56,6 +57,7 @@ namespace GARLELIO.Services.Data.Entities
         public virtual ICollection<RouteStop> RouteStops { get; set; } // RouteStop.RouteStop_Stop
         public virtual ICollection<TripTime> TripTimes { get; set; } // TripTime.TripTime_Stop
         public virtual ICollection<FareCombination> FareCombinations { get; set; } // FareCombination.FareCombination0_Stop
+        public virtual ICollection<FareCombination> FareCombinations1 { get; set; } // FareCombination.EndStop
     }
 
     public class StopConfiguration : System.Data.Entity.ModelConfiguration.EntityTypeConfiguration<Stop>
@@ -94,7 +96,7 @@ namespace GARLELIO.Services.Data.Entities
                 .HasForeignKey(e => new { e.PTNetworkId, e.StartStopId });
 
             System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration t4 = 
-                HasMany(e => e.FareCombinations).WithRequired(e => e.EndStop)
+                HasMany(e => e.FareCombinations1).WithRequired(e => e.EndStop)
                 .HasForeignKey(e => new { e.PTNetworkId, e.EndStopId });
             // Cascades stay off for both fare links because both paths lead from a stop into the
             // same table, so deleting a stop would delete its fare combinations twice over; such
