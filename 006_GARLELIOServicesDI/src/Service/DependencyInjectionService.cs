@@ -25,7 +25,16 @@ namespace GARLELIO.Services.DI.Service
         {
             // The service is resolved inside a new child scope, and disposing the wrapper ends
             // that scope.
-            return new DisposalService<T>(BeginLifetimeScope());
+            var scope = BeginLifetimeScope();
+            try
+            {
+                return new DisposalService<T>(scope);
+            }
+            catch
+            {
+                scope.Dispose();
+                throw;
+            }
         }
     }
 }
