@@ -1,5 +1,6 @@
 using System;
 using Autofac;
+using Autofac.Core;
 using Core.Contract.DependencyInjection;
 
 namespace GARLELIO.Services.DI.Service
@@ -23,8 +24,12 @@ namespace GARLELIO.Services.DI.Service
 
         public void Dispose()
         {
-            (Service as IDisposable)?.Dispose();
-            // The service is disposed first, and the scope is disposed afterwards.
+            if (!(_lifetimeScope.ComponentRegistry.TryGetRegistration(new TypedService(typeof(T)), out var registration)
+                  && registration.Sharing == InstanceSharing.Shared))
+            {
+                (Service as IDisposable)?.Dispose();
+            }
+            // A non-shared service is disposed first, and the scope is disposed afterwards.
             _lifetimeScope.Dispose();
         }
     }
