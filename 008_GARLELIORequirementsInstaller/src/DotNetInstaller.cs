@@ -83,13 +83,14 @@ namespace GARLELIO.RequirementsInstaller
                                     {
                                         CheckerProgress = ReportInternalFailureOccurred($@"Installation failed, could not install setup file. {CheckerProgress.RawMessage}");
                                         result = false;
-                                        break;
+                                        return false;
                                     }
                                 }
                             }
                             else
                             {
                                 CheckerProgress = ReportInternalFailureOccurred($@"Installation failed, could not unzip the downloaded setup file. {CheckerProgress.RawMessage}");
+                                return false;
                             }
                         }
                     }
