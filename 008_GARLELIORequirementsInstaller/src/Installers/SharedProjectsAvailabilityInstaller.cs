@@ -53,7 +53,7 @@ namespace GARLELIO.RequirementsInstaller.Installers
                     everyone,
                     FileSystemRights.FullControl,
                     InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
-                    PropagationFlags.InheritOnly, AccessControlType.Allow));
+                    PropagationFlags.None, AccessControlType.Allow));
                 DirectoryService.SetAccessControl(_sharedProjectSpitfireDirectory, directorySecurity);
                 CheckerProgress = ReportCompleted($"Access control for Everyone set successfully for directory '{_sharedProjectSpitfireDirectory}'.");
                 return true;
