@@ -232,7 +232,17 @@ namespace GARLELIO.RequirementsInstaller
             // The checks run on a worker thread so the window stays responsive. RunCheckers and
             // SaveLogs use the dispatcher for Busy()/Free(), and SaveLogs frees the view when it
             // is done.
-            _ = Task.Run(async () => await RunCheckers(false, View));
+            _ = Task.Run(async () =>
+            {
+                try
+                {
+                    await RunCheckers(false, View);
+                }
+                catch
+                {
+                    _dispatcherService.Invoke(() => Free());
+                }
+            });
         }
 
         protected override void RegisterViewWhenClosed()
@@ -672,7 +682,11 @@ namespace GARLELIO.RequirementsInstaller
             {
                 try
                 {
-                    var uninstallerPath = TRACCKey?.GetValue("InstallerPath") as string;
+                    string uninstallerPath;
+                    using (var traccKey = TRACCKey)
+                    {
+                        uninstallerPath = traccKey?.GetValue("InstallerPath") as string;
+                    }
                     if (string.IsNullOrWhiteSpace(uninstallerPath))
                     {
                         // A missing or blank InstallerPath value ends the operation here. It runs
@@ -799,12 +813,12 @@ namespace GARLELIO.RequirementsInstaller
         /// Both keys are opened fresh on every access from HKLM\Software\Privora\TRACC. Any
         /// missing level yields null instead of throwing.
         /// </summary>
-        private RegistryKey PrivoRaKey => Registry.LocalMachine?.OpenSubKey("Software")?.OpenSubKey("Privora");
+        private RegistryKey PrivoRaKey => Registry.LocalMachine?.OpenSubKey(@"Software\Privora");
 
         /// <summary>
         /// When this key is present, the product counts as installed.
         /// </summary>
-        private RegistryKey TRACCKey => PrivoRaKey?.OpenSubKey("TRACC");
+        private RegistryKey TRACCKey => Registry.LocalMachine?.OpenSubKey(@"Software\Privora\TRACC");
 
         private void SetTRACCInstallerButtonTitle()
         {
@@ -815,9 +829,15 @@ namespace GARLELIO.RequirementsInstaller
 
                 // TRACCKey is only consulted when the parent key exists. If neither exists, the
                 // state stays "install".
-                if (PrivoRaKey != null)
+                using (var privoRaKey = PrivoRaKey)
                 {
-                    uninstallState = TRACCKey != null;
+                    if (privoRaKey != null)
+                    {
+                        using (var traccKey = TRACCKey)
+                        {
+                            uninstallState = traccKey != null;
+                        }
+                    }
                 }
 
                 if (uninstallState)
