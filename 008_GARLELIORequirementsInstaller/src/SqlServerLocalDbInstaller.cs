@@ -200,8 +200,9 @@ namespace GARLELIO.RequirementsInstaller
 
         private void CleanupRegistryKey()
         {
-            RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("Software", true)?.OpenSubKey("Microsoft", true);
-            registryKey?.DeleteSubKeyTree("Microsoft SQL Server Local DB", false);
+            using (RegistryKey softwareKey = Registry.LocalMachine.OpenSubKey("Software", true))
+            using (RegistryKey registryKey = softwareKey?.OpenSubKey("Microsoft", true))
+                registryKey?.DeleteSubKeyTree("Microsoft SQL Server Local DB", false);
             CheckerProgress = ReportProgress("LocalDb registry cleaned");
         }
     }
