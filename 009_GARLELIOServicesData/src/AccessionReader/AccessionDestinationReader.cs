@@ -54,9 +54,15 @@ namespace GARLELIO.Services.Data.AccessionReader
            .Append(string.Join(",",ids)).ToString() + ")";
             return new Dictionary<AccessionTableNames, DataTable>()
             {
-                {AccessionTableNames.TDestinationSet ,AccessFileImporter.GetRows(AccessionTableNames.TDestinationSet.ToString(),-1).Select(condition).CopyToDataTable()  },
-                 {AccessionTableNames.TDestinationPoints ,AccessFileImporter.GetRows(AccessionTableNames.TDestinationPoints.ToString(),-1).Select(condition).CopyToDataTable() }
+                {AccessionTableNames.TDestinationSet ,SelectRows(AccessFileImporter.GetRows(AccessionTableNames.TDestinationSet.ToString(),-1), condition)  },
+                 {AccessionTableNames.TDestinationPoints ,SelectRows(AccessFileImporter.GetRows(AccessionTableNames.TDestinationPoints.ToString(),-1), condition) }
             }; 
+        }
+
+        private static DataTable SelectRows(DataTable table, string condition)
+        {
+            DataRow[] rows = table.Select(condition);
+            return rows.Length > 0 ? rows.CopyToDataTable() : table.Clone();
         }
 
         protected override IList<ODHeader<DestinationContract>> Convert(IDictionary<AccessionTableNames, DataTable> tables)
