@@ -45,14 +45,20 @@ namespace GARLELIO.Services.Data.AccessionReader
         protected override IDictionary<AccessionTableNames, DataTable> ReadTables(IList<int> ids)
         {
             // Produces a filter such as "OriginSetID in (1,2)". When no row matches,
-            // CopyToDataTable in the next statement throws.
+            // an empty table with the same columns is used.
             string condition = new StringBuilder().Append("OriginSetID in (")
            .Append(string.Join(",",ids)).ToString() + ")";
             return new Dictionary<AccessionTableNames, DataTable>()
             {
-                {AccessionTableNames.TOriginSet ,AccessFileImporter.GetRows(AccessionTableNames.TOriginSet.ToString(),-1).Select(condition).CopyToDataTable()  },
-                 {AccessionTableNames.TOrigins ,AccessFileImporter.GetRows(AccessionTableNames.TOrigins.ToString(),-1).Select(condition).CopyToDataTable() }
+                {AccessionTableNames.TOriginSet ,SelectToTable(AccessFileImporter.GetRows(AccessionTableNames.TOriginSet.ToString(),-1), condition)  },
+                 {AccessionTableNames.TOrigins ,SelectToTable(AccessFileImporter.GetRows(AccessionTableNames.TOrigins.ToString(),-1), condition) }
             };
+        }
+
+        private static DataTable SelectToTable(DataTable table, string condition)
+        {
+            DataRow[] rows = table.Select(condition);
+            return rows.Length > 0 ? rows.CopyToDataTable() : table.Clone();
         }
 
         protected override IList<ODHeader<OriginContract>> Convert(IDictionary<AccessionTableNames, DataTable> tables)
