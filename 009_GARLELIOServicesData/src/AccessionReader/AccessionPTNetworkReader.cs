@@ -273,8 +273,8 @@ namespace GARLELIO.Services.Data.AccessionReader
                     Saturday = bool.Parse(tripTable.Rows[row]["RunningSaturday"].ToString()) ? "1" : "0",
                     Sunday = bool.Parse(tripTable.Rows[row]["RunningSunday"].ToString()) ? "1" : "0",
                     ServiceId = int.Parse(tripTable.Rows[row]["ServiceID"].ToString()),
-                    StartDate = DateTime.TryParse(tripTable.Rows[row]["StartDate"].ToString(), out var sDate) ? sDate : new DateTime(2000, 1, 1),
-                    EndDate = DateTime.TryParse(tripTable.Rows[row]["EndDate"].ToString(), out var eDate) ? eDate : new DateTime(2099, 1, 1)
+                    StartDate = tripTable.Columns.Contains("StartDate") && DateTime.TryParse(tripTable.Rows[row]["StartDate"].ToString(), out var sDate) ? sDate : new DateTime(2000, 1, 1),
+                    EndDate = tripTable.Columns.Contains("EndDate") && DateTime.TryParse(tripTable.Rows[row]["EndDate"].ToString(), out var eDate) ? eDate : new DateTime(2099, 1, 1)
                 };
                 accionTrips.Add(accionTrip);
             }
@@ -320,18 +320,21 @@ namespace GARLELIO.Services.Data.AccessionReader
             // matched on the old (ServiceId, RouteHeaderId) pair before the header itself is
             // renumbered, so the header must be updated last in each pass.
             Dictionary<int, RouteHeader> mapRouteHeaders = routeHeaders.ToDictionary(rh => increaseRouteHeaderId++);
-            // Each pass matches on old ids and writes new ids from 1 up, so a record already
-            // renumbered could match a later header whose old id equals that new number. The
-            // result depends on keeping this order.
+            // All matches on old ids are collected before any new id is written, so a record
+            // already renumbered cannot match a later header whose old id equals that new number.
+            var routeHeaderMatches = mapRouteHeaders.ToDictionary(m => m.Key, m => new
+            {
+                Clusters = routeVariantClusters.FindAll(r => r.ServiceId == m.Value.ServiceId && r.RouteHeaderId == m.Value.RouteHeaderId),
+                Trips = accionTrips.FindAll(t => t.ServiceId == m.Value.ServiceId && t.RouteHeaderId == m.Value.RouteHeaderId),
+                TripTimes = accionTripTimes.FindAll(tripTime => tripTime.ServiceId == m.Value.ServiceId && tripTime.RouteHeaderId == m.Value.RouteHeaderId)
+            });
             foreach (var routeHeaderMapper in mapRouteHeaders)
             {
-                routeVariantClusters
-                    .FindAll(r => r.ServiceId == routeHeaderMapper.Value.ServiceId && r.RouteHeaderId == routeHeaderMapper.Value.RouteHeaderId)
+                routeHeaderMatches[routeHeaderMapper.Key].Clusters
                     .ForEach(r => r.RouteHeaderId = routeHeaderMapper.Key);
-                accionTrips
-                    .FindAll(t => t.ServiceId == routeHeaderMapper.Value.ServiceId && t.RouteHeaderId == routeHeaderMapper.Value.RouteHeaderId)
+                routeHeaderMatches[routeHeaderMapper.Key].Trips
                     .ForEach(t => t.RouteHeaderId = routeHeaderMapper.Key);
-                accionTripTimes.FindAll(tripTime => tripTime.ServiceId == routeHeaderMapper.Value.ServiceId && tripTime.RouteHeaderId == routeHeaderMapper.Value.RouteHeaderId)
+                routeHeaderMatches[routeHeaderMapper.Key].TripTimes
                     .ForEach(t =>
                     {
                         t.RouteHeaderId = routeHeaderMapper.Key;
@@ -346,10 +349,11 @@ namespace GARLELIO.Services.Data.AccessionReader
             // RouteHeaderId together with the old TripHeaderId and ServiceId. Swapping the two
             // blocks would stop trips and their times from matching.
             Dictionary<int, AccessionTrip> mapTripHeaders = accionTrips.ToDictionary(trip => increaseTripHeaderId++);
+            var tripTimeMatches = mapTripHeaders.ToDictionary(m => m.Key, m => accionTripTimes
+                .FindAll(tripTime => tripTime.RouteHeaderId == m.Value.RouteHeaderId && tripTime.TripHeaderId == m.Value.TripHeaderId && tripTime.ServiceId == m.Value.ServiceId));
             foreach (var tripHeaderMapper in mapTripHeaders)
             {
-                accionTripTimes
-                    .FindAll(tripTime => tripTime.RouteHeaderId == tripHeaderMapper.Value.RouteHeaderId && tripTime.TripHeaderId == tripHeaderMapper.Value.TripHeaderId && tripTime.ServiceId == tripHeaderMapper.Value.ServiceId)
+                tripTimeMatches[tripHeaderMapper.Key]
                     .ForEach(att => att.TripHeaderId = tripHeaderMapper.Key);
                 tripHeaderMapper.Value.TripHeaderId = tripHeaderMapper.Key;
             }
@@ -390,9 +394,10 @@ namespace GARLELIO.Services.Data.AccessionReader
             // Services get ids from 1 in list order and their route headers follow them. Clusters,
             // trips and trip times keep the original ServiceId.
             Dictionary<int, Service> mapServices = services.ToDictionary(trip => sId++);
+            var serviceMatches = mapServices.ToDictionary(m => m.Key, m => routeHeaders.FindAll(r => r.ServiceId == m.Value.ServiceId));
             foreach (var serviceMapper in mapServices)
             {
-                routeHeaders.FindAll(r => r.ServiceId == serviceMapper.Value.ServiceId).ForEach(r => r.ServiceId = serviceMapper.Key);
+                serviceMatches[serviceMapper.Key].ForEach(r => r.ServiceId = serviceMapper.Key);
                 serviceMapper.Value.ServiceId = serviceMapper.Key;
             }
 
