@@ -24,8 +24,9 @@ namespace GARLELIO.Services.Data.ContextBase
     public class BulkCopyService : IBulkCopyService
     {
         /// <summary>
-        /// Accumulated across every SqlRowsCopied event; only CreateTable resets it to zero, so a
-        /// second CopyData without a new CreateTable keeps counting from the previous total.
+        /// Accumulated across CopyData calls: each SqlRowsCopied event reports the running total of
+        /// its own copy, which is added to the total of the earlier calls. Only CreateTable resets
+        /// it to zero, so a table sent in several chunks keeps counting from the previous total.
         /// </summary>
         private double _rowsCopied;
         /// <summary>
@@ -112,11 +113,12 @@ namespace GARLELIO.Services.Data.ContextBase
                 NotifyAfter = chunkSize
             })
             {
+                double rowsCopiedBefore = _rowsCopied;
                 // With NotifyAfter equal to BatchSize, the event fires once per chunk; for
                 // example, 25,000 rows with a chunk of 10,000 give two events.
                 sqlBulkCopyDesination.SqlRowsCopied += (sender, e) =>
                 {
-                    OnRowsCopied(e);
+                    OnRowsCopied(e, rowsCopiedBefore);
                 };
 
                 // Columns are mapped by name, so every DataTable column name has to exist in the
@@ -183,9 +185,10 @@ namespace GARLELIO.Services.Data.ContextBase
                             NotifyAfter = chunkSize
                         })
                     {
+                        double rowsCopiedBefore = _rowsCopied;
                         sqlBulkCopyDesination.SqlRowsCopied += (sender, e) =>
                         {
-                            OnRowsCopied(e);
+                            OnRowsCopied(e, rowsCopiedBefore);
                         };
 
                         foreach (DataColumn column in dataTable.Columns)
@@ -208,7 +211,10 @@ namespace GARLELIO.Services.Data.ContextBase
                                 // The rollback runs only when HandleBulkException takes the
                                 // SqlException. For a rethrown exception, disposing the
                                 // uncommitted transaction undoes the work instead.
-                                transaction.Rollback();
+                                if (transaction.Connection != null)
+                                {
+                                    transaction.Rollback();
+                                }
                                 return;
                             }
 
@@ -249,7 +255,7 @@ namespace GARLELIO.Services.Data.ContextBase
                     // The drive is taken from the first three characters of the executable path,
                     // for example "C:\". The limit is 1 GiB; integer division rounds down, so 1.9
                     // GiB free gives 1 and passes the check.
-                    if (IO.DriveInfo.GetDrives().FirstOrDefault(x => x.Name.ToLower() == System.Windows.Forms.Application.ExecutablePath.Substring(0, 3).ToLower()).AvailableFreeSpace / 1024 / 1024 / 1024 < 1)
+                    if (IO.DriveInfo.GetDrives().FirstOrDefault(x => x.Name.ToLower() == System.Windows.Forms.Application.ExecutablePath.Substring(0, 3).ToLower())?.AvailableFreeSpace / 1024 / 1024 / 1024 < 1)
                     {
                         MessageBox.Show("Copy data " + (withRollback ? "failed" : "canceled") + ", There is not enough Disk space" + (withRollback ? ", will rollback all changes." : ""), "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
                         return true;
@@ -278,11 +284,12 @@ namespace GARLELIO.Services.Data.ContextBase
         /// Called when [rows copied].
         /// </summary>
         /// <param name="e">The <see cref="SqlRowsCopiedEventArgs" /> instance containing the event data.</param>
-        private void OnRowsCopied(SqlRowsCopiedEventArgs e)
+        /// <param name="rowsCopiedBefore">The total of the earlier CopyData calls.</param>
+        private void OnRowsCopied(SqlRowsCopiedEventArgs e, double rowsCopiedBefore)
         {
             if (NotifyProcess)
             {
-                _rowsCopied = _rowsCopied + e.RowsCopied;
+                _rowsCopied = rowsCopiedBefore + e.RowsCopied;
                 // NumberOfRecords has to be set before the copy starts. If it is 0, double
                 // division gives Infinity or NaN in the text. Example: 20,000 of 80,000 rows gives
                 // 25%.
