@@ -120,13 +120,20 @@ namespace GARLELIO.Services.Data.ContextBase
                     connection.Open();
                     using (var dataReader = cmd.ExecuteReader())
                     {
-                        // Assumes the data file is in the first row and the log file in the
-                        // second; the return values of Read are not checked, so a backup that does
-                        // not follow this order yields the wrong names.
-                        dataReader.Read();
-                        fileLogicalName = dataReader.GetValue(0).ToString();
-                        dataReader.Read();
-                        logLogicalName = dataReader.GetValue(0).ToString();
+                        // Each row carries its file type; the first data file ("D") and the first
+                        // log file ("L") supply the logical names.
+                        while (dataReader.Read())
+                        {
+                            var fileType = dataReader["Type"].ToString();
+                            if (fileType == "D" && fileLogicalName.Length == 0)
+                            {
+                                fileLogicalName = dataReader.GetValue(0).ToString();
+                            }
+                            else if (fileType == "L" && logLogicalName.Length == 0)
+                            {
+                                logLogicalName = dataReader.GetValue(0).ToString();
+                            }
+                        }
                         dataReader.Close();
                     }
                 }
@@ -228,7 +235,7 @@ namespace GARLELIO.Services.Data.ContextBase
             // The new data file is named after the database, for example "Project1" becomes
             // "Project1.mdf", inside the LocalDb or SQL Server default folder chosen by connection
             // type.
-            var dbPath = IO.Path.Combine(DbConnectionService.GetConnectionType(conBuilder.ConnectionString) == Contract.DatabaseConnectionType.LocalDb ? SettingsService.GetSqlServerLocalDbDefaultDbLocation() : SettingsService.GetSqlServerDefaultDbLocation(), IO.Path.ChangeExtension(newName, "mdf"));
+            var dbPath = IO.Path.Combine(DbConnectionService.GetConnectionType(conBuilder.ConnectionString) == Contract.DatabaseConnectionType.LocalDb ? SettingsService.GetSqlServerLocalDbDefaultDbLocation() : SettingsService.GetSqlServerDefaultDbLocation(), newName + ".mdf");
             // The logical names are read through the same trimmed connection, so the restore can
             // move both files by name.
             var (fileLogicalName, logLogicalName) = GetDatabaseNameFromBackupFile(backupFilePath, conBuilder.ConnectionString);
