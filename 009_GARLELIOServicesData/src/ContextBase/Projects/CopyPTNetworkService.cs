@@ -135,6 +135,7 @@ namespace GARLELIO.Services.Data.ContextBase.Projects
 							// This save writes only the status change, because the child rows went
 							// in through bulk copy rather than through this context.
 							toContext.SaveChanges();
+							ptNetwork = new TracPTNetwork();
 						}
 					}
 					catch (OperationCanceledException)
@@ -562,46 +563,51 @@ namespace GARLELIO.Services.Data.ContextBase.Projects
 			// TripTime
 			_tripTimeService.DisableTripTimeIndex(_databaseConnectionString);
 
-			// Trip times are usually the largest table, which is why they get the index handling
-			// and the extra per-row cancellation check.
-			var dataTable = BulkCopyService.CreateTable("dbo.TripTime");
-
-			var tripTimes = fromContext.TripTimes.Where(x => x.PTNetworkId == ptNetworkId).AsNoTracking();
-			BulkCopyService.NumberOfRecords = tripTimes.Count();
-
-			foreach (var tripTime in tripTimes.WithCancellation(_cancellationToken))
+			try
 			{
-				// Checks cancellation on every row, in addition to the wrapped sequence and
-				// AsDataRow. A cancel request is therefore seen before the next row is added.
-				_cancellationToken.ThrowIfCancellationRequested();
+				// Trip times are usually the largest table, which is why they get the index handling
+				// and the extra per-row cancellation check.
+				var dataTable = BulkCopyService.CreateTable("dbo.TripTime");
 
-				// TripHeaderId, StopId and StopAccessibilityId are kept as source values, so the
-				// trip time rows still point at the trip headers and stops copied earlier.
-				dataTable.Rows.Add(new TracTripTime
+				var tripTimes = fromContext.TripTimes.Where(x => x.PTNetworkId == ptNetworkId).AsNoTracking();
+				BulkCopyService.NumberOfRecords = tripTimes.Count();
+
+				foreach (var tripTime in tripTimes.WithCancellation(_cancellationToken))
 				{
-					PTNetworkId = newPTNetworkId,
-					TripTimeId = tripTime.TripTimeId,
-					StopId = tripTime.StopId,
-					TripHeaderId = tripTime.TripHeaderId,
-					DepartureTime = tripTime.DepartureTime,
-					ArrivalTime = tripTime.ArrivalTime,
-					StopAccessibilityId = tripTime.StopAccessibilityId
-				}.AsDataRow(dataTable, _cancellationToken));
+					// Checks cancellation on every row, in addition to the wrapped sequence and
+					// AsDataRow. A cancel request is therefore seen before the next row is added.
+					_cancellationToken.ThrowIfCancellationRequested();
 
-				if (dataTable.Rows.Count == SettingsService.GetBulkCopyChunkSize())
+					// TripHeaderId, StopId and StopAccessibilityId are kept as source values, so the
+					// trip time rows still point at the trip headers and stops copied earlier.
+					dataTable.Rows.Add(new TracTripTime
+					{
+						PTNetworkId = newPTNetworkId,
+						TripTimeId = tripTime.TripTimeId,
+						StopId = tripTime.StopId,
+						TripHeaderId = tripTime.TripHeaderId,
+						DepartureTime = tripTime.DepartureTime,
+						ArrivalTime = tripTime.ArrivalTime,
+						StopAccessibilityId = tripTime.StopAccessibilityId
+					}.AsDataRow(dataTable, _cancellationToken));
+
+					if (dataTable.Rows.Count == SettingsService.GetBulkCopyChunkSize())
+					{
+						CopyData(dataTable, _databaseConnectionString, _busyMessage, _cancellationToken);
+					}
+				}
+
+				if (dataTable.Rows.Count > 0)
 				{
 					CopyData(dataTable, _databaseConnectionString, _busyMessage, _cancellationToken);
 				}
 			}
-
-			if (dataTable.Rows.Count > 0)
+			finally
 			{
-				CopyData(dataTable, _databaseConnectionString, _busyMessage, _cancellationToken);
+				// Re-enabled after the final partial chunk has been sent, so the index covers
+				// every inserted trip time. Also re-enabled when the copy stops early.
+				_tripTimeService.EnableTripTimeIndex(_databaseConnectionString);
 			}
-
-			// Re-enabled only after the final partial chunk has been sent, so the index covers
-			// every inserted trip time.
-			_tripTimeService.EnableTripTimeIndex(_databaseConnectionString);
 
 			// Notifications are cleared after the index is re-enabled, so progress for this table
 			// ends only once the table is fully usable.
