@@ -160,6 +160,7 @@ namespace GARLELIO.Services.Data.ContextBase.Projects
                         // finished.
                         memRoadNetwork.Status = RowStatus.Committed;
                         toProjectContext.SaveChanges();
+                        memRoadNetwork = new RoadNetwork();
                     }
                 }
                 catch (OperationCanceledException)
