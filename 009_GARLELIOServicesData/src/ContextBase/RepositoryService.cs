@@ -52,8 +52,13 @@ namespace GARLELIO.Services.Data.ContextBase
 
         public virtual void Delete(int id)
         {
-            // If no row has this id, Find returns null and the delete fails.
+            // If no row has this id, Find returns null and there is nothing to delete.
             var entity = Get(id);
+            if (entity == null)
+            {
+                return;
+            }
+
             Delete(entity);
         }
 
