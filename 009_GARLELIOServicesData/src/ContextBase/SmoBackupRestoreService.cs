@@ -29,11 +29,17 @@ namespace GARLELIO.Services.Data.ContextBase
             };
             b.PercentComplete += percentCompleteHandler;
             Server s = _sqlManagementObjectFactory.CreateServer(connectionString);
-            // SqlBackup blocks until done, and PercentComplete events arrive during the call.
-            b.SqlBackup(s);
-            // If SqlBackup throws, the disconnect and unsubscribe lines do not run.
-            s.ConnectionContext.Disconnect();
-            b.PercentComplete -= percentCompleteHandler;
+            try
+            {
+                // SqlBackup blocks until done, and PercentComplete events arrive during the call.
+                b.SqlBackup(s);
+            }
+            finally
+            {
+                // If SqlBackup throws, the disconnect and unsubscribe lines still run.
+                s.ConnectionContext.Disconnect();
+                b.PercentComplete -= percentCompleteHandler;
+            }
         }
 
         public void SqlRestore(string databaseName, string backupFilePath, string databaseFilePath, string databaseMdfLogicalName, string databaseLdfLogicalName, string connectionString, Action<int> progressHandler)
@@ -45,11 +51,17 @@ namespace GARLELIO.Services.Data.ContextBase
             };
             r.PercentComplete += percentCompleteHandler;
             Server s = _sqlManagementObjectFactory.CreateServer(connectionString);
-            // Restore runs synchronously. As in backup, an exception here skips the disconnect and
-            // the unsubscribe.
-            r.SqlRestore(s);
-            s.ConnectionContext.Disconnect();
-            r.PercentComplete -= percentCompleteHandler;
+            try
+            {
+                // Restore runs synchronously. As in backup, an exception here still reaches the
+                // disconnect and the unsubscribe.
+                r.SqlRestore(s);
+            }
+            finally
+            {
+                s.ConnectionContext.Disconnect();
+                r.PercentComplete -= percentCompleteHandler;
+            }
         }
     }
 }
