@@ -35,7 +35,7 @@ namespace GARLELIO.Services.Data.Migrations
         {
             // The null-conditional chain turns a missing context, database or connection into an
             // empty part of the message, so building the message does not throw.
-            Core.Common.Logger.AppLogger.LogDbInfo("Seeding initialized database: '" + context?.Database?.Connection?.ConnectionString + "'");
+            Core.Common.Logger.AppLogger.LogDbInfo("Seeding initialized database: '" + context?.Database?.Connection?.Database + "'");
 
             // Every upsert and the final SaveChanges sit inside one try, so a failure before
             // SaveChanges leaves all pending changes unsaved.
