@@ -110,7 +110,7 @@ Begin
 		IF (@Type='RoadNetwork') 
 		Begin			
 			EXEC(' Insert into RoadNetwork			Select [Name]		,[Description]      ,[Path]	 	 ,[Extent]		,[CreatedOn] From [' +@DataBaseName +']..RoadNetwork Where RoadNetworkId=' + @Id )
-						DECLARE @LatestId int	
+						DECLARE @LatestId nvarchar(20)	
 						Select  @LatestId = @@IDENTITY	
 						Exec(' Insert into RoadNetworkFeature ([RoadNetworkId]      ,[RoadFeatureId]	,[RoadLinkId],[Code]		,[Name]																								
 										,[Number]		    ,[Nature]    ,[Direction]   ,[Type]
@@ -833,7 +833,7 @@ End");
             
             	SELECT Stop.Code, RHF.RouteHeaderId, Number, OperatorId, RHF.Average, RouteHeader.DirectionName FROM 
             					(SELECT ServiceId, OperatorId, HeadSign, Number																				FROM Service WHERE PTNetworkId = @PTNetworkId) AS Service		INNER JOIN 
-            					(SELECT DISTINCT RouteHeaderId, ServiceId, Name  as DirectionName									FROM RouteHeader INNER JOIN RouteDirection ON RouteHeader.RouteDirectionId = RouteDirection.RouteDirectionId  WHERE RouteHeader.PTNetworkId = @PTNetworkId) AS RouteHeader ON Service.ServiceId = RouteHeader.ServiceId 		INNER JOIN 
+            					(SELECT DISTINCT RouteHeaderId, ServiceId, Name  as DirectionName									FROM RouteHeader INNER JOIN RouteDirection ON RouteHeader.PTNetworkId = RouteDirection.PTNetworkId AND RouteHeader.RouteDirectionId = RouteDirection.RouteDirectionId  WHERE RouteHeader.PTNetworkId = @PTNetworkId) AS RouteHeader ON Service.ServiceId = RouteHeader.ServiceId 		INNER JOIN 
             					(SELECT RouteHeaderId, StopId,  convert(decimal(10, 2), Sum(Cnt) / @Duration) As Average	FROM @RouteHeaderFrequencyByDepartureTime GROUP BY RouteHeaderId, StopId) AS RHF ON RHF.RouteHeaderId = RouteHeader.RouteHeaderId INNER JOIN
             					(SELECT StopId, Code																										FROM Stop WHERE PTNetworkId = @PTNetworkId) AS Stop ON RHF.StopId = Stop.StopId
             	Order by  Stop.Code		    
@@ -859,7 +859,7 @@ End");
             	SELECT TripTime.StopId,  RouteHeader.RouteHeaderId, dbo.RouteDirection.Name AS Direction, ServiceId, MIN(TripHeader.VehicleType) AS VehicleType, COUNT(TripTimeId) AS  StopFrequency FROM TripTime  
             			 JOIN dbo.Stop ON Stop.PTNetworkId = TripTime.PTNetworkId AND Stop.StopId = TripTime.StopId	
             			 JOIN dbo.TripHeader ON TripHeader.PTNetworkId = TripTime.PTNetworkId AND TripHeader.TripHeaderId = TripTime.TripHeaderId
-            			 JOIN dbo.RouteHeader ON RouteHeader.RouteHeaderId = TripHeader.RouteHeaderId
+            			 JOIN dbo.RouteHeader ON RouteHeader.PTNetworkId = TripHeader.PTNetworkId AND RouteHeader.RouteHeaderId = TripHeader.RouteHeaderId
             			 JOIN dbo.RouteDirection ON RouteDirection.PTNetworkId = RouteHeader.PTNetworkId AND RouteDirection.RouteDirectionId = RouteHeader.RouteDirectionId
             			 WHERE TripHeader.PTNetworkId = @PTNetworkId 
             			 	AND ArrivalTime   <= @EndTime  AND ArrivalTime   >= @BeginTime  AND 
@@ -919,11 +919,12 @@ End");
                 	--select @MinX,@MinY,@MaxX,@MaxY
                 	IF (@MinX <> 0  AND @MinY <> 0 AND @MaxX <> 0 AND @MaxY <> 0) 
                 	BEGIN
+                		Declare @BoundingBox nvarchar(200) = LTRIM(STR(@MinX, 38, 6)) + ',' + LTRIM(STR(@MinY, 38, 6)) + ',' + LTRIM(STR(@MaxX, 38, 6)) + ',' + LTRIM(STR(@MaxY, 38, 6))
                 		Exec('IF  EXISTS (SELECT * FROM sys.indexes WHERE object_id = OBJECT_ID(N''[dbo].['+@ChildTableName+']'') AND name = N''geom_sidx'') DROP INDEX [geom_sidx] ON [dbo].['+@ChildTableName+']')	
                 		Exec('
                 			CREATE SPATIAL INDEX [geom_sidx] ON ['+@ChildTableName+'] ( 	[Location]	)USING  GEOMETRY_GRID 
                 			WITH (
-                			BOUNDING_BOX =(' + @MinX + ',' + @MinY + ',' + @MaxX + ',' + @MaxY +'), GRIDS =(LEVEL_1 = LOW,LEVEL_2 = LOW,LEVEL_3 = MEDIUM,LEVEL_4 = HIGH), 
+                			BOUNDING_BOX =(' + @BoundingBox +'), GRIDS =(LEVEL_1 = LOW,LEVEL_2 = LOW,LEVEL_3 = MEDIUM,LEVEL_4 = HIGH), 
                 					CELLS_PER_OBJECT = 16, PAD_INDEX  = OFF, SORT_IN_TEMPDB = OFF, DROP_EXISTING = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]')
                 	END
                 END");
@@ -937,16 +938,17 @@ End");
             _dbQueryExecutorService.ExecuteNonQueryTransactional(ConnectionString, $@"{(DatabaseService.StoredProcedureExists(ConnectionString, "usp_ShrinkDB") ? "ALTER" : "CREATE")} PROCEDURE [dbo].[usp_ShrinkDB]  (@DatabaseName nvarchar(100),@PhysicalDatabaseName nvarchar(100)	)
                 AS
                 	Declare @LogicalName nvarchar (100) = @PhysicalDatabaseName + '_Log'
-                	Declare @LogicalSize Decimal(20,2) 
-                	Declare @PhysicalSize Decimal(20,2) 
+                	Declare @LogicalSize nvarchar(30) 
+                	Declare @PhysicalSize nvarchar(30) 
                 	
                 	SELECT Top 1 @PhysicalSize = (size*8)/1024  FROM sys.master_files WHERE Name = @PhysicalDatabaseName
                 	SELECT Top 1 @LogicalSize  = (size*8)/1024  FROM sys.master_files WHERE Name = @LogicalName	
                 	
                 	Declare @QuotedDatabaseName nvarchar(258) = QUOTENAME(@DatabaseName)
                 	Declare @QuotedLogicalName nvarchar(258) = QUOTENAME(@LogicalName)
+                	Declare @QuotedPhysicalName nvarchar(258) = QUOTENAME(@PhysicalDatabaseName)
                 	Exec ('	ALTER DATABASE ' + @QuotedDatabaseName + ' SET RECOVERY SIMPLE;		
-                			IF ' + @PhysicalSize + ' > 1 BEGIN DBCC SHRINKFILE (' + @QuotedDatabaseName + ', 1); END 
+                			IF ' + @PhysicalSize + ' > 1 BEGIN DBCC SHRINKFILE (' + @QuotedPhysicalName + ', 1); END 
                 			IF ' + @LogicalSize  + ' > 1 BEGIN DBCC SHRINKFILE (' + @QuotedLogicalName  + ', 1); END ')
                 RETURN");
             _dbQueryExecutorService.ExecuteNonQueryTransactional(ConnectionString, $@"{(DatabaseService.StoredProcedureExists(ConnectionString, "usp_ValidateFeatures") ? "ALTER" : "CREATE")} PROCEDURE [dbo].[usp_ValidateFeatures]	
@@ -976,8 +978,9 @@ End");
                 				
                 	End
                 	
+                	DECLARE @StartIndexText varchar(11) = @StartIndex, @EndIndexText varchar(11) = @EndIndex, @ParentIdText varchar(11) = @ParentId
                 	EXEC('UPDATE '+ @ContainerTableName +' SET [Location] = [Location].MakeValid() 
-                					WHERE ('+ @LocalIdColumnName +' >= '+ @StartIndex +' AND '+ @LocalIdColumnName +' <= '+ @EndIndex +') AND ('+ @ParentIdColumnName +' = '+ @ParentId +' Or '+ @ParentIdColumnName +' = -1) AND [Location].STIsValid() = 0') ;
+                					WHERE ('+ @LocalIdColumnName +' >= '+ @StartIndexText +' AND '+ @LocalIdColumnName +' <= '+ @EndIndexText +') AND ('+ @ParentIdColumnName +' = '+ @ParentIdText +' Or '+ @ParentIdColumnName +' = -1) AND [Location].STIsValid() = 0') ;
                 END");
         }
         #endregion MigrateStoredProcedures        
