@@ -53,7 +53,7 @@ Begin
 		IF (@Type='RoadNetwork') 
 		Begin			
 			EXEC(' Insert into RoadNetwork			Select [Name]		,[Description]      ,[Path]		 ,[Extent]		,[CreatedOn] From [' +@DataBaseName +']..RoadNetwork Where RoadNetworkId=' + @Id )
-						DECLARE @LatestId int	
+						DECLARE @LatestId nvarchar(20)	
 						Select  @LatestId = @@IDENTITY	
 						Exec(' Insert into RoadNetworkFeature ([RoadNetworkId]      ,[RoadFeatureId]	,[RoadLinkId],[Code]		,[Name]																				
 																	,[Number]		    ,[Nature]    ,[Direction]   ,[Type]
@@ -560,7 +560,7 @@ End");
             	SELECT TripTime.StopId,  RouteHeader.RouteHeaderId, dbo.RouteDirection.Name AS Direction, ServiceId, MIN(TripHeader.VehicleType) AS VehicleType, COUNT(TripTimeId) AS  StopFrequency FROM TripTime  
             			 JOIN dbo.Stop ON Stop.PTNetworkId = TripTime.PTNetworkId AND Stop.StopId = TripTime.StopId	
             			 JOIN dbo.TripHeader ON TripHeader.PTNetworkId = TripTime.PTNetworkId AND TripHeader.TripHeaderId = TripTime.TripHeaderId
-            			 JOIN dbo.RouteHeader ON RouteHeader.RouteHeaderId = TripHeader.RouteHeaderId
+            			 JOIN dbo.RouteHeader ON RouteHeader.PTNetworkId = TripHeader.PTNetworkId AND RouteHeader.RouteHeaderId = TripHeader.RouteHeaderId
             			 JOIN dbo.RouteDirection ON RouteDirection.PTNetworkId = RouteHeader.PTNetworkId AND RouteDirection.RouteDirectionId = RouteHeader.RouteDirectionId
             			 WHERE TripHeader.PTNetworkId = @PTNetworkId 
             			 	AND ArrivalTime   <= @EndTime  AND ArrivalTime   >= @BeginTime  AND 
