@@ -316,14 +316,19 @@ namespace Core.Contract.Sector
 				}
 
 				// The converter is removed while features are fetched, so they come back
-				// unprojected, and is put back afterwards. If GetFeaturesByIds throws, the
-				// converter is not restored.
+				// unprojected, and is put back afterwards, even if GetFeaturesByIds throws.
 				var existingConverter = parentFeatureLayer.FeatureSource.ProjectionConverter;
 				parentFeatureLayer.FeatureSource.ProjectionConverter = null;
 
-				var features = parentFeatureLayer.FeatureSource.GetFeaturesByIds(columnIds, ReturningColumnsType.AllColumns);
-
-				parentFeatureLayer.FeatureSource.ProjectionConverter = existingConverter;
+				IEnumerable<Feature> features;
+				try
+				{
+					features = parentFeatureLayer.FeatureSource.GetFeaturesByIds(columnIds, ReturningColumnsType.AllColumns);
+				}
+				finally
+				{
+					parentFeatureLayer.FeatureSource.ProjectionConverter = existingConverter;
+				}
 
 				returnValue = new FeatureCollection(features, columns);
 			}
