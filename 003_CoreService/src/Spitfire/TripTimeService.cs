@@ -123,9 +123,9 @@ namespace Core.Service.Spitfire
         public short? GetIntFromTimeSpan(TimeSpan? time)
         {
             if (!time.HasValue) return null;
-            // Packs hours and minutes as HHMM digits, e.g. 08:05 becomes 805. Seconds and days are
-            // dropped.
-            return short.Parse(string.Format("{0:D2}{1:D2}", time.Value.Hours, time.Value.Minutes));
+            // Packs hours and minutes as HHMM digits, e.g. 08:05 becomes 805 and 1.01:30 becomes
+            // 2530. Seconds are dropped.
+            return short.Parse(string.Format("{0:D2}{1:D2}", (int)time.Value.TotalHours, time.Value.Minutes));
         }
 
         public TimeSpan? GetTimeSpanFromInt(short? time)
