@@ -222,8 +222,9 @@ namespace Core.Service.Exporters
             var recordCount = 0;
             foreach (var feature in featuresWithUpdateNames)
             {
-                if (e.Cancel)
+                if ((sender as BackgroundWorker)?.CancellationPending == true)
                 {
+                    shapeLayer.Close();
                     return;
                 }
 
