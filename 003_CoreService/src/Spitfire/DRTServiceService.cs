@@ -29,16 +29,9 @@ namespace Core.Service.Spitfire
         {
             using (ITRACCDbContext context = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                try
-                {
-                    // Next id is the network's highest ServiceId plus one; an empty network makes
-                    // Max throw and any exception returns 1. Concurrent adds can collide.
-                    return context.DRTServices.Where(x => x.PTNetworkId == ptNetworkId).Max(x => x.ServiceId) + 1;
-                }
-                catch (Exception e)
-                {
-                    return 1;
-                }
+                // Next id is the network's highest ServiceId plus one; an empty network gives 1.
+                // Concurrent adds can collide.
+                return (context.DRTServices.Where(x => x.PTNetworkId == ptNetworkId).Max(x => (int?)x.ServiceId) ?? 0) + 1;
             }
         }
 
