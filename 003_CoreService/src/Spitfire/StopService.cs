@@ -47,22 +47,12 @@ namespace Core.Service.Spitfire
         {
             using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                try
-                {
-                    // Next id is the current maximum for this network plus one, e.g. stops 1, 4
-                    // and 9 give 10. Ids are per network, so another network's stops never affect
-                    // the result.
-                    return context.Stops
-                        .Where(x => x.PTNetworkId == ptNetworkId)
-                        .Max(x => x.StopId) + 1;
-                }
-                catch (Exception)
-                {
-                    // Max over an empty sequence of a non-nullable int throws, so a network with
-                    // no stops starts at 1. Any other failure of the query also lands here and
-                    // yields 1.
-                    return 1;
-                }
+                // Next id is the current maximum for this network plus one, e.g. stops 1, 4
+                // and 9 give 10. Ids are per network, so another network's stops never affect
+                // the result. A network with no stops starts at 1.
+                return (context.Stops
+                    .Where(x => x.PTNetworkId == ptNetworkId)
+                    .Max(x => (int?)x.StopId) ?? 0) + 1;
             }
         }
 
