@@ -41,19 +41,10 @@ namespace Core.Service.Spitfire
         /// </summary>
         private int GetValidTripHeaderId(int ptNetworkId)
         {
-            try
-            {
-                using ITRACCDbContext context = _dbContextFactory.CreateContextBasedonActiveProject();
-                // Max over an empty sequence of non-nullable int throws. The catch turns a network
-                // with no headers into id 1. The read runs in a separate context from the insert,
-                // so two concurrent inserts can get the same id.
-                return context.TripHeaders.Where(x => x.PTNetworkId == ptNetworkId).Max(x => x.TripHeaderId) + 1;
-            }
-            catch (Exception)
-            {
-                // Any failure, not only an empty network, falls back to 1.
-                return 1;
-            }
+            using ITRACCDbContext context = _dbContextFactory.CreateContextBasedonActiveProject();
+            // A network with no headers gives id 1. The read runs in a separate context from the
+            // insert, so two concurrent inserts can get the same id.
+            return (context.TripHeaders.Where(x => x.PTNetworkId == ptNetworkId).Max(x => (int?)x.TripHeaderId) ?? 0) + 1;
         }
 
         private void InsertTripHeaderModel(TripHeaderModel tripHeaderModel)
