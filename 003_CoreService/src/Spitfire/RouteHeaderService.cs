@@ -111,44 +111,30 @@ namespace Core.Service.Spitfire
         }
 
         /// <summary>
-        /// Returns the network's highest RouteDirectionId plus 1. With no rows, Max over an empty
-        /// int sequence throws, and the catch turns that into 1.
+        /// Returns the network's highest RouteDirectionId plus 1, or 1 when the network has no
+        /// rows.
         /// </summary>
         private int GetNewRouteDirectionId(int ptNetworkId)
         {
-            try
+            using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                using (var context = DbContextFactory.CreateContextBasedonActiveProject())
-                {
-                    int newId = context.RouteDirections.Where(x => x.PTNetworkId == ptNetworkId)
-                        .Max(x => x.RouteDirectionId) + 1;
+                int newId = (context.RouteDirections.Where(x => x.PTNetworkId == ptNetworkId)
+                    .Max(x => (int?)x.RouteDirectionId) ?? 0) + 1;
 
-                    return newId;
-                }
-            }
-            catch (Exception)
-            {
-                return 1;
+                return newId;
             }
         }
 
         /// <summary>
         /// Returns the network's highest RouteHeaderId plus 1, or 1 when the network has no headers
-        /// yet, through the same empty-Max exception.
+        /// yet.
         /// </summary>
         private int GetNewRouteHeaderId(int ptNetworkId)
         {
-            try
+            using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                using (var context = DbContextFactory.CreateContextBasedonActiveProject())
-                {
-                    int newId = context.RouteHeaders.Where(x => x.PTNetworkId == ptNetworkId).Max(x => x.RouteHeaderId) + 1;
-                    return newId;
-                }
-            }
-            catch (Exception)
-            {
-                return 1;
+                int newId = (context.RouteHeaders.Where(x => x.PTNetworkId == ptNetworkId).Max(x => (int?)x.RouteHeaderId) ?? 0) + 1;
+                return newId;
             }
 
         }
