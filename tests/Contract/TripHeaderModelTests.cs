@@ -33,6 +33,9 @@ namespace Tests.Contract
             Assert.True(backwards.HasInvalidTime);
             Assert.False(nightRun.CheckBackwardsTiming(showArrivalTimes: true));
             Assert.False(nightRun.HasInvalidTime);
+            // A call past midnight is stored as hours past 24, and read back to the same time.
+            Assert.Equal((short)2530, TripTimeModel.GetIntFromTimeSpan(TimeSpan.Parse("1.01:30")));
+            Assert.Equal(TimeSpan.Parse("1.01:30"), TripTimeModel.GetTimeSpanFromInt(2530));
         }
 
         [Fact]

@@ -72,6 +72,13 @@ namespace Tests.Contract
             Assert.IsType<Core.Contract.Styles.PointStyle>(source.Style);
             Assert.Equal(new[] { (10.0, 20.0), (20.0, 30.0), (30.0, 40.0) }, groups.Select(g => (g.LowerValue, g.UpperValue)));
             Assert.Equal(new[] { false, false, true }, groups.Select(g => g.IsUpperValueLessThanOrEqualTo));
+
+            // A step rounded down (1/3 to 0.33333) still ends the last group at the maximum.
+            table.Rows.Clear();
+            table.Rows.Add(new PointShape(530268, 179640), 0.0);
+            table.Rows.Add(new PointShape(531268, 179640), 1.0);
+            var rounded = source.CreateRangeGroups(source.Columns.Single(c => c.Name == "Trips"), 3);
+            Assert.Equal(1.0, rounded.Last().UpperValue);
         }
     }
 }

@@ -55,6 +55,13 @@ namespace Tests.Service
             Assert.Equal(new[] { (11, 1), (12, 2), (22, 3) }, added.Select(r => (r.RouteStopId, r.StopSequence)));
             Assert.Equal(new[] { ("S4", 1, 0.0, 0.0), ("S1", 2, 3000.0, 3000.0), ("S2", 3, 1000.0, 4000.0) },
                 moved.Select(r => (r.StopCode, r.StopSequence, r.DistanceFromPrevious, r.TotalDistance)));
+
+            // The first stop of a project whose routes have none yet takes id 1.
+            using var empty = new TestProject("FirstRouteStop");
+            using (var context = empty.Context())
+                networkId = new NetworkRows(context).Stops("S1").Service(1, "10").Route(1, 1, "R1", 1).Save();
+            routeStops.AddStopToBottom(1, networkId, 1);
+            Assert.Equal((1, 1), routeStops.GetStopsByPTNetworkIdAndRouteHeaderId(networkId, 1).Select(r => (r.RouteStopId, r.StopSequence)).Single());
         }
 
         [Fact]

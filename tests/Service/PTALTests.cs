@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Basemap.IO.Contract.CIF.Lite;
 using Core.Common;
 using Core.Service.Spitfire.PTAL;
@@ -20,7 +21,9 @@ namespace Tests.Service
         {
             CoreStart.Core();
             PTALCalculatingAccessibilityIndexItem.Duration = 60;
-            PTALCalculatingAccessibilityIndexItem.VehicleTimeReliability = new Dictionary<VehicleType, double> { [VehicleType.Bus] = 2 };
+            // The default settings give buses a time reliability of 2 minutes.
+            var bus = new Core.Contract.PTALCalculationSettings().PTALVehicleTypes.Single(v => v.VehicleType == VehicleType.Bus);
+            PTALCalculatingAccessibilityIndexItem.VehicleTimeReliability = new Dictionary<VehicleType, double> { [VehicleType.Bus] = bus.TimeReliability.Value };
             var origin = new BasemapPoint(0, 0) { Id = 1 };
             // Route 10 runs 6 an hour from S1, a 5 minute walk; route 20 runs 10 an hour from S2, a 10 minute walk.
             var route10 = new PTALCalculatingAccessibilityIndexItem { Origin = origin, Stop = new Stop { Code = "S1" }, RouteHeaderId = 10, VehicleType = VehicleType.Bus, StopFrequency = 6, Distance = 300, WalkTime = 5, Weight = 1 };

@@ -116,5 +116,16 @@ namespace Tests.Service
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void Imported_direction_names_are_cut_to_their_capital_letter_and_unknown_ones_become_other()
+        {
+            CoreStart.Core();
+            var directions = new[] { "inbound", "Circular", "northbound" }.Select(n => new RouteDirection { Name = n }).ToList();
+
+            AutofacDependencyInjector.ResolveService<IPTNetworkService>().ValidateRouteDirection(directions);
+
+            Assert.Equal(new[] { "I", "C", "O" }, directions.Select(d => d.Name));
+        }
     }
 }
