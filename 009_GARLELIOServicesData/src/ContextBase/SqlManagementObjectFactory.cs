@@ -48,7 +48,7 @@ namespace GARLELIO.Services.Data.ContextBase
             string databaseFolderPath = Path.GetDirectoryName(databaseFilePath);
             // The log file sits beside the data file and is named after the new database, e.g.
             // "Proj2" with data in C:\Data gives C:\Data\Proj2_log.ldf.
-            string databaseLogFilePath = Path.Combine(databaseFolderPath, Path.ChangeExtension(newDatabaseName + "_log", "ldf"));
+            string databaseLogFilePath = Path.Combine(databaseFolderPath, newDatabaseName + "_log.ldf");
 
             Restore restore = new Restore
             {
