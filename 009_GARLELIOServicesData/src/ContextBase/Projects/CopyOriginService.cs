@@ -102,6 +102,10 @@ namespace GARLELIO.Services.Data.ContextBase.Projects
                         foreach (var id in ids.WithCancellation(cancellationToken))
                         {
                             Copy(id, fromDbContext, toOriginDbContext, ref header);
+
+                            // A finished header keeps its active status; the next id starts from a
+                            // fresh placeholder.
+                            header = new OriginHeader();
                         }
                     }
                     catch (OperationCanceledException)
