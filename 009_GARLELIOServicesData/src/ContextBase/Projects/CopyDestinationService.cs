@@ -108,6 +108,7 @@ namespace GARLELIO.Services.Data.ContextBase.Projects
                         // The header is committed only after all of its rows are written.
                         memDestinationHeader.Status = RowStatus.Committed;
                         toProjectContext.SaveChanges();
+                        memDestinationHeader = new DestinationHeader();
                     }
                 }
                 catch (OperationCanceledException)
