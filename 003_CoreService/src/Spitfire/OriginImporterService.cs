@@ -41,10 +41,9 @@ namespace Core.Service.Spitfire
             }, cancellationToken);
 
 
-            // This sequence is deferred. No insert happens until the caller enumerates it, and
-            // enumerating it twice inserts every header twice. The cancellation token is checked
-            // again for each insert.
-            return result.Select(header => _originHeaderService.Insert(header, busyMessage, cancellationToken));
+            // Each header is inserted once here, and the resulting ids are returned as a
+            // materialised list. The cancellation token is checked again for each insert.
+            return result.Select(header => _originHeaderService.Insert(header, busyMessage, cancellationToken)).ToList();
         }
     }
 }
