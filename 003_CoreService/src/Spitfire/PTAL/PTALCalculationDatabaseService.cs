@@ -255,8 +255,8 @@ namespace Core.Service.Spitfire.PTAL
         {
             return _stopFrequencyService.GetPTALStopFrequency(_databaseServiceOption.PTNetworkId,
                 _databaseServiceOption.WorkingDay.ToDaysEnum(),
-                (int) _databaseServiceOption.BeginTime.ToIntTime(),
-                (int) _databaseServiceOption.EndTime.ToIntTime(), _databaseServiceOption.VehicleTypes, DbGeometry.FromText(extent.GetWellKnownText()), cancellationToken);
+                _databaseServiceOption.BeginTime.ToIntTime(),
+                _databaseServiceOption.EndTime.ToIntTime(), _databaseServiceOption.VehicleTypes, DbGeometry.FromText(extent.GetWellKnownText()), cancellationToken);
         }
 
         #endregion
