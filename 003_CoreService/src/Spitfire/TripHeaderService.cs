@@ -265,8 +265,8 @@ namespace Core.Service.Spitfire
                         StopId = t.StopId.Value,
                         TripHeaderId = t.TripHeaderId.Value,
                         VehicleType = (VehicleType) x.VehicleType,
-                        ArrivalTime = (int) t.ArrivalTime.Value,
-                        DepartureTime = (int) t.DepartureTime.Value
+                        ArrivalTime = t.ArrivalTime.Value,
+                        DepartureTime = t.DepartureTime.Value
                     }).ToList()
                 }).ToList();
         }
