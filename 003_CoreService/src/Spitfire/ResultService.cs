@@ -128,7 +128,7 @@ namespace Core.Service.Spitfire
                 // are not pure walks. Every other row keeps it null.
                 if (raptorPtResult != null && raptorPtResult.JourneyBreakDown != JourneyBreakDown.Walk)
                 {
-                    bestDepartureTime = (int)raptorPtResult.BestDepartureTime;
+                    bestDepartureTime = raptorPtResult.BestDepartureTime;
                 }
                 var resultEntity = new Result
                 {
