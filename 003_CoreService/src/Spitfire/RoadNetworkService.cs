@@ -1289,8 +1289,7 @@ namespace Core.Service.Spitfire
         {
             using (var dbContext = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                RoadNetwork roadNetwork = dbContext.RoadNetworks.Single(x => x.RoadNetworkId == id);
-                return roadNetwork;
+                return dbContext.RoadNetworks.Single(x => x.RoadNetworkId == id);
             }
         }
 
