@@ -69,12 +69,11 @@ namespace Core.Service.Contours
                     IndexColumnName = IndexColumnName,
                     DisplayName = record.PTAL
                 };
-                var valueFilterResult = valueFilter;
                 
                 // Initialise runs before the filter joins Sectors, so the source holds only
                 // filters that finished setup.
-                valueFilterResult.Initialise(false, cancellationToken);
-                source.Sectors.Add(valueFilterResult);
+                valueFilter.Initialise(false, cancellationToken);
+                source.Sectors.Add(valueFilter);
             }
         }
 
@@ -98,10 +97,9 @@ namespace Core.Service.Contours
                     IndexColumnName = IndexColumnName,
                     DisplayName = record.PTAL
                 };
-                var valueFilterResult = valueFilter;
                 
-                valueFilterResult.Initialise(false, cancellationToken);
-                source.Sectors.Add(valueFilterResult);
+                valueFilter.Initialise(false, cancellationToken);
+                source.Sectors.Add(valueFilter);
             }
         }
 
@@ -232,8 +230,7 @@ namespace Core.Service.Contours
 
             // Example: boundaries 0,5,10,20 with values 6 to 12 give indices 0 and 3, keeping
             // 0,5,10,20.
-            var isoLevelValues = isos.Where((v, i) => i >= minIsoLevel && i <= maxIsoLevel).ToList();
-            return isoLevelValues;
+            return isos.Where((v, i) => i >= minIsoLevel && i <= maxIsoLevel).ToList();
         }
     }
 }
