@@ -308,12 +308,11 @@ namespace Core.Service.Spitfire
             var centerPoint = PolygonService.IsConvex(tmpPoints)
                 ? polygon.GetCenterPoint()
                 : new PointShape(PolygonService.PolyLabel.GetPolyLabel(tmpPoints, 1.0f, false).Centroid);
-            var tmpPoint = new TContract
+            return new TContract
             {
                 XCoord = centerPoint.X,
                 YCoord = centerPoint.Y
             };
-            return tmpPoint;
         }
 
         public virtual ODHeader<TContract> AddPointsByAreaShapeFile(AddPointsByAreaShapeFileArgs addPointsByAreaShapeFileArgs,
