@@ -176,10 +176,10 @@ namespace Core.Service.Spitfire
 
         public ResultReport GetResultReportHeader(int resultHeaderId)
         {
-            using (var th = DbContextFactory.CreateContextBasedonActiveProject())
+            using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
                 // First throws when the id does not exist.
-                var resultHeaderEntity = th.ResultHeaders.First(o => o.ResultHeaderId == resultHeaderId);
+                var resultHeaderEntity = context.ResultHeaders.First(o => o.ResultHeaderId == resultHeaderId);
 
                 return this.InitiateResultReport(resultHeaderEntity);
             }
