@@ -142,14 +142,14 @@ namespace Core.Service.Spitfire
                 foreach (var speedColumn in speedColumns)
                 {
                     var (speed, reverseSpeed) = roadNetworkFeature.GetSpeed(speedColumn);
-                    var people = new RoadSpeedContract(speed, reverseSpeed)
+                    var roadSpeed = new RoadSpeedContract(speed, reverseSpeed)
                     {
                         Code = roadNetworkFeature.Code,
                         RoadName = roadTypeByCode.ContainsKey(roadNetworkFeature.Code)
                             ? roadTypeByCode[roadNetworkFeature.Code].Name
                             : "Unknown"
                     };
-                    dictionary[speedColumn].Add(people);
+                    dictionary[speedColumn].Add(roadSpeed);
                 }
             }
 
