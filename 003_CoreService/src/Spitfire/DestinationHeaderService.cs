@@ -287,9 +287,9 @@ namespace Core.Service.Spitfire
                 // The id arrives in a form that must convert to an int, or this throws.
                 var id = Convert.ToInt32(spitfirerHeaderInformation.Id);
                 // Throws if no header has this id; only name and description change.
-                var s = context.DestinationHeaders.Single(x => x.DestinationHeaderId == id);
-                s.Name = spitfirerHeaderInformation.Name;
-                s.Description = spitfirerHeaderInformation.Description;
+                var destinationHeader = context.DestinationHeaders.Single(x => x.DestinationHeaderId == id);
+                destinationHeader.Name = spitfirerHeaderInformation.Name;
+                destinationHeader.Description = spitfirerHeaderInformation.Description;
                 context.SaveChanges();
             }
 
