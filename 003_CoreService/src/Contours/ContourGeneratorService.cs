@@ -41,12 +41,12 @@ namespace Core.Service.Contours
             // The shape column gets a fresh GUID name so it cannot clash with a column produced
             // from the values' properties.
             var shapeColumnId = Guid.NewGuid().ToString();
-            var s = points.Select(x => x.Value).ToDataTable();
-            s.Columns.Add(new DataColumn(IndexColumnName, typeof(Int32)));
-            s.Columns.Add(new DataColumn(shapeColumnId, typeof(PointShape)));
+            var dataTable = points.Select(x => x.Value).ToDataTable();
+            dataTable.Columns.Add(new DataColumn(IndexColumnName, typeof(Int32)));
+            dataTable.Columns.Add(new DataColumn(shapeColumnId, typeof(PointShape)));
 
             var index = 1;
-            foreach (DataRow item in s.Rows)
+            foreach (DataRow item in dataTable.Rows)
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 item[IndexColumnName] = index;
@@ -54,7 +54,7 @@ namespace Core.Service.Contours
                 index++;
             }
 
-            InMemoryVectorSource vectorSource = new InMemoryVectorSource(s, shapeColumnId, new ProjectionArgs(projection, projection))
+            InMemoryVectorSource vectorSource = new InMemoryVectorSource(dataTable, shapeColumnId, new ProjectionArgs(projection, projection))
             {
                 Id = Guid.NewGuid().ToString(),
                 DisplayName = displayName,
