@@ -196,7 +196,7 @@ namespace GARLELIO.Services.Data.ContextBase
 
             // Removing the key returns MultipleActiveResultSets to its default of off for this
             // connection.
-            RemoteMultipleActiveResultSets(builder);
+            RemoveMultipleActiveResultSets(builder);
 
             return builder;
         }
@@ -240,7 +240,7 @@ namespace GARLELIO.Services.Data.ContextBase
             return _acceptableSqlEngine.Any(x => connection.DataSource.StartsWith(x, StringComparison.InvariantCultureIgnoreCase));
         }
 
-        private void RemoteMultipleActiveResultSets(SqlConnectionStringBuilder connection)
+        private void RemoveMultipleActiveResultSets(SqlConnectionStringBuilder connection)
         {
             const string propName = "MultipleActiveResultSets";
 
