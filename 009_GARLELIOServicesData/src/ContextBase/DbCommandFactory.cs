@@ -18,19 +18,19 @@ namespace GARLELIO.Services.Data.ContextBase
         {
             // Overloads chain: this one builds on the text overload, which builds on the base one,
             // so all share the same timeout rule.
-            var dummyCommand = CreateCommand(connection, commandText);
-            dummyCommand.CommandType = commandType;
+            var dbCommand = CreateCommand(connection, commandText);
+            dbCommand.CommandType = commandType;
             // Parameters are added in the order given; an empty array leaves the command without
             // parameters.
-            foreach (var p in parameters) dummyCommand.Parameters.Add(p);
-            return dummyCommand;
+            foreach (var p in parameters) dbCommand.Parameters.Add(p);
+            return dbCommand;
         }
 
         public IDbCommand CreateCommand(DbConnection connection, string commandText)
         {
-            var dummyCommand = CreateCommand(connection);
-            dummyCommand.CommandText = commandText;
-            return dummyCommand;
+            var dbCommand = CreateCommand(connection);
+            dbCommand.CommandText = commandText;
+            return dbCommand;
         }
     }
 
