@@ -154,8 +154,8 @@ namespace TestOLEDB
             Log(string.Format("Sending Exception: {0}", ex.Message));
 
             string err = string.Format("Message: {0}\nStack Trace: {1}", ex.Message, ex.StackTrace);
-            var helloMessage = new IPCMessage { Command = Commands.Error, Text = err }.ConvertToNetMQMessage();
-            socket.TrySendMultipartMessage(_socket_timeout, helloMessage);
+            var errorMessage = new IPCMessage { Command = Commands.Error, Text = err }.ConvertToNetMQMessage();
+            socket.TrySendMultipartMessage(_socket_timeout, errorMessage);
         }
 
         private static void SendHello(ResponseSocket socket)
