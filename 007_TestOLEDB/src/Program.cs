@@ -223,8 +223,7 @@ namespace TestOLEDB
         private static void SendColumnNames(Options opts, ResponseSocket socket)
         {
             var reader = GetReaderByFileExtension(opts);
-            var query = opts.Query; 
-            var columns = reader.GetColumnsNames(query);
+            var columns = reader.GetColumnsNames(opts.Query);
             var columnsMessage = new IPCMessage { Command = Commands.ColumnsNames, Text = String.Join(",", columns) }.ConvertToNetMQMessage();
             socket.TrySendMultipartMessage(_socket_timeout, columnsMessage);
         }
