@@ -63,11 +63,11 @@ namespace Core.Service.Spitfire
         /// </summary>
         private StopContract Insert(StopContract stopContract)
         {
-            var bulkAddNewRowsToRouteHeaderDatatable = BulkCopyService.CreateTable("dbo.Stop");
+            var stopDataTable = BulkCopyService.CreateTable("dbo.Stop");
 
             var idNewStop = this.GetNewStopId(stopContract.PTNetworkId);
 
-            bulkAddNewRowsToRouteHeaderDatatable.Rows.Add(new Stop
+            stopDataTable.Rows.Add(new Stop
             {
                 PTNetworkId = stopContract.PTNetworkId,
                 StopId = idNewStop,
@@ -76,9 +76,9 @@ namespace Core.Service.Spitfire
                 Town = stopContract.Town,
                 Suspend = stopContract.Suspend,
                 Location = stopContract.GetStopLocation().ToDbGeometry()
-            }.AsDataRow(bulkAddNewRowsToRouteHeaderDatatable));
+            }.AsDataRow(stopDataTable));
 
-            BulkCopyService.CopyData(bulkAddNewRowsToRouteHeaderDatatable, false);
+            BulkCopyService.CopyData(stopDataTable, false);
             // The caller gets back the same contract instance, now carrying the id that was
             // written.
             stopContract.StopId = idNewStop;
