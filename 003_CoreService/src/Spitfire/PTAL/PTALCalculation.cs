@@ -469,17 +469,17 @@ namespace Core.Service.Spitfire.PTAL
 
                     var queryExtent = origins.Values.ToList().GetBoundingBox(expandExtentRatio * _maxStopDistance);
 
-                    var maxLessThan100Rectangle = queryExtent.GetWellKnownText().ToSqlGeometry();
+                    var queryExtentGeometry = queryExtent.GetWellKnownText().ToSqlGeometry();
                     var featuresFitScreenRectangle = new Dictionary<string, BasemapFeature>();
                     var stopsDictionary =
-                        _calculationDatabaseService.GetStops(maxLessThan100Rectangle);
+                        _calculationDatabaseService.GetStops(queryExtentGeometry);
 
                     // Roads are only loaded when the tile has stops, because processing skips
                     // routing otherwise.
                     if (stopsDictionary.Count != 0)
                     {
                         featuresFitScreenRectangle =
-                            _calculationDatabaseService.GetFeatures(maxLessThan100Rectangle);
+                            _calculationDatabaseService.GetFeatures(queryExtentGeometry);
                     }
 
                     var p = new PTALPassParameter
