@@ -192,17 +192,17 @@ namespace Core.Service.Spitfire
 
 			// Only entries with a departure time are saved; stops that have an arrival time but no
 			// departure are dropped.
-			var tob = tripHeaderModels.SelectMany(t => t.TripTimes).Where(t => t.DepartureTime != null).ToList();
+			var tripTimeModels = tripHeaderModels.SelectMany(t => t.TripTimes).Where(t => t.DepartureTime != null).ToList();
 
 			//Convert ob to common model
 
-			tob.ForEach(tt =>
+			tripTimeModels.ForEach(tt =>
 			{
 				tt.TripHeaderId = tt.TripHeaderModel.TripHeaderId;
 				tt.PTNetworkId = tt.TripHeaderModel.PTNetworkId;
 			});
 
-			tripTimes = Mapper.Map<List<TripTime>>(tob);
+			tripTimes = Mapper.Map<List<TripTime>>(tripTimeModels);
 
 			using (var table = BulkCopyService.CreateTable("dbo.TripTime"))
 			{
