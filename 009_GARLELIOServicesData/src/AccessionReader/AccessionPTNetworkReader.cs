@@ -300,13 +300,13 @@ namespace GARLELIO.Services.Data.AccessionReader
             }
             // Give each trip time the stop of its route cluster.
             var tripTimesGroupedByIds = accionTripTimes.GroupBy(t => new { t.RouteHeaderId, t.ServiceId, t.RouteStopId }).Select(grp => new { tripstops = grp.ToList() }).ToList();
-            foreach (var ttgOIds in tripTimesGroupedByIds)
+            foreach (var tripTimeGroup in tripTimesGroupedByIds)
             {
-                var trip = ttgOIds.tripstops[0];
+                var trip = tripTimeGroup.tripstops[0];
                 // Uses the original ServiceId, RouteHeaderId and RouteStopId, so this has to run
                 // before the renumbering below.
                 var tripStop = routeVariantClusters.First(r => r.RouteHeaderId == trip.RouteHeaderId && r.ServiceId == trip.ServiceId && r.RouteStopId == trip.RouteStopId);
-                ttgOIds.tripstops.ForEach(s => s.StopId = tripStop.StopId);
+                tripTimeGroup.tripstops.ForEach(s => s.StopId = tripStop.StopId);
             }
 
             //TripTime Convert End
