@@ -45,7 +45,7 @@ namespace GARLELIO.Services.Data.ContextBase.Settings
 
                 var connectionStringBuilder = new SqlConnectionStringBuilder(DatabaseSettings.DefaultConnectionString)
                 {
-                    ConnectTimeout = 9
+                    ConnectTimeout = DbConnectionService.SmallOperationConnectTimeout
                 };
 
                 return _databaseService.HasConnectionStringConnectivity(connectionStringBuilder.ConnectionString);
