@@ -58,7 +58,7 @@ namespace GARLELIO.Services.Data.ContextBase
             EnsureInstanceNameIsProvided(connectionString);
 
             SqlConnectionStringBuilder connectionStringWithMaster = DbConnectionService.GetConnectionStringBuilderOnMaster(connectionString,
-                9);
+                ContextBase.DbConnectionService.SmallOperationConnectTimeout);
             using (DbConnection conn = DbConnectionFactory.CreateConnection(connectionStringWithMaster.ConnectionString))
             {
                 conn.Open();
@@ -74,7 +74,7 @@ namespace GARLELIO.Services.Data.ContextBase
         {
             EnsureInstanceNameIsProvided(connectionString);
 
-            SqlConnectionStringBuilder builder = DbConnectionService.CreateConnectionStringBuilder(connectionString, 9);
+            SqlConnectionStringBuilder builder = DbConnectionService.CreateConnectionStringBuilder(connectionString, ContextBase.DbConnectionService.SmallOperationConnectTimeout);
             using (DbConnection conn = DbConnectionFactory.CreateConnection(builder.ConnectionString))
             {
                 conn.Open();
@@ -136,7 +136,7 @@ namespace GARLELIO.Services.Data.ContextBase
             if (connectionString == null)
                 throw new ArgumentNullException(nameof(connectionString));
 
-            SqlConnectionStringBuilder builder = DbConnectionService.GetConnectionStringBuilderOnMaster(connectionString.ConnectionString, 9);
+            SqlConnectionStringBuilder builder = DbConnectionService.GetConnectionStringBuilderOnMaster(connectionString.ConnectionString, ContextBase.DbConnectionService.SmallOperationConnectTimeout);
             using (DbConnection conn = DbConnectionFactory.CreateConnection(builder.ConnectionString))
             {
                 conn.Open();
