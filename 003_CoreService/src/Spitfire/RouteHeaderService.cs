@@ -118,10 +118,8 @@ namespace Core.Service.Spitfire
         {
             using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                int newId = (context.RouteDirections.Where(x => x.PTNetworkId == ptNetworkId)
+                return (context.RouteDirections.Where(x => x.PTNetworkId == ptNetworkId)
                     .Max(x => (int?)x.RouteDirectionId) ?? 0) + 1;
-
-                return newId;
             }
         }
 
@@ -133,8 +131,7 @@ namespace Core.Service.Spitfire
         {
             using (var context = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                int newId = (context.RouteHeaders.Where(x => x.PTNetworkId == ptNetworkId).Max(x => (int?)x.RouteHeaderId) ?? 0) + 1;
-                return newId;
+                return (context.RouteHeaders.Where(x => x.PTNetworkId == ptNetworkId).Max(x => (int?)x.RouteHeaderId) ?? 0) + 1;
             }
 
         }
