@@ -67,8 +67,7 @@ namespace Core.Service.Spitfire
         {
             using (var db = DbContextFactory.CreateContextBasedonActiveProject())
             {
-                var id = (db.Destinations.Where(x => x.DestinationHeaderId == headerId).Max(x => (int?)x.DestinationId) ?? 0) + 1;
-                return id;
+                return (db.Destinations.Where(x => x.DestinationHeaderId == headerId).Max(x => (int?)x.DestinationId) ?? 0) + 1;
             }
         }
 
@@ -210,8 +209,7 @@ namespace Core.Service.Spitfire
                 destination.XCoord = Math.Round(destination.XCoord, 2);
                 destination.YCoord = Math.Round(destination.YCoord, 2);
                 destination.DestinationHeaderId = insertRangeArgs.DestinationHeaderId;
-                var row = dataTable.Rows;
-                row.Add(new Destination
+                dataTable.Rows.Add(new Destination
                 {
                     DestinationHeaderId = destination.DestinationHeaderId,
                     DestinationId = destination.DestinationId,
