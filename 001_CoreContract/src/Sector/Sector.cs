@@ -229,7 +229,7 @@ namespace Core.Contract.Sector
 
 				FeatureLayer = new InMemoryFeatureLayer(featureCollection.Columns, featureCollection);
 				FeatureLayer.Open();
-				// Issue #2276 For InMemoryFeatureLayer, it must build the index first.
+				// For InMemoryFeatureLayer, it must build the index first.
 				FeatureLayer.BuildIndex();
 
 				cancellationToken.ThrowIfCancellationRequested();
@@ -271,7 +271,7 @@ namespace Core.Contract.Sector
 
 			var sql = GetSqlQuery(allColumns);
 			FeatureCollection returnValue;
-			// Optimization Issue #3113 We use GetDataTableBySql whenever possible.
+			// Optimization: we use GetDataTableBySql whenever possible.
 			if (parentFeatureSource.CanExecuteSqlQuery)
 			{
 				// Keeps the column list in step with the select clause built by GetSqlQuery.
@@ -355,14 +355,14 @@ namespace Core.Contract.Sector
 
 				var sqlBytes = ((SqlGeometry) row[sqlGeoColumn]).STAsBinary();
 
-				// IMPORTANT #3113 Need to explicitly specify ToString() otherwise it causes numerous failures as indexed units loses type data.
-				// Optimization Issue #3113 Only allocate fields from columns we select.
+				// IMPORTANT: Need to explicitly specify ToString() otherwise it causes numerous failures as indexed units loses type data.
+				// Optimization: only allocate fields from columns we select.
 				var dictionary = columns.Where(c => !c.Equals(sqlGeoColumn)).ToDictionary(c => c.ColumnName, c => row[c].ToString());
 				// The feature id is read from IndexColumnName, so the query result must include
 				// that column.
 				returnValue.Add(new Feature(sqlBytes.Buffer, row[IndexColumnName].ToString(), dictionary));
 
-				// IMPORTANT #3113 Need to explicitly dispose of SqlBytes stream, depending upon a garbage collector to do it too late quickly exhausts SQLServer resources and Works locally but start to say no on slow connections.
+				// IMPORTANT: Need to explicitly dispose of SqlBytes stream, depending upon a garbage collector to do it too late quickly exhausts SQLServer resources and Works locally but start to say no on slow connections.
 				sqlBytes.Stream.Dispose();
 			}
 
