@@ -487,8 +487,7 @@ namespace GARLELIO.Services.Data.Entities.Metadata
         public static DataRow AsDataRow<T>(this T instance, DataTable table, CancellationToken cancellationToken = default)
             where T : IDataTableModel, new()
         {
-            var row = AddRow(table, instance, cancellationToken);
-            return row;
+            return AddRow(table, instance, cancellationToken);
         }
 
         /// <summary>
