@@ -697,8 +697,7 @@ namespace Core.Contract.Extensions
         {
             var sqlGeometryMakeValid = sqlGeometry.MakeValid();
             var geometryBinaryBuffer = sqlGeometryMakeValid.STAsBinary().Buffer;
-            var geometry = DbGeometry.FromBinary(geometryBinaryBuffer);
-            return geometry;
+            return DbGeometry.FromBinary(geometryBinaryBuffer);
         }
 
         /// <summary>
@@ -729,8 +728,7 @@ namespace Core.Contract.Extensions
             // SRID 0 is used. The SRID carried by the feature is not.
             var f = SqlGeometry.STGeomFromWKB(new System.Data.SqlTypes.SqlBytes(feature.GetWellKnownBinary()), 0);
             var geometryBinaryBuffer = f.MakeValid().STAsBinary().Buffer;
-            var geometry = DbGeometry.FromBinary(geometryBinaryBuffer);
-            return geometry;
+            return DbGeometry.FromBinary(geometryBinaryBuffer);
         }
 
         public static SqlGeometry ToSqlGeometry(this DbGeometry dbGeometry)
