@@ -24,7 +24,6 @@ namespace Core.Themes
                 if (!(args.NewValue is BackgroundModeEnum))
                     return;
 
-                _ = (BackgroundModeEnum)args.NewValue;
                 // Only the most recently changed element is kept here, so a later
                 // SetResourceDirectory call with no argument acts on that element alone.
                 _frameworkElement = frameworkElement;
