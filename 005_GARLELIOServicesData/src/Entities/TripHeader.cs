@@ -99,12 +99,12 @@ namespace GARLELIO.Services.Data.Entities
             Ignore(x => x.UniqueCode);
 
             // Relationships
-            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration t1 = HasMany<ServiceUsages>(e => e.ServiceUsages) 
+            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration serviceUsages = HasMany<ServiceUsages>(e => e.ServiceUsages) 
                 .WithOptional(e => e.TripHeader).HasForeignKey(e => new { e.TripHeader_PTNetworkId, e.TripHeader_TripHeaderId });
                
             // Trip times point at a trip with the same network and trip id columns they use for
             // their stop, so both links share the PTNetworkId column.
-            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration t6 = HasMany<TripTime>(e => e.TripTimes) 
+            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration tripTimes = HasMany<TripTime>(e => e.TripTimes) 
                 .WithOptional(e => e.TripHeader).HasForeignKey(e => new { e.PTNetworkId, e.TripHeaderId });
                
         }
