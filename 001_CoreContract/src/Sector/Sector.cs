@@ -276,11 +276,11 @@ namespace Core.Contract.Sector
 			{
 				// Keeps the column list in step with the select clause built by GetSqlQuery.
 				var columns = Parent.Columns
-					.Where(s_ =>
+					.Where(column =>
 					{
 						if (!allColumns && (Parent.SelectColumns?.Any() ?? false))
 						{
-							return Parent.SelectColumns.Contains(s_.Name);
+							return Parent.SelectColumns.Contains(column.Name);
 						}
 						return true;
 					}).Select(c => new FeatureSourceColumn(c.Name, c.DataType.ToThinkGeoType(), c.MaxLength)).ToArray();
