@@ -51,14 +51,14 @@ namespace Core.Contract
         public void ApplyDefaultScales(ZoomLevelItem value)
         {
             var scales = new List<ScaleItem>(NumberOfZoomLevels);
-            var oneMap = value.UpperValue;
+            var scale = value.UpperValue;
 
 			for (var i = 0; i < NumberOfZoomLevels; i++)
             {
-                // Only the stored copy is rounded. oneMap keeps full precision, so rounding error
+                // Only the stored copy is rounded. scale keeps full precision, so rounding error
                 // does not build up from one level to the next.
-                scales.Add(new ScaleItem("Level " + (i + 1), Math.Round(oneMap, 2)));
-                oneMap /= 2;
+                scales.Add(new ScaleItem("Level " + (i + 1), Math.Round(scale, 2)));
+                scale /= 2;
             }
 
             // Assigning the property once raises a single change notice for the whole list.
