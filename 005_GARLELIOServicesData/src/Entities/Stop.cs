@@ -84,25 +84,25 @@ namespace GARLELIO.Services.Data.Entities
             Property(x => x.LocationString).HasDatabaseGeneratedOption(System.ComponentModel.DataAnnotations.Schema.DatabaseGeneratedOption.Computed);
 
             // Relationships
-            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration t1 = HasMany<RouteStop>(e => e.RouteStops) 
+            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration routeStops = HasMany<RouteStop>(e => e.RouteStops) 
                 .WithOptional(e => e.Stop).HasForeignKey(e => new { e.PTNetworkId, e.StopId });
-            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration t2 = HasMany<TripTime>(e => e.TripTimes) 
+            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration tripTimes = HasMany<TripTime>(e => e.TripTimes) 
                 .WithOptional(e => e.Stop).HasForeignKey(e => new { e.PTNetworkId, e.StopId });
 
             // Each fare combination needs both a start and an end stop, two required links into
             // this table.
-            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration t3 = 
+            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration startStopFareCombinations = 
                 HasMany(e => e.FareCombinations).WithRequired(e => e.StartStop)
                 .HasForeignKey(e => new { e.PTNetworkId, e.StartStopId });
 
-            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration t4 = 
+            System.Data.Entity.ModelConfiguration.Configuration.CascadableNavigationPropertyConfiguration endStopFareCombinations = 
                 HasMany(e => e.FareCombinations1).WithRequired(e => e.EndStop)
                 .HasForeignKey(e => new { e.PTNetworkId, e.EndStopId });
             // Cascades stay off for both fare links because both paths lead from a stop into the
             // same table, so deleting a stop would delete its fare combinations twice over; such
             // stops must be cleared of fare combinations first.
-            t3.WillCascadeOnDelete(false);
-            t4.WillCascadeOnDelete(false);
+            startStopFareCombinations.WillCascadeOnDelete(false);
+            endStopFareCombinations.WillCascadeOnDelete(false);
         }
     }
 }
