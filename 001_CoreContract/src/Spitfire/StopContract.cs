@@ -251,9 +251,7 @@ namespace Core.Contract.Spitfire
       // The point text is built from XCoord and YCoord only and does not read or update
       // LocationString; e.g. X 1.5, Y 2 gives "POINT (1.5 2)". Numbers are formatted with the
       // invariant culture, so the decimal separator is always a point.
-      string stopLocation = $"POINT ({XCoord.ToString(CultureInfo.InvariantCulture)} {YCoord.ToString(CultureInfo.InvariantCulture)})";
-
-      return stopLocation;
+      return $"POINT ({XCoord.ToString(CultureInfo.InvariantCulture)} {YCoord.ToString(CultureInfo.InvariantCulture)})";
     }
     /// <summary>
     /// Returns a string representation of this instance.
