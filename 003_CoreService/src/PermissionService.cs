@@ -122,9 +122,9 @@ namespace Core.Service
         {
             try
             {
-                // A file that already has a full-control rule for "everyone" is left unchanged and
-                // still reports true.
-                if (!DoesFileHaveAccessRule(filePath, "everyone", FileSystemRights.FullControl))
+                // A file that already has a full-control rule for the world account (Everyone, under
+                // its name in the system's display language) is left unchanged and still reports true.
+                if (!DoesFileHaveAccessRule(filePath, new SecurityIdentifier(WellKnownSidType.WorldSid, null).Translate(typeof(NTAccount)).Value, FileSystemRights.FullControl))
                 {
                     var fileInfo = new FileInfo(filePath);
                     var fileSecurity = fileInfo.GetAccessControl();
