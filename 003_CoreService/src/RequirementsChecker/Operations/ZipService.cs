@@ -87,6 +87,9 @@ namespace Core.Service.RequirementsChecker.Operations
                             var fileNameWithoutExt = Path.GetFileName(entry.Name);
                             if (!string.IsNullOrWhiteSpace(zipDir))
                                 DirectoryService.CreateDirectory(Path.Combine(input.DestinationDirectory, zipDir));
+                            // A directory entry ("logs/") holds no data; its folder is made above.
+                            if (entry.IsDirectory)
+                                continue;
 
                             result.Progress =
                                 ReportProgress($"Fetching '{fileNameWithoutExt}'", "UnZipAsync");
@@ -117,11 +120,11 @@ namespace Core.Service.RequirementsChecker.Operations
                         }
                     }
 
-                    // A Warning state set by an earlier report is kept instead of being
-                    // overwritten with Completed.
+                    // A Warning or internal failure set by an earlier report is kept instead of
+                    // being overwritten with Completed.
                     result.Progress = token.IsCancellationRequested
                         ? ReportCancellationRequested("UnZipAsync")
-                        : result.Progress.State == OperationState.Warning
+                        : result.Progress.State == OperationState.Warning || result.Progress.State == OperationState.FailedByInternalFailure
                             ? result.Progress
                             : ReportCompleted("Unzipping completed.", "UnZipAsync");
 
@@ -175,7 +178,7 @@ namespace Core.Service.RequirementsChecker.Operations
                             "ZipAsync"));
 
                     using (var zipOutputStream =
-                        new ZipOutputStream(FileService.OpenWrite(input.ZipFilePath), 4096))
+                        new ZipOutputStream(FileService.Create(input.ZipFilePath), 4096))
                     {
                         zipOutputStream.Password = input.Password;
                         // The compression level runs from 0 to 9. A level of 7 favours size over
