@@ -17,9 +17,10 @@ namespace Tests.Map
 
             Assert.Equal("2 km", line.ToMetricString(true));
             Assert.Equal("2,000 m", line.ToMetricString(false));
-            Assert.Equal("2 km²", area.ToMetricString(true));
+            Assert.Equal("1.5 km²", area.ToMetricString(true));
+            Assert.Equal("1.5 km", new MeasurementChangedEventArgs(1500, MeasurementType.Line).ToMetricString(true));
             Assert.Equal("500 m", shortLine.ToMetricString(true));
-            Assert.Equal("1 mi", line.ToImperialString(true));
+            Assert.Equal("1.24 mi", line.ToImperialString(true));
             Assert.Equal("1,640 ft", shortLine.ToImperialString(true));
         }
     }

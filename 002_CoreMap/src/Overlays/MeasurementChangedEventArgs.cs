@@ -28,11 +28,10 @@ namespace Core.Map.Overlays
             if (MetersAmount > (MeasurementType == MeasurementType.Area ? 1000000f : 1000f))
             {
                 if (MeasurementType != MeasurementType.Area)
-                    return string.Format("{0:n0}", Math.Round(MetersAmount / 1000, 2)) + " km";
+                    return string.Format("{0:#,0.##}", Math.Round(MetersAmount / 1000, 2)) + " km";
 
-                // "n0" drops decimals, so rounding to two places only affects the rounding point:
-                // 1,500,000 m² gives "2 km²".
-                return string.Format("{0:n0}", Math.Round(MetersAmount / 1000000, 2)) + " km²";
+                // Up to two decimals are shown: 1,500,000 m² gives "1.5 km²".
+                return string.Format("{0:#,0.##}", Math.Round(MetersAmount / 1000000, 2)) + " km²";
             }
             return string.Format("{0:n0}", Math.Round(MetersAmount, 2)) + (MeasurementType == MeasurementType.Area ? " m²" : " m");
         }
@@ -40,13 +39,13 @@ namespace Core.Map.Overlays
         public string ToImperialString(bool convert)
         {
             // 1 m ≈ 3.2808 ft; 2000 m gives 6561.68 ft, which with convert becomes 1.24 mi and
-            // prints "1 mi".
+            // prints "1.24 mi".
             bool area = MeasurementType == MeasurementType.Area;
             double feet = area ? MetersAmount * 3.2808399 * 3.2808399 : MetersAmount * 3.2808399;
             double mile = area ? 5280.0 * 5280.0 : 5280.0;
             // Areas use the squared factors, giving square feet or square miles.
             if (convert && feet > mile)
-                return string.Format("{0:n0}", Math.Round(feet / mile, 2)) + (area ? " mi²" : " mi");
+                return string.Format("{0:#,0.##}", Math.Round(feet / mile, 2)) + (area ? " mi²" : " mi");
             else
                 return string.Format("{0:n0}", Math.Round(feet, 2)) + (area ? " ft²" : " ft");
         }
