@@ -39,6 +39,14 @@ namespace Tests.Service
                 }
                 Assert.Null(completed.Exception);
                 Assert.Equal(new[] { ("North", 75.5), ("South", 12.25) }, Read(merged));
+
+                // A second short column name that differs only by case is numbered, not cut past its end.
+                var clash = Export(Path.Combine(folder, "clash.shp"), ("Clash", 0, 0, "1"), "NAME");
+                Assert.Equal(new[] { ("Clash", 1.0) }, Read(clash));
+                var layer = new ShapeFileFeatureLayer(clash);
+                layer.Open();
+                Assert.Equal(new[] { "Name", "Score", "NAME1" }, layer.FeatureSource.GetColumns().Select(c => c.ColumnName).Take(3));
+                layer.Close();
             }
             finally
             {
@@ -46,10 +54,16 @@ namespace Tests.Service
             }
         }
 
-        private static string Export(string path, (string name, double x, double y, string score) point)
+        private static string Export(string path, (string name, double x, double y, string score) point, string otherName = null)
         {
             var columns = new List<FeatureSourceColumn> { new FeatureSourceColumn("Name", "String", 20), new FeatureSourceColumn("Score", "Double", 10) };
-            var features = new FeatureCollection(new[] { new Feature(new PointShape(point.x, point.y), new Dictionary<string, string> { { "Name", point.name }, { "Score", point.score } }) }, columns);
+            var values = new Dictionary<string, string> { { "Name", point.name }, { "Score", point.score } };
+            if (otherName != null)
+            {
+                columns.Add(new FeatureSourceColumn(otherName, "String", 20));
+                values.Add(otherName, point.name);
+            }
+            var features = new FeatureCollection(new[] { new Feature(new PointShape(point.x, point.y), values) }, columns);
             var exporter = AutofacDependencyInjector.ResolveService<IShapeFileExporter>();
             using (var done = new ManualResetEventSlim())
             {

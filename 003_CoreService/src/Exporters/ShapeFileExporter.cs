@@ -83,11 +83,13 @@ namespace Core.Service.Exporters
         {
             var nameIndex = 0;
             newName = newName.Length > MaxFieldLength ? newName.Substring(0, MaxFieldLength) : newName;
+            var baseName = newName;
 
+            // A short name keeps all its letters: "Name" with "NAME" taken becomes "Name1".
             while (listOfExistingColumnNames.Values.Select(e => e.ToLower()).Contains(newName.ToLower()))
             {
                 nameIndex++;
-                newName = newName.Substring(0, MaxFieldLength - nameIndex.ToString().Length) + nameIndex;
+                newName = baseName.Substring(0, Math.Min(baseName.Length, MaxFieldLength - nameIndex.ToString().Length)) + nameIndex;
             }
 
             return newName;
