@@ -116,12 +116,13 @@ namespace Core.Service.Spitfire
             }
 
             using ITRACCDbContext context = _dbContextFactory.CreateContextBasedonActiveProject();
+            // The raw trip time deletes and the header removals commit together, or not at all.
+            using var transaction = context.Database.BeginTransaction();
 
             foreach (var tripHeaderModel in tripHeaders)
             {
-                // First throws if a header is not in ptNetworkId, which stops the loop. Trip times
-                // already deleted by raw SQL for earlier items stay deleted, because the header
-                // removals are only saved at the end.
+                // First throws if a header is not in ptNetworkId, which stops the loop; the trip
+                // times already deleted for earlier items are rolled back with the transaction.
                 TripHeader tripheader = context.TripHeaders.Where(x => x.PTNetworkId == ptNetworkId)
                     .First(x => x.TripHeaderId == tripHeaderModel.TripHeaderId);
 
@@ -134,6 +135,7 @@ namespace Core.Service.Spitfire
             }
 
             context.SaveChanges();
+            transaction.Commit();
         }
 
         /// <summary>
