@@ -44,5 +44,16 @@ namespace Tests.Data
                 Assert.Equal(network.PTNetworkId, contract.PTNetworkId);
             }
         }
+
+        [Fact]
+        public void The_migrator_of_a_project_database_finds_the_view_fix_among_its_migrations()
+        {
+            InMemorySqlServer.Register();
+            var configurationType = typeof(TRACCDbContext).Assembly.GetType("GARLELIO.Services.Data.Migrations.Configuration");
+            var configuration = (System.Data.Entity.Migrations.DbMigrationsConfiguration)Activator.CreateInstance(configurationType, true);
+            configuration.TargetDatabase = new System.Data.Entity.Infrastructure.DbConnectionInfo($"data source=(localdb)\\MSSQLLocalDb;initial catalog=Test{Guid.NewGuid():N};integrated security=True;", "System.Data.SqlClient");
+
+            Assert.Contains("202301191706586_FixMassEditingTimeTableView", new System.Data.Entity.Migrations.DbMigrator(configuration).GetLocalMigrations());
+        }
     }
 }

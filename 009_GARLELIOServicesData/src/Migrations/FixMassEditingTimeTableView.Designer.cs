@@ -6,7 +6,7 @@ namespace GARLELIO.Services.Data.Migrations
     using System.Resources;
     
     [GeneratedCode("EntityFramework.Migrations", "6.4.4")]
-    public sealed class FixMassEditingTimeTableView : IMigrationMetadata
+    public sealed partial class FixMassEditingTimeTableView : IMigrationMetadata
     {
         private readonly ResourceManager Resources = new ResourceManager(typeof(FixMassEditingTimeTableView));
         

@@ -10,7 +10,7 @@ namespace GARLELIO.Services.Data.Migrations {
     /// <summary>
     /// The view text is in this class's Up and Down; the migration runner calls them in turn.
     /// </summary>
-    public class FixMassEditingTimeTableView_rescaffold_EntireMigration : DbMigration {
+    public partial class FixMassEditingTimeTableView : DbMigration {
         /// <summary>
         /// Pairs repeated visits by their rank. RouteStop visits are numbered by StopSequence, and
         /// TripTime rows by DepartureTime, within each network, route or trip, and stop.
