@@ -64,9 +64,9 @@ namespace Core.Service
                 }
 
                 // The shell call passes the path back through this builder; its return value only
-                // signals success.
+                // signals success. 0x25 is the system folder; 0x29 would be its x86 (WOW64) twin.
                 var pathSb = new System.Text.StringBuilder(260);
-                SHGetSpecialFolderPath(IntPtr.Zero, pathSb, 0x29, false);
+                SHGetSpecialFolderPath(IntPtr.Zero, pathSb, 0x25, false);
 
                 return pathSb.ToString();
             }
