@@ -42,8 +42,7 @@ namespace Core.Themes.Helper
         }
 
         /// <summary>
-        /// Declared as a DependencyProperty, yet the getter below casts the stored value to
-        /// FrameworkElement.
+        /// Holds the DependencyProperty that shows the on or off content.
         /// </summary>
         public static readonly DependencyProperty ContentPropertyProperty = DependencyProperty.RegisterAttached(
             "ContentProperty",
@@ -51,9 +50,9 @@ namespace Core.Themes.Helper
             typeof(ToggleContentAssist),
             new PropertyMetadata(null));
 
-        public static FrameworkElement GetContentProperty(DependencyObject element)
+        public static DependencyProperty GetContentProperty(DependencyObject element)
         {
-            return (FrameworkElement)element.GetValue(ContentPropertyProperty);
+            return (DependencyProperty)element.GetValue(ContentPropertyProperty);
         }
 
         public static void SetContentProperty(DependencyObject element, object value)
