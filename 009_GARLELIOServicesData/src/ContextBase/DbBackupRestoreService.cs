@@ -181,9 +181,11 @@ namespace GARLELIO.Services.Data.ContextBase
             }
 
             var conBuilder = DbConnectionService.CreateConnectionStringBuilderWithExcludedProperties(connectionString, "AttachDBFilename");
-            // TrustServerCertificate is forced to true for SMO, so the server certificate is not
-            // validated on this connection.
-            conBuilder.TrustServerCertificate = true;
+            // SMO's client encrypts by default. Where the connection string asks for no encryption,
+            // as for the other connections, the certificate is trusted; an encrypted connection
+            // keeps its own TrustServerCertificate, so its server certificate is validated.
+            if (!conBuilder.Encrypt)
+                conBuilder.TrustServerCertificate = true;
             _smoBackupRestoreService.SqlBackup(databaseName, backupFilePath, conBuilder.ConnectionString, percentageHandler);
         }
 
@@ -224,7 +226,9 @@ namespace GARLELIO.Services.Data.ContextBase
             }
 
             var conBuilder = DbConnectionService.CreateConnectionStringBuilderWithExcludedProperties(connectionString, "AttachDBFilename");
-            conBuilder.TrustServerCertificate = true;
+            // As for the backup, only an encrypted connection validates the server certificate.
+            if (!conBuilder.Encrypt)
+                conBuilder.TrustServerCertificate = true;
             // RESTORE with relocated files needs sysadmin, so this is checked before any file path
             // is built.
             if (!SqlServerService.HasSysAdminRole(conBuilder.ConnectionString))
