@@ -168,8 +168,8 @@ namespace Core.Contract.Sources
 
                     var rangeFilter = new RangeFilter(this, lowerValue, upperValue);
 
-                    // Unlike the SQL source, the first range does not include its lower bound, so
-                    // rows equal to the minimum fall outside every range.
+                    // Every range includes its lower bound, as RangeFilter sets it, so rows equal to
+                    // the minimum fall in the first range; only the last includes its upper bound.
                     if (i == factor - 1)
                     {
                         rangeFilter.IsUpperValueLessThanOrEqualTo = true;
